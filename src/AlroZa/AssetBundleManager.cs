@@ -1,0 +1,625 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using System.IO;
+using System;
+using XLua;
+using AlroZa;
+
+namespace AlroZa
+{
+    /// <summary>
+    /// Exposed to Lua; holds the per-process state for unpacking, patching and loading bundles, so
+    /// every caller goes through Instance.
+    /// </summary>
+    [LuaCallCSharp(GenFlag.No)]
+    public class AssetBundleManager
+    {
+        [LuaCallCSharp(GenFlag.No)]
+        static AssetBundleManager instance = null;
+        
+        /// <summary>
+        /// Index in SourceDcitionary of the version currently installed; the next patch to fetch is
+        /// always curIndex + 1.
+        /// </summary>
+        private int curIndex = 0;
+        /// <summary>
+        /// Lua callback run once bundles are ready, either after unpacking, when no patch is
+        /// needed, or after the last patch step.
+        /// </summary>
+        private LuaFunction InitHandlerCall;
+        private LuaTable Self;
+
+        /// <summary>
+        /// Loaded lazily by the first load call and kept for the rest of the session; the manifest
+        /// comes from this bundle.
+        /// </summary>
+        private AssetBundle manifestBundle = null;
+        private AssetBundleManifest manifest = null;
+
+        //存放common包
+        public static Dictionary<string, AssetBundle> CommonAssetbundle = new Dictionary<string, AssetBundle>();
+        //存放common包中bundlename
+        public static List<string> CommonAssetbundleNames = new List<string>();
+
+
+        //异步加载器
+        private List<AssetBundleCreateRequest> AsyncBundles = new List<AssetBundleCreateRequest>();
+       
+        /// <summary>
+        /// Lazy singleton with no locking, so it must be first touched from the main thread.
+        /// </summary>
+        public static AssetBundleManager Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new AssetBundleManager();
+                }
+                return instance;
+            }
+        }
+
+        public string AssetBundleLocalVersion
+        {
+            get { return Constant.AssetBundleVersion; }
+        }
+
+        /// <summary>
+        /// 源里面的字典版本
+        /// </summary>
+        public List<string> SourceDcitionary
+        {
+            get { return Constant.SourceDcitionary; }
+        }
+
+        /// <summary>
+        /// 源里面的字典名字
+        /// </summary>
+        public List<string> SourceNamesDcitionary
+        {
+            get { return Constant.SourceNamesDcitionary; }
+        }
+
+
+        /// <summary>
+        /// Self and InitHandlerCall must be stored before InitHandler runs, because every
+        /// completion path calls InitHandlerCall.Call(Self).
+        /// </summary>
+        public void Init(LuaTable self, LuaFunction initHandlerCall)
+        {
+
+            Self = self;
+            InitHandlerCall = initHandlerCall;
+            InitHandler();
+        }
+
+
+        /// <summary>
+        /// 异步初始化AB包
+        /// </summary>
+        private void AsyncInit()
+        {
+            //在持久化目录下解压压缩包  
+            ZipManager.UnzipAsyncCallbackHandler m_UnzipAsyncCallbackHandler = new ZipManager.UnzipAsyncCallbackHandler(() =>
+              {
+                  // Runs once the shipped archive is fully unpacked into the persistent platform
+                  // folder.
+                  GameLog.Log("**********AssetBundleManagerAsyncInitEnd************", "AssetBundleManager",Constant.User_Landarex );
+                  //AssetBundle  Done!
+                  //删除压缩包
+                  File.Delete(Constant.AssetBundlePersistentPath);
+                  // loadState is cleared only after the archive is deleted, so progress UI stays
+                  // active through the whole unpack.
+                  AsyncLoad.Instance.loadState = false;
+
+                  // Sets Constant.assetNeedUpdate before Lua is told bundles are ready, so the
+                  // callback can read whether a patch is pending.
+                  CheckNeedUpdate();
+                  //初始化
+                  InitHandlerCall.Call(Self);
+              }, () =>
+              {
+                  AsyncLoad.Instance.ValueChange();
+              }, null, null);
+            ZipManager.UnZipAsyncData sender = new ZipManager.UnZipAsyncData(Constant.AssetBundlePersistentPath, Constant.PersistentDataPathPlatformPath, null, m_UnzipAsyncCallbackHandler);
+            // The expected entry count for the local version drives the progress reporting while
+            // unpacking.
+            ZipManager.UnzipFileAsync(sender, CommonUtils.GetCurAssetBundlesCount(Constant.AssetBundleVersion));
+        }
+
+
+        #region 获取固化资源版本，进行初始化
+
+        /// <summary>
+        /// 初始化
+        /// </summary>
+        private void InitHandler()
+        {
+            // 不存在游戏第一次运行  || 版本号被改变
+            GameLog.Log("AssetBundle  Init", "AssetBundleManager", "landarex");
+            // Taken on first run or when the stored real version is empty; either the archive is
+            // copied out of StreamingAssets, or an already copied archive is unpacked.
+            if (!CommonUtils.CheckDirectory(Constant.AssetBundleZipFilePath[0]) || Constant.realLocalAssetBundleVersion == string.Empty)
+            {
+                //数据还没解压
+                if (!CommonUtils.ChecFile(Constant.AssetBundlePersistentPath))
+                {
+                    string assetBundleZipFile = Constant.AssetBundleZipStreamingAssetPath;
+
+                    GameLog.Log("==assetBundleZipFile==" + assetBundleZipFile, "AssetBundleManager", Constant.User_Landarex);
+                    GameLog.Log("==AssetBundlePersistentPath==" + Constant.PersistentDataPathPlatformPath, "AssetBundleManager", Constant.User_Landarex);
+
+                    // Copies the shipped zip to the persistent path and then calls InitHandler
+                    // again, which this time reaches AsyncInit because the zip file now exists.
+                    ZipManager.LoadZipAsyncData loadAssetData = new ZipManager.LoadZipAsyncData(assetBundleZipFile, Constant.AssetBundlePersistentPath, (value) => { AsyncLoad.Instance.ValueChange(value); },
+                        () =>
+                        {
+                            InitHandler();
+                        });
+                    ZipManager.LoadZipAsync(loadAssetData, LoadingType.Type_LocalDownload);
+                }
+                else
+                {
+                    AsyncInit();
+                }
+                // Runs right away, before the copy or unpack finishes, so the stored version is
+                // written even if the unpack is later interrupted.
+                CommonUtils.SetPlayerPrefsString(PlayerPrefsType.AssetBundleVersion, Constant.LocalAssetBundleVersion);
+            }
+            else if (CommonUtils.VersionTOInt(Constant.realLocalAssetBundleVersion) < CommonUtils.VersionTOInt(Constant.LocalAssetBundleVersion))
+            {
+                //游戏修复  //数据丢失，资源修复
+                CommonUtils.GameRepairHandler();
+            }
+            else
+            {
+                // Stored version is at least the shipped one, so the bundles on disk are used as
+                // they are.
+                CheckNeedUpdate();
+                //说明AB包存储正常
+                InitHandlerCall.Call(Self);
+            }
+        }
+        #endregion 获取固化资源版本，进行初始化
+
+
+        #region 资源更新
+        /// <summary>
+        /// Json 中是否需要更新
+        /// </summary>
+        /// <returns></returns>
+        public bool CheckNeedUpdate()
+        {
+            // With no server version list, or when IsArraignment is set, updating is switched off
+            // entirely.
+            if (SourceDcitionary == null || Constant.IsArraignment)
+            {
+                Constant.assetNeedUpdate = false;
+                return false;
+            }
+            else
+            {
+                //不需要更新
+                if (AssetBundleLocalVersion == SourceDcitionary[SourceDcitionary.Count - 1])
+                {
+                    GameLog.Log("**AssetBundle Not Have Update**", "AssetBundleManager", Constant.User_Landarex);
+                    Constant.assetNeedUpdate = false;
+                    return false;
+                }
+
+                // The local version must appear in the server list to qualify; a version not found
+                // there (for example one newer than the list) yields false rather than a patch.
+                for (int i = 0; i < SourceDcitionary.Count; i++)
+                {
+                    //需要更新
+                    if (AssetBundleLocalVersion == SourceDcitionary[i])
+                    {
+                        Constant.assetNeedUpdate = true;
+                        SingletonMonoBehaviour<DataTrackingManager>.Instance.SetTrackEvent("AssetBundleUpdate");
+
+                        return true;
+                    }
+                }
+
+                Constant.assetNeedUpdate = false;
+
+                return false;
+            }
+
+        }
+
+
+        /// <summary>
+        /// 更新检查
+        /// </summary>
+        public void CheckUpdate()
+        {
+            GameLog.Log("CheckUpdate", "AssetBundleManager", Constant.User_Landarex);
+            // Refreshes Constant.assetNeedUpdate from the current local version, because each
+            // finished patch changes that version before calling back here.
+            CheckNeedUpdate();
+            if (Constant.assetNeedUpdate)
+            {
+                curIndex = 0;
+                // The loop finds the position of the local version; for list ["1","2","3"] with
+                // local "1", curIndex becomes 0 and version "2" is fetched next.
+                for (int i = 0; i < SourceDcitionary.Count; i++)
+                {
+                    if (AssetBundleLocalVersion == SourceDcitionary[i])
+                    {
+                        curIndex = i;
+
+                    }
+                    else if (AssetBundleLocalVersion == SourceDcitionary[SourceDcitionary.Count - 1])
+                    {
+                        GameLog.Log("Not Have Update", "AssetBundleManager", Constant.User_Landarex);
+                        if (InitHandlerCall != null)
+                        {
+                            InitHandlerCall.Call(Self);
+                        }
+                        return;
+                    }
+                }
+
+                // Fetches exactly one step; the unzip callback calls CheckUpdate again, so patches
+                // chain one version at a time until the last list entry is reached.
+                if ((curIndex + 1) <= (SourceDcitionary.Count - 1))
+                {
+                    GameLog.Log("Incremental update", "AssetBundleManager", Constant.User_Landarex);
+                    AssetBundleUpdate(SourceDcitionary[curIndex + 1], SourceNamesDcitionary[curIndex + 1]);
+                }
+            }
+            else
+            {
+                if (InitHandlerCall != null)
+                {
+                    InitHandlerCall.Call(Self);
+                }
+                GameLog.Log("Not Have Update", "AssetBundleManager", Constant.User_Landarex);
+            }
+        }
+        /// <summary>
+        ///AB更新
+        /// </summary>
+        private void AssetBundleUpdate(string version, string name)
+        {
+            // The remote archive is named from the current local version plus the target's name,
+            // for example local "1" with name "b" gives "AssetBundle.1_b.zip".
+            string Version = AssetBundleLocalVersion + "_" + name;
+            string AssetZipFile = Constant.AssetBundleZipUrl + "AssetBundle." + Version + ".zip";
+            GameLog.Log("Update Version =" + AssetZipFile, "AssetBundleManager", Constant.User_Landarex);
+
+            string assetZipPath = Constant.PersistentDataPathPlatformPath + "AssetBundle." + version + ".zip";
+            //下载包
+            ZipManager.LoadZipAsyncData webData = new ZipManager.LoadZipAsyncData(AssetZipFile, assetZipPath, (value) => { AsyncLoad.Instance.ValueChange(value); },
+                () =>
+                {
+                    ZipManager.UnzipAsyncCallbackHandler m_UnzipAsyncCallbackHandler = new ZipManager.UnzipAsyncCallbackHandler(() =>
+                    {
+                        // The version is bumped only after the unzip succeeds, so a failed
+                        // download or unzip leaves the old version and the same step is retried.
+                        Singleton<AppConfigManager>.Instance.UpdateAssetBundleVersion(version);
+                        AsyncLoad.Instance.loadState = false;
+                        File.Delete(assetZipPath);
+                        //下一版本更新判断  
+                        CheckUpdate();
+                    }, null, null, null);
+                    ZipManager.UnZipAsyncData sender = new ZipManager.UnZipAsyncData(assetZipPath, Constant.PersistentDataPathPlatformPath, null, m_UnzipAsyncCallbackHandler);
+                    ZipManager.UnzipFileAsync(sender, CommonUtils.GetCurAssetBundlesCount(Version));
+                });
+
+            ZipManager.LoadZipAsync(webData,LoadingType.Type_WebDownload);
+        }
+        #endregion 资源更新
+
+        #region 资源加载
+
+        /// <summary>
+        /// A file under BundlePath (downloaded or unpacked) wins over the same relative path under
+        /// LocalBundlePath.
+        /// </summary>
+        private string GetAssetBundlePath(string path)
+        {   
+            //优先加载下载资源  没有的话加载本地
+            if (CommonUtils.ChecFile(Constant.BundlePath + path)) {
+                return Constant.BundlePath + path;
+            }
+
+            return Constant.LocalBundlePath + path;
+        }
+
+
+        /// <summary>
+        /// 公共包名管理
+        /// </summary>
+        /// <param name="bundleName"></param>
+        public static void CommonNameManager(string bundleName)
+        {
+            if (!CommonAssetbundleNames.Contains(bundleName))
+            {
+                CommonAssetbundleNames.Add(bundleName);
+            }
+        }
+        /// <summary>
+        /// 公共包存储
+        /// </summary>
+        /// <param name="bundleName"></param>
+        /// <param name="bundle"></param>
+        public static void CommonBundleManager(string bundleName, AssetBundle bundle)
+        {
+            // Stores a bundle only if its name was registered as common and it is not cached yet;
+            // the first stored bundle for a name is kept.
+            if (CommonAssetbundleNames.Contains(bundleName) && !CommonAssetbundle.ContainsKey(bundleName))
+            {
+                CommonAssetbundle[bundleName] = bundle;
+            }
+        }
+
+        /// <summary>
+        /// 卸载公共包
+        /// </summary>
+        public static void UnLoadCommon()
+        {
+            // Unload(false) frees the bundles but leaves assets already loaded from them alive.
+            for (int i = 0; i < CommonAssetbundleNames.Count; i++)
+            {
+                AssetBundle commonBundle;
+                if (CommonAssetbundle.TryGetValue(CommonAssetbundleNames[i], out commonBundle) && commonBundle != null)
+                {
+                    commonBundle.Unload(false);
+                }
+            }
+            CommonAssetbundleNames.Clear();
+            CommonAssetbundle.Clear();
+        }
+
+
+
+        /// <summary>
+        /// 加载AB包 加载对象
+        /// </summary>
+        /// <returns></returns>
+        public T LoadAssetBundle<T>(string bundleName, string name) where T : UnityEngine.Object
+        {
+            // Returns null until the unpacked bundle directory exists.
+            if (!CommonUtils.CheckDirectory(Constant.AssetBundleZipFilePath[0]))
+            {
+                return default(T);
+            }
+
+            
+            // Bundle names on disk are lower case, so callers may pass any case.
+            bundleName = bundleName.ToLower(); 
+            Debug.Log("*********" + bundleName);
+
+            AssetBundle tempBundle = null;
+
+
+            string BundleName = GetAssetBundlePath("resource/" + bundleName);
+
+            T Request;
+
+
+            //首先判断该AB包是否是公共包，是的话的话直接获取公共包资源
+            if (CommonAssetbundle.ContainsKey(bundleName))
+            {
+                tempBundle = CommonAssetbundle[bundleName];
+                // Common bundles stay loaded; only non-common bundles are unloaded right after the
+                // asset is fetched.
+                Request = (T)tempBundle.LoadAssetAsync<T>(name).asset;
+            }
+            else   //不是共用包的直接获取 对象
+            {
+                tempBundle = AssetBundle.LoadFromFile(BundleName);
+                // Reading .asset on the request blocks until the asset loads, so this call is
+                // synchronous despite LoadAssetAsync.
+                Request = (T)tempBundle.LoadAssetAsync<T>(name).asset;
+                tempBundle.Unload(false);
+            }
+
+            return Request;
+        }
+
+
+
+        /// <summary>
+        /// 加载AB包 加载对象（使用AB包配置文件）
+        /// </summary>
+        /// <param name="bundleName"></param>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        public T LoadAssetBundlePlanB<T>(string bundleName, string name) where T : UnityEngine.Object
+        {
+            bundleName = bundleName.ToLower();
+            if (!CommonUtils.CheckDirectory(Constant.AssetBundleZipFilePath[0]))
+            {
+                return default(T);
+            }
+
+            if (manifestBundle == null)
+            {
+                // The manifest bundle is named "AssetBundle" and holds the asset
+                // "AssetBundleManifest".
+                manifestBundle = AssetBundle.LoadFromFile(GetAssetBundlePath("AssetBundle"));
+                manifest = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+            }
+            List<AssetBundle> tempBundles = new List<AssetBundle>();
+            string BundleName = GetAssetBundlePath("resource/" + bundleName);
+            if (manifestBundle != null)
+            {
+                string[] dependers = manifest.GetAllDependencies("resource/" + bundleName); //获取依赖包
+                foreach (string temp in dependers)
+                {
+
+                    // Dependency paths are reduced to their file name, so common bundle keys must
+                    // be plain names without folders.
+                    string tempBundle = temp.Substring(temp.LastIndexOf("/") + 1);//截取使用的包 
+
+                    //判断依赖包时候是公共包 
+                    if (!CommonAssetbundle.ContainsKey(tempBundle))
+                    {
+                        if (CommonAssetbundleNames.Contains(tempBundle))
+                        {
+                            // A dependency registered as common is cached and kept loaded; every
+                            // other dependency is unloaded once the asset is read.
+                            CommonAssetbundle[tempBundle] = AssetBundle.LoadFromFile(GetAssetBundlePath(temp));
+                        }
+                        else
+                        {
+                            tempBundles.Add(AssetBundle.LoadFromFile(GetAssetBundlePath(temp)));
+                        }
+                    }
+                }
+            }
+
+            // Dependencies are loaded before the main bundle so its references resolve when the
+            // asset is read.
+            AssetBundle AbBundle = AssetBundle.LoadFromFile(BundleName);
+            T Request = (T)AbBundle.LoadAssetAsync<T>(name).asset;
+            AbBundle.Unload(false);
+
+            for (int i = 0; i < tempBundles.Count; i++)
+            {
+                tempBundles[i].Unload(false);
+            }
+            tempBundles.Clear();
+
+            return Request;
+        }
+
+
+        /// <summary>
+        /// 加载Bundle文件
+        /// </summary>
+        /// <param name="bundleName"></param>
+        /// <returns></returns>
+        public AssetBundleCreateRequest LoadAnsyAssetBundle(string bundleName)
+        {
+            if (!CommonUtils.CheckDirectory(Constant.AssetBundleZipFilePath[0]))
+            {
+                return null;
+            }
+
+            string BundleName = GetAssetBundlePath("resource/" + bundleName);
+            AssetBundleCreateRequest model = AssetBundle.LoadFromFileAsync(BundleName);
+            return model;
+        }
+
+        /// <summary>
+        /// 获取资源依赖项
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        public string[] LoadAsyncDepends(string name)
+        {
+            string[] dependsName =null;
+            if (!CommonUtils.CheckDirectory(Constant.AssetBundleZipFilePath[0]))
+            {
+                return null;
+            }
+            if (manifestBundle == null)
+            {
+                // This path always reads BundlePath and skips the LocalBundlePath fallback used by
+                // the other loaders.
+                manifestBundle = AssetBundle.LoadFromFile(Constant.BundlePath + "AssetBundle");
+            }
+            if (manifest == null)
+            {
+                manifest = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+            }
+            if (manifestBundle != null)
+            {
+                // The returned names have their folder part removed, the same form used as common
+                // bundle keys.
+                string[] dependers = manifest.GetAllDependencies("resource/" + name); //获取依赖包合集
+                if (dependers == null)
+                {
+                    return null;
+                }
+                dependsName = new string[dependers.Length];
+                for (int i=0;i< dependers.Length;i++) {
+                    string tempBundle = dependers[i];
+                    dependsName[i] = tempBundle.Substring(tempBundle.LastIndexOf('/') + 1);//截取使用的包
+                }
+            }
+            return dependsName;
+        }
+
+
+        /// <summary>
+        /// AB包异步加载协程 加载出对象
+        /// </summary>
+        /// <param name="name"></param>
+        /// <param name="Handler"></param>
+        /// <returns></returns>
+        public IEnumerator AsyncAssetBundle<T>(string bundleName, string name, Action<GameObject> Handler) where T : UnityEngine.Object
+        {
+            // Coroutine that waits for each dependency in turn, then the main bundle, then the
+            // GameObject, and passes it to Handler.
+            bundleName = bundleName.ToLower();
+            if (manifestBundle == null)
+            {
+                manifestBundle = AssetBundle.LoadFromFile(GetAssetBundlePath("AssetBundle"));
+                manifest = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+            }
+
+            string BundleName = GetAssetBundlePath("resource/" + bundleName);
+
+
+            if (manifestBundle != null)
+            {
+                foreach (string temp in manifest.GetAllDependencies("resource/" + bundleName)) //获取依赖包
+                {
+
+                    string tempBundle = temp.Substring(temp.LastIndexOf("/") + 1);//截取使用的包
+
+                    // Common bundles that are already cached are skipped; every other dependency
+                    // lands in AsyncBundles and is unloaded at the end.
+                    if (!CommonAssetbundle.ContainsKey(tempBundle))
+                    {
+                        AssetBundleCreateRequest tempBundleCreateRequest = AssetBundle.LoadFromFileAsync(GetAssetBundlePath(temp));
+                        yield return tempBundleCreateRequest;
+                        // AsyncBundles is shared by all coroutines, so two overlapping loads also
+                        // unload each other's bundles in the final loop.
+                        AsyncBundles.Add(tempBundleCreateRequest);
+                    }
+                }
+            }
+
+            AssetBundleCreateRequest Bundle = AssetBundle.LoadFromFileAsync(BundleName);
+            yield return Bundle;
+            AsyncBundles.Add(Bundle);
+            // Always loads a GameObject whatever T is.
+            AssetBundleRequest tempBundleRequest = Bundle.assetBundle.LoadAssetAsync<GameObject>(name);
+            yield return tempBundleRequest;
+            GameObject resource = (GameObject)tempBundleRequest.asset;
+            for (int i = 0; i < AsyncBundles.Count; i++)
+            {
+                AsyncBundles[i].assetBundle.Unload(false);
+            }
+            AsyncBundles.Clear();
+
+            Handler(resource);
+            
+        }
+
+        /// <summary>
+        /// 异步加载Clear
+        /// </summary>
+        public void AsyncBundleClear()
+        {
+            // Meant for loads that were abandoned halfway, so bundles they opened are released.
+            if (AsyncBundles.Count == 0) {
+                return;
+            }
+            for (int i = 0; i < AsyncBundles.Count; i++)
+            {
+                AsyncBundles[i].assetBundle.Unload(false);
+            }
+            AsyncBundles.Clear();
+        }
+        #endregion 资源加载
+    }
+}

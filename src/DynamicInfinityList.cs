@@ -1,0 +1,433 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using XLua;
+public class DynamicRect
+{
+    private Rect mRect;
+    public int Index;
+
+    public DynamicRect(float x, float y, float width, float height, int index)
+    {
+        Index = index;
+        mRect = new Rect(x, y, width, height);
+    }
+
+    public bool Overlaps(DynamicRect otherRect)
+    {
+        return mRect.Overlaps(otherRect.mRect);
+    }
+
+    public bool Overlaps(Rect otherRect)
+    {
+        return mRect.Overlaps(otherRect);
+    }
+
+    public override string ToString()
+    {
+        return string.Format("index:{0},x:{1},y:{2},w:{3},h:{4}", Index, mRect.x, mRect.y, mRect.width, mRect.height);
+    }
+}
+
+public class DynamicListBase : MonoBehaviour
+{
+    /// <summary>
+    /// This is static, so every list shares it, and the latest InitRendererList call sets it for
+    /// all instances.
+    /// </summary>
+    public static LuaTable self;
+    public bool isCanBeClick = true;
+    public UnityEngine.Vector2 initPos;
+    protected Vector3 lastDargPos = Vector3.zero;
+    protected Vector3 currDargPos = Vector3.zero;
+    protected int DataLength;
+    public float clickRange = 0;
+    public bool isOnDrag = false;
+    protected RectTransform mRectTransformContainer;
+
+    void Awake()
+    {
+        mRectTransformContainer = transform as RectTransform;
+        initPos = mRectTransformContainer.anchoredPosition;
+        isCanBeClick = true;
+    }
+}
+/// <summary>
+/// Index i sits in stack i / ColumnCount along x and slot i % ColumnCount along y; with ColumnCount
+/// 2, index 5 is at (2 * blockX, blockY).
+/// </summary>
+public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHandler, IEndDragHandler
+{
+    public Vector2 CellSize;
+    public Vector2 SpacingSize;
+    public int ColumnCount;
+    public GameObject RenderGo;
+
+    protected int mRendererCount;
+
+    Vector2 mMaskSize;
+    Rect mRectMask;
+
+    protected ScrollRect mScrollRect;
+    protected List<DynamicInfinityItem> mList_item;
+    private Dictionary<int, DynamicRect> mDict_dRect;
+
+    protected System.Collections.IList mDataProviders;
+
+    protected bool mHadInited = false;
+    protected Coroutine m_Coroutine = null;
+
+    public LuaFunction luaSetDataFunction = null;
+
+    float updateTimer = 0f;
+    float updateInterval = 0.01f;
+    public virtual void InitRendererList(LuaTable env, DynamicInfinityItem.OnSelect onSelect, DynamicInfinityItem.OnUpdataData onUpdataData)
+    {
+        // It is assigned before the guard, so a repeat call swaps the Lua table but keeps the
+        // existing pool.
+        self = env;
+        if (mHadInited)
+            return;
+
+        mRectTransformContainer = transform as RectTransform;
+
+        mMaskSize = transform.parent.GetComponent<RectTransform>().sizeDelta;
+        mScrollRect = transform.parent.GetComponent<ScrollRect>();
+        mScrollRect.onValueChanged.AddListener(SelfUpdate);
+        // With a mask 500 wide and cell 100 plus spacing 20, ceil(500 / 120) = 5 stacks, plus 1
+        // for partly shown edges, times ColumnCount 2 = 12 items.
+        mRendererCount = ColumnCount * (Mathf.CeilToInt(mMaskSize.x / GetBlockSizeX()) + 1);
+        _UpdateDynmicRects(mRendererCount);
+
+        mList_item = new List<DynamicInfinityItem>();
+        for (int i = 0; i < mRendererCount; i++)
+        {
+            var child = GameObject.Instantiate(RenderGo);
+            child.transform.SetParent(transform);
+            child.transform.localRotation = Quaternion.identity;
+            child.transform.localScale = Vector3.one;
+            child.layer = gameObject.layer;
+
+            var item = child.GetComponent<DynamicInfinityItem>();
+            mList_item.Add(item);
+
+            mList_item[i].DRect = mDict_dRect[i];
+            mList_item[i].OnUpdataDataHandler = onUpdataData;
+            mList_item[i].OnSelectHandler = onSelect;
+
+            child.SetActive(false);
+            _UpdateChildTransformPos(child, i);
+        }
+
+        _SetListRenderSize(mRendererCount);
+
+        mHadInited = true;
+    }
+
+    void _SetListRenderSize(int count)
+    {
+        // Width is ceil(count / ColumnCount) * blockX, so 7 items with ColumnCount 2 and blockX
+        // 120 give 480; height is kept.
+        mRectTransformContainer.sizeDelta = new Vector2(Mathf.CeilToInt(count * 1.0f / ColumnCount) * GetBlockSizeX(), mRectTransformContainer.sizeDelta.y);
+
+        mRectMask = new Rect(-mMaskSize.x, 0, mMaskSize.x, mMaskSize.y);
+
+        mScrollRect.horizontal = mRectTransformContainer.sizeDelta.x > mMaskSize.x;
+    }
+
+    void _UpdateChildTransformPos(GameObject child, int index)
+    {
+        var md = index / ColumnCount;
+        var mm = index % ColumnCount;
+        Vector2 pos;
+        pos = new Vector2();
+        pos.x = md * GetBlockSizeX();
+        pos.y = mm * GetBlockSizeY();
+
+        (child.transform as RectTransform).anchoredPosition3D = Vector3.zero;
+        (child.transform as RectTransform).anchoredPosition = pos;
+    }
+
+    protected float GetBlockSizeY()
+    {
+        return CellSize.y + SpacingSize.y;
+    }
+
+    protected float GetBlockSizeX()
+    {
+        return CellSize.x + SpacingSize.x;
+    }
+
+    void _UpdateDynmicRects(int count)
+    {
+        mDict_dRect = new Dictionary<int, DynamicRect>();
+        for (int i = 0; i < count; i++)
+        {
+            var md = i / ColumnCount;
+            var mm = i % ColumnCount;
+            DynamicRect dr = new DynamicRect(md * GetBlockSizeX(), mm * GetBlockSizeY(), CellSize.x, CellSize.y, i);
+            mDict_dRect[i] = dr;
+        }
+    }
+
+    public void SetDataProvider(int length)
+    {
+        // This rebuilds the cells and frees every pooled item but draws nothing;
+        // RefreshDataProvider or the next scroll redraws, asking Lua for each visible cell again.
+        DataLength = length;
+
+        _UpdateDynmicRects(length);
+        _SetListRenderSize(length);
+        ClearAllListRenderDr();
+    }
+
+    public void ClearAllListRenderDr()
+    {
+        if (mList_item != null)
+        {
+            int count = mList_item.Count;
+            for (int i = 0; i < count; i++)
+            {
+                var item = mList_item[i] as DynamicInfinityItem;
+                item.DRect = null;
+            }
+        }
+    }
+
+    [ContextMenu("RefreshDataProvider")]
+    public void RefreshDataProvider()
+    {
+        _UpdateDynmicRects(DataLength);
+        _SetListRenderSize(DataLength);
+        ClearAllListRenderDr();
+        UpdateRender();
+    }
+
+    public void LocateRenderItemAtIndexInTime(int index, float delay)
+    {
+        if (index < 0 || index > DataLength)
+        {
+            throw new Exception("Locate Index Error " + index);
+        }
+
+        // The target is capped near the end so the view stays within the content: length 20 with a
+        // pool of 12 caps at 10, and a negative cap becomes 0.
+        index = Math.Min(index, DataLength - mRendererCount + 2);
+        index = Math.Max(0, index);
+
+        var pos = mRectTransformContainer.anchoredPosition;
+
+        int mdRow = index / ColumnCount;
+        var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
+
+        m_Coroutine = StartCoroutine(TweenMoveToPos(pos, v2Pos, delay));
+    }
+
+    IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
+    {
+        bool running = true;
+        float passedTime = 0;
+        while (running)
+        {
+            // The first step lands after one frame; a delay of zero or less jumps straight to the
+            // target.
+            yield return new WaitForEndOfFrame();
+            passedTime += Time.deltaTime;
+            Vector2 vCur;
+            if (passedTime >= delay)
+            {
+                vCur = v2Pos;
+                running = false;
+                StopCoroutine(m_Coroutine);
+                m_Coroutine = null;
+            }
+            else
+            {
+                vCur = Vector2.Lerp(pos, v2Pos, passedTime / delay);
+            }
+
+            mRectTransformContainer.anchoredPosition = vCur;
+        }
+    }
+    public void LocateRenderItemAtIndex(int index, bool isNeedBeSelect)
+    {
+        if (index < 0 || index > DataLength - 1)
+        {
+            throw new Exception("Locate Index Error " + index);
+        }
+        index = Math.Min(index, DataLength - mRendererCount + 2);
+        index = Math.Max(0, index);
+
+        var pos = mRectTransformContainer.anchoredPosition;
+
+        int mdRow = index / ColumnCount;
+        var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
+        mRectTransformContainer.anchoredPosition = v2Pos;
+
+
+        if (isNeedBeSelect && mList_item[index].OnSelectHandler != null)
+        {
+            StartCoroutine(DoItemSelectHandler(mList_item[index]));
+        }
+    }
+
+    protected IEnumerator DoItemSelectHandler(DynamicInfinityItem item)
+    {
+        // This waits frame by frame until the item holds data; StopAllCoroutines in Reset ends a
+        // wait that never completes.
+        while (item.mData == null)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        if (item.OnSelectHandler != null)
+        {
+            item.OnSelectHandler(self, item);
+        }
+    }
+
+
+    /// <summary>
+    /// Items whose cell left the view are freed before items are handed to newly visible cells;
+    /// reversing that order can exhaust the pool.
+    /// </summary>
+    public virtual void UpdateRender()
+    {
+        // The mask moves opposite to the container, so a container x of -600 puts the mask at x
+        // 600.
+        mRectMask.x = -mRectTransformContainer.anchoredPosition.x;
+        Dictionary<int, DynamicRect> mViewRects = new Dictionary<int, DynamicRect>();
+        foreach (var dr in mDict_dRect.Values)
+        {
+            // Rect.Overlaps is strict, so a cell that only touches the mask edge counts as hidden.
+            if (dr.Overlaps(mRectMask))
+                mViewRects.Add(dr.Index, dr);
+        }
+
+        int childCount = mList_item.Count;
+        for (var i = 0; i < childCount; i++)
+        {
+            var item = mList_item[i] as DynamicInfinityItem;
+            if (item.DRect != null && !mViewRects.ContainsKey(item.DRect.Index))
+            {
+                item.DRect = null;
+            }
+        }
+
+        foreach (var dr in mViewRects.Values)
+        {
+            var consumed = GetDynmicItem(dr);
+            if (consumed == null)
+            {
+                var item = GetNullDynmicItem();
+                item.DRect = dr;
+                _UpdateChildTransformPos((item as DynamicInfinityItem).gameObject, dr.Index);
+                // This runs only for cells that had no item, and luaSetDataFunction must be set
+                // before the first render.
+                luaSetDataFunction.Call(self, item, dr.Index);
+            }
+        }
+    }
+
+    public DynamicInfinityItem GetCurrItem(DynamicInfinityItem item)
+    {
+        return item;
+    }
+
+    public int GetCurrIndex(int index)
+    {
+        return index;
+    }
+
+    DynamicInfinityItem GetNullDynmicItem()
+    {
+        int count = mList_item.Count;
+        for (int i = 0; i < count; i++)
+        {
+            var item = mList_item[i];
+            if (item.DRect == null)
+            {
+                return item;
+            }
+        }
+
+        // Reached when more cells overlap the mask than the pool holds.
+        throw new Exception("Error");
+    }
+
+    DynamicInfinityItem GetDynmicItem(DynamicRect rect)
+    {
+        int count = mList_item.Count;
+        for (int i = 0; i < count; i++)
+        {
+            var item = mList_item[i];
+            if (item.DRect == null)
+                continue;
+
+            if (rect.Index == item.DRect.Index)
+            {
+                return item;
+            }
+        }
+
+        return null;
+    }
+
+    private void SelfUpdate(Vector2 vector)
+    {
+        if (!mHadInited)
+            return;
+        // A scroll event that comes before the interval has passed only adds time and does not
+        // redraw.
+        if (updateTimer < updateInterval)
+        {
+            updateTimer += Time.deltaTime;
+            return;
+        }
+        UpdateRender();
+
+        updateTimer = 0f;
+    }
+
+    void Start()
+    {
+
+    }
+
+    /// <summary>
+    /// Only x is restored and y is kept; every coroutine stops, including glides and pending
+    /// selection waits.
+    /// </summary>
+    public void Reset()
+    {
+        UnityEngine.Vector2 pos = new UnityEngine.Vector2(initPos.x, mRectTransformContainer.anchoredPosition.y);
+        mRectTransformContainer.anchoredPosition = pos;
+        StopAllCoroutines();
+    }
+
+    /// <summary>
+    /// The ScrollRect is on the parent, so drags caught here would not scroll it without
+    /// forwarding; isCanBeClick stays false until the drag ends.
+    /// </summary>
+    public void OnDrag(PointerEventData eventData)
+    {
+        mScrollRect.OnDrag(eventData);
+        isCanBeClick = false;
+    }
+
+    public void OnBeginDrag(PointerEventData eventData)
+    {
+        mScrollRect.OnBeginDrag(eventData);
+        isCanBeClick = false;
+    }
+
+    public void OnEndDrag(PointerEventData eventData)
+    {
+        mScrollRect.OnEndDrag(eventData);
+        isCanBeClick = true;
+    }
+}

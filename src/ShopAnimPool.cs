@@ -1,0 +1,14 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ShopAnimPool : MonoBehaviour
+{
+    /// <summary>
+    /// Only waits the given seconds; nothing is created.
+    /// </summary>
+    private IEnumerator DistributeInstantiate(float seonds)
+    {
+        yield return new WaitForSeconds(seonds);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to TileBase; TileGenerator.GetPosition takes this type.
+/// </summary>
+public class Tile : TileBase
+{
+}
