@@ -1,4 +1,3 @@
-using RenteNor.Game.DataMode;
 using RenteNor.Utils;
 using AlroZa;
 using System;

@@ -59,7 +59,7 @@ public class ErrorReport {
         }
 
         //如果当前错误和上一次的错误相同，发送超出指定次数后不再发送
-        if (currSameMsgCount > maxSameMsgCount) {
+        if (currSameMsgCount > maxSameMsgCount && lastErr == condition) {
             errList.Add (lastErr);
             currSameMsgCount = 0;
             lastErr = string.Empty;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using RenteNor;
-using RenteNor.ExtensionMethods;
-using RenteNor.Collections;
 using RenteNor.ad;
 using UpArpuAds.Api;
 

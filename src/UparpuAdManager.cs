@@ -4,9 +4,7 @@ using UpArpuAds.Api;
 using UpArpuAds.ThirdParty.MiniJSON;
 using RenteNor;
 using RenteNor.Config;
-using RenteNor.ExtensionMethods;
 using RenteNor.ad;
-using RenteNor.UI;
 
 /// <summary>
 /// Receives the SDK's init result. Success sets the adapter's initialized flag; failure only logs,

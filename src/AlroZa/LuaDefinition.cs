@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using XLua;
-using RenteNor.Manager;
 
 namespace AlroZa
 {

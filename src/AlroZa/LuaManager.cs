@@ -63,6 +63,7 @@ namespace AlroZa
         {
             // Only the last segment is kept, e.g. "ui.login.Main" → "ui/login/Main" → "Main" →
             // "LuaScripts/Main.lua". Modules that share a last name therefore load the same file.
+            if (luaPath.EndsWith(".lua")) luaPath = luaPath.Remove(luaPath.Length - 4);
             luaPath = luaPath.Replace('.', '/');
             luaPath = luaPath.Substring(luaPath.LastIndexOf('/') + 1);
             byte[] ret;

@@ -1,5 +1,3 @@
-using AppConst;
-using com.ootii.Messages;
 using LitJson;
 using UnityEngine;
 using XLua;

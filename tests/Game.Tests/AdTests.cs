@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using RenteNor.ad;
+using RenteNor.Config;
+using UnityEngine;
+using Xunit;
+
+// Job 17: ads through CompositeAdAdapter over UnionAdAdapter and UparpuAdAdapter.
+public class AdTests : IDisposable
+{
+    private readonly List<string> events = new List<string>();
+    private readonly List<string> logs = new List<string>();
+    private readonly bool wasDebug = Constant.GameIsDebug;
+
+    public AdTests()
+    {
+        Host.Reset();
+        Constant.GameIsDebug = true;
+        Application.logMessageReceived += (message, stack, type) => logs.Add(message);
+    }
+
+    public void Dispose()
+    {
+        Constant.GameIsDebug = wasDebug;
+        Host.Reset();
+    }
+
+    // The UpArpu SDK keeps its cache for the whole process: each test uses unit ids of its own.
+    private static string Unit(string name)
+    {
+        return name + "-" + Guid.NewGuid().ToString("N");
+    }
+
+    private static AdConfig Config(string adID, string rewardID = "", string interstitialID = "", string bannerID = "")
+    {
+        return new AdConfig
+        {
+            adID = adID, appID = "app", appKey = "key",
+            enableReward = rewardID.Length > 0, rewardID = rewardID,
+            enableInterstitial = interstitialID.Length > 0, interstitialID = interstitialID,
+            enableBanner = bannerID.Length > 0, bannerID = bannerID,
+        };
+    }
+
+    private AdLoadListener LoadListener(string tag = "")
+    {
+        return new AdLoadListener
+        {
+            onSuccessListener = id => events.Add(tag + "loaded " + id),
+            onErrorListener = (id, message) => events.Add(tag + "loadError " + id + " " + message),
+        };
+    }
+
+    private AdShowListener ShowListener()
+    {
+        return new AdShowListener
+        {
+            onAdShowListener = id => events.Add("show " + id),
+            onCompleteListener = id => events.Add("complete " + id),
+            onCloseListener = id => events.Add("close " + id),
+            onErrorListener = (id, message) => events.Add("error " + id + " " + message),
+        };
+    }
+
+    private void StepUntilEvent(string e)
+    {
+        Assert.True(Host.StepUntil(() => events.Contains(e), 5f), "never saw " + e + " in " + string.Join(", ", events));
+    }
+
+    [Fact]
+    public void RewardVideoPreloadedShownCompletedAndClosedThroughComposite()
+    {
+        var ads = new CompositeAdAdapter();
+        ads.init(new List<AdConfig> { Config("nosuch", "x"), Config("union", "r1") });
+        Assert.Contains(logs, l => l.Contains("AdAdapter is Null![adID=nosuch]"));
+
+        ads.preloadRewardVideoAd(true, LoadListener());
+        Assert.False(ads.canShowRewardAd());
+        StepUntilEvent("loaded r1");
+        Assert.True(ads.canShowRewardAd());
+
+        ads.showRewardVideo(ShowListener(), "shop");
+        StepUntilEvent("close r1");
+        Assert.Equal(new[] { "loaded r1", "show r1", "complete r1", "close r1" }, events);
+        Assert.False(ads.canShowRewardAd());
+        foreach (var tracked in new[] { "TTRewardVideoRequestShow", "TTRewardVideoPlayShow", "TTRewardVideoPlayComplete" })
+        {
+            Assert.Contains(logs, l => l.Contains("trackEvent " + tracked + " position=shop"));
+        }
+    }
+
+    [Fact]
+    public void SecondPreloadWhileOneIsHeldIsSkipped()
+    {
+        string uparpuReward = Unit("p");
+        var ads = new CompositeAdAdapter();
+        ads.init(new List<AdConfig> { Config("union", "r1", "i1"), Config("uparpu", uparpuReward) });
+        ads.preloadRewardVideoAd(true, LoadListener());
+        ads.preloadInterstitialAd(0, 0, true, LoadListener());
+        StepUntilEvent("loaded r1");
+        StepUntilEvent("loaded i1");
+        StepUntilEvent("loaded " + uparpuReward);
+
+        ads.preloadRewardVideoAd(true, LoadListener("again "));
+        ads.preloadInterstitialAd(0, 0, true, LoadListener("again "));
+        for (int i = 0; i < 10; i++)
+        {
+            Host.Step();
+        }
+        Assert.DoesNotContain(events, e => e.StartsWith("again "));
+        Assert.Single(logs, l => l.StartsWith("[Union] LoadRewardVideoAd"));
+        Assert.Single(logs, l => l.StartsWith("[Union] LoadFullScreenVideoAd"));
+    }
+
+    [Fact]
+    public void ReadinessClearedOnCloseAndOnError()
+    {
+        var config = Config("union", "r1", "i1");
+        config.rewardID = string.Empty;
+        var ads = new CompositeAdAdapter();
+        ads.init(new List<AdConfig> { config });
+
+        // A failed load leaves nothing ready and nothing held: the next preload loads again.
+        ads.preloadRewardVideoAd(true, LoadListener());
+        StepUntilEvent("loadError  code id is empty");
+        Assert.False(ads.canShowRewardAd());
+        config.rewardID = "r2";
+        ads.preloadRewardVideoAd(true, LoadListener());
+        StepUntilEvent("loaded r2");
+
+        // After close neither type is ready, and each preload loads a fresh ad.
+        ads.preloadInterstitialAd(0, 0, true, LoadListener());
+        StepUntilEvent("loaded i1");
+        ads.showRewardVideo(ShowListener(), "a");
+        ads.showInterstitialAd(ShowListener(), "b");
+        StepUntilEvent("close r2");
+        StepUntilEvent("close i1");
+        Assert.False(ads.canShowRewardAd());
+        Assert.False(ads.canShowInterstitialAd());
+        events.Clear();
+        ads.preloadRewardVideoAd(true, LoadListener());
+        ads.preloadInterstitialAd(0, 0, true, LoadListener());
+        StepUntilEvent("loaded r2");
+        StepUntilEvent("loaded i1");
+    }
+
+    [Fact]
+    public void InterstitialIsReadyOnlyOnceCached()
+    {
+        var ads = new CompositeAdAdapter();
+        ads.init(new List<AdConfig> { Config("union", "", "i1") });
+        ads.preloadInterstitialAd(0, 0, true, LoadListener());
+        Assert.True(Host.StepUntil(() => logs.Contains("OnFullScreenAdLoad"), 5f));
+        Assert.False(ads.canShowInterstitialAd());
+        Assert.Empty(events);
+        ads.showInterstitialAd(ShowListener(), "early");
+        StepUntilEvent("loaded i1");
+        Assert.True(ads.canShowInterstitialAd());
+        Assert.Equal(new[] { "loaded i1" }, events);
+    }
+
+    [Fact]
+    public void ShowGoesToTheFirstReadyAdapter()
+    {
+        string uparpuReward = Unit("p");
+        var ads = new CompositeAdAdapter();
+        ads.init(new List<AdConfig> { Config("union", "u1"), Config("uparpu", uparpuReward) });
+        ads.preloadRewardVideoAd(true, LoadListener());
+        StepUntilEvent("loaded u1");
+        StepUntilEvent("loaded " + uparpuReward);
+        events.Clear();
+
+        ads.showRewardVideo(ShowListener(), "first");
+        StepUntilEvent("close u1");
+        Assert.DoesNotContain(events, e => e.Contains(uparpuReward));
+
+        // Union's ad is used up; Uparpu's is still cached and is the one shown next.
+        Assert.True(ads.canShowRewardAd());
+        events.Clear();
+        ads.showRewardVideo(ShowListener(), "second");
+        StepUntilEvent("close " + uparpuReward);
+        Assert.Equal(new[] { "show " + uparpuReward, "complete " + uparpuReward, "close " + uparpuReward }, events);
+        Assert.Contains(logs, l => l.Contains("trackEvent UparpuRewardVideoRequestShow position=second"));
+        Assert.False(ads.canShowRewardAd());
+    }
+
+    [Fact]
+    public void UparpuBannerIs320x50CentredAtTheBottom()
+    {
+        Screen.width = 1080;
+        Screen.height = 1920;
+        string banner = Unit("b");
+        var adapter = new UparpuAdAdapter();
+        adapter.init("app", "key", Config("uparpu", bannerID: banner));
+        adapter.loadBannerAd();
+        for (int i = 0; i < 3; i++)
+        {
+            Host.Step();
+        }
+
+        adapter.showBannerAd(600, 100, true, ShowListener());
+        Assert.DoesNotContain(logs, l => l.Contains("banner " + banner));
+        adapter.bannerLoaded = true;
+        adapter.showBannerAd(600, 100, true, ShowListener());
+        Assert.Contains("[UpArpu] banner " + banner + " shown at x=380 y=1870 width=320 height=50", logs);
+    }
+}

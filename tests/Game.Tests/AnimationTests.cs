@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using AlroZa;
+using DG.Tweening;
+using DragonBones;
+using UnityEngine;
+using UnityEngine.UI;
+using XLua;
+using Xunit;
+
+// Job 20: Performance keys, PlayOnShow, UnityFactory through its wrap; job 5's tween helpers.
+public class AnimationTests : IDisposable
+{
+    private readonly string dataPath = Application.dataPath;
+
+    public AnimationTests()
+    {
+        Host.Reset();
+        Application.dataPath = AssetsFolder();
+    }
+
+    // The repository's Assets folder, found from this file's place (tests/Game.Tests/).
+    private static string AssetsFolder([CallerFilePath] string file = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..", "Assets"));
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        Application.dataPath = dataPath;
+    }
+
+    private static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Host.Step();
+        Input.SetKey(key, false);
+        Host.Step();
+    }
+
+    // Performance's armature that the keys drive (the first one parented to it).
+    private static UnityArmatureComponent StartPerformance(out Performance performance)
+    {
+        performance = new GameObject("performance").AddComponent<Performance>();
+        Host.Step();
+        return performance.transform.GetChild(0).GetComponent<UnityArmatureComponent>();
+    }
+
+    [Fact]
+    public void PerformanceKeysDriveTheArmature()
+    {
+        UnityArmatureComponent armature = StartPerformance(out Performance performance);
+        Assert.Equal("idle", armature.animation.lastAnimationName);
+        Assert.Equal(new[] { "idle", "hit" }, armature.animation.animationNames);
+        RectTransform image = (RectTransform)performance.transform.Find("测试");
+        Assert.Equal(new Vector2(200, 300), image.sizeDelta);
+        Assert.Equal(150, image.localPosition.y, 3);
+
+        Press(KeyCode.W);
+        Assert.Equal("hit", armature.animation.lastAnimationName);
+        Press(KeyCode.W);
+        Assert.Equal("idle", armature.animation.lastAnimationName);
+        Press(KeyCode.S);
+        Assert.Equal("hit", armature.animation.lastAnimationName);
+        // "hit" plays once (12 frames at 24 fps), slower at a lower time scale.
+        Press(KeyCode.E);
+        Assert.Equal(0.9f, armature.animation.timeScale, 4);
+        float played = armature.animation.lastAnimationState.currentTime;
+        Host.Step(0.2f);
+        Assert.Equal(played + 0.18f, armature.animation.lastAnimationState.currentTime, 4);
+        Assert.True(Host.StepUntil(() => !armature.animation.isPlaying, 2f, 0.05f));
+
+        Press(KeyCode.F);
+        Assert.True(armature.armature.flipX);
+        Press(KeyCode.F);
+        Assert.False(armature.armature.flipX);
+
+        Assert.Equal("l1_a_body", armature.armature.GetSlot("body").display.name);
+        Press(KeyCode.Z);
+        Assert.Equal("l1_a_b_body", armature.armature.GetSlot("body").display.name);
+        Press(KeyCode.Z);
+        Assert.Equal("l1_a_c_body", armature.armature.GetSlot("body").display.name);
+
+        // Start's rotation tween has reached (30, 0, 0).
+        Vector3 euler = performance.transform.eulerAngles;
+        Assert.Equal(30, euler.x, 2);
+        Assert.Equal(0, euler.z, 2);
+    }
+
+    [Fact]
+    public void PlayOnShowPlaysOneOfItsAnimations()
+    {
+        UnityArmatureComponent armature = StartPerformance(out Performance performance);
+        var go = new GameObject("show");
+        go.SetActive(false);
+        PlayOnShow show = go.AddComponent<PlayOnShow>();
+        show.armature = armature;
+        go.SetActive(true);
+        Assert.Contains(show.animationName, new[] { "idle", "hit" });
+        Assert.Equal(show.animationName, armature.animation.lastAnimationName);
+    }
+
+    [Fact]
+    public void LuaBuildsAnArmatureThroughTheFactoryWrap()
+    {
+        using (var env = new LuaEnv())
+        {
+            object[] result = env.DoString(@"
+                local factory = CS.DragonBones.UnityFactory.factory
+                local data = factory:LoadDragonBonesData('l1_a_ske', 'Animation/l1_a/l1_a_ske')
+                factory:LoadTextureAtlasData('l1_a_tex', 'Animation/l1_a/l1_a_tex')
+                local armature = factory:BuildArmatureComponent('l1_a_c', 'l1_a_ske')
+                armature.animation:Play('hit', 2)
+                return armature, factory:GetTextureDisplay('l1_a_b_body', 'l1_a_tex'), factory:GetTextureDisplay('none')");
+            var armature = (UnityArmatureComponent)result[0];
+            Assert.Equal("l1_a_c", armature.armature.name);
+            Assert.Equal("hit", armature.animation.lastAnimationName);
+            Assert.Equal("l1_a_b_body", ((GameObject)result[1]).name);
+            Assert.Null(result[2]);
+        }
+    }
+
+    [Fact]
+    public void NumberChangeShowsEachFloorUpToItsEndValue()
+    {
+        Text text = new GameObject("number").AddComponent<Text>();
+        LuaDefinition.NumberChange(text, 10, 5, 1f);
+        Host.Step(0.5f);
+        int middle = int.Parse(text.text);
+        Assert.InRange(middle, 11, 14);
+        Host.Step(0.6f);
+        Assert.Equal("15", text.text);
+
+        LuaDefinition.NumberChange(text, 0, -0.5f, 0.2f);
+        Host.Step(0.3f);
+        Assert.Equal("-1", text.text);
+    }
+
+    [Fact]
+    public void TimeScaleStaysWithinHalfAndTwo()
+    {
+        UnityArmatureComponent armature = StartPerformance(out Performance performance);
+        for (int i = 0; i < 15; i++)
+        {
+            Press(KeyCode.Q);
+            Assert.InRange(armature.animation.timeScale, 1.09f, 2.0001f);
+        }
+        Assert.Equal(2f, armature.animation.timeScale);
+        for (int i = 0; i < 20; i++)
+        {
+            Press(KeyCode.E);
+            Assert.InRange(armature.animation.timeScale, 0.4999f, 1.91f);
+        }
+        Assert.Equal(0.5f, armature.animation.timeScale);
+    }
+
+    // Performance tints its atlas material to half grey over one second and back, for ever.
+    [Fact]
+    public void YoyoLoopsReturnToTheStart()
+    {
+        StartPerformance(out Performance performance);
+        Material material = performance.siknTextureData.uiTexture;
+        Host.Step(1f);
+        Assert.Equal(0.5f, material.color.r, 3);
+        Host.Step(1f);
+        Assert.Equal(1f, material.color.r, 3);
+        Host.Step(1f);
+        Assert.Equal(0.5f, material.color.r, 3);
+        Assert.Equal(1f, material.color.a, 3);
+
+        // Incremental goes on from where each loop ended; Restart starts over.
+        Text text = new GameObject("number").AddComponent<Text>();
+        LuaDefinition.NumberChange(text, 0, 10, 1f).SetLoops(3, LuaDefinition.GetLoopType(2)).SetEase(Ease.Linear);
+        Host.Step(2.5f);
+        Assert.Equal("25", text.text);
+        Text restart = new GameObject("restart").AddComponent<Text>();
+        LuaDefinition.NumberChange(restart, 0, 10, 1f).SetLoops(3, LuaDefinition.GetLoopType(0)).SetEase(Ease.Linear);
+        Host.Step(2.5f);
+        Assert.Equal("5", restart.text);
+    }
+
+    [Fact]
+    public void GetLoopTypeFallsBackToIncremental()
+    {
+        Assert.Equal(LoopType.Restart, LuaDefinition.GetLoopType(0));
+        Assert.Equal(LoopType.Yoyo, LuaDefinition.GetLoopType(1));
+        Assert.Equal(LoopType.Incremental, LuaDefinition.GetLoopType(7));
+        Assert.Equal(LoopType.Incremental, LuaDefinition.GetLoopType(-1));
+    }
+}

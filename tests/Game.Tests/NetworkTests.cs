@@ -1,0 +1,240 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using AlroZa;
+using UnityEngine;
+using XLua;
+using Xunit;
+
+// Jobs 7 and 8: NetworkManager's frames and ErrorReport's reports against the game-server stand-in
+// (stubs/GameServer) run in-process on a free loopback port.
+public class NetworkTests : IDisposable
+{
+    readonly StringWriter serverLog = new StringWriter();
+    readonly GameServer.Server server;
+    readonly LuaEnv lua = new LuaEnv();
+
+    public NetworkTests()
+    {
+        Host.Reset();
+        int port = FreePort();
+        server = new GameServer.Server(port, TextWriter.Synchronized(serverLog));
+        Constant.SeverUrl = "http://127.0.0.1:" + port + "/";
+        Constant.ReportingServer = Constant.SeverUrl + "report";
+        ForgetErrorReport();
+    }
+
+    // ErrorReport is one per process, made on first use as at a start of the app.
+    static void ForgetErrorReport()
+    {
+        typeof(ErrorReport).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    public void Dispose()
+    {
+        lua.Dispose();
+        server.Stop();
+        Host.Reset();
+        ForgetErrorReport();
+    }
+
+    static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    int ServerLogCount(string text)
+    {
+        return Regex.Matches(serverLog.ToString(), Regex.Escape(text)).Count;
+    }
+
+    static byte[] Frame(short type, string payload)
+    {
+        byte[] body = Encoding.UTF8.GetBytes(payload);
+        byte[] frame = new byte[body.Length + 4];
+        frame[0] = (byte)(frame.Length >> 8);
+        frame[1] = (byte)frame.Length;
+        frame[2] = (byte)(type >> 8);
+        frame[3] = (byte)type;
+        body.CopyTo(frame, 4);
+        return frame;
+    }
+
+    static string Read(MessageBuffer buffer)
+    {
+        StringBuilder read = new StringBuilder();
+        while (buffer.HasBufferedMessage())
+        {
+            Message m = buffer.GetBufferedMessage();
+            read.Append(m.Type + "/" + m.Length + ":" + Encoding.UTF8.GetString(m.Payload) + " ");
+        }
+        return read.ToString();
+    }
+
+    [Fact]
+    public void LuaSendsTwoMessagesAndReadsTheRepliesInOrderOfArrival()
+    {
+        lua.DoString(@"
+            local NM = CS.AlroZa.NetworkManager
+            NM.Init(CS.Constant.SeverUrl)
+            NM.SetSessionID('s-42')
+            got = {}
+            function send(type, text) NM.SendMessage(type, text) end
+            function poll()
+                while NM.HasBufferedMessage() do
+                    local m = NM.GetBufferedMessage()
+                    got[#got + 1] = m.Type .. ':' .. m.Payload
+                end
+                return #got
+            end
+            send(7, 'first')");
+        Assert.True(Host.StepUntil(NetworkManager.HasBufferedMessage));
+        lua.Global.Get<LuaFunction>("send").Call(300, "second");
+        LuaFunction poll = lua.Global.Get<LuaFunction>("poll");
+        Assert.True(Host.StepUntil(() => Convert.ToInt64(poll.Call()[0]) == 2));
+
+        Assert.Equal("7:first,300:second", lua.DoString("return table.concat(got, ',')")[0]);
+        Assert.Equal(2, ServerLogCount("frame sessionID=s-42 length="));
+    }
+
+    [Fact]
+    public void LoggedErrorArrivesAtTheServer()
+    {
+        ErrorReport.GetInstance();
+        Debug.LogError("boom in level 3");
+
+        Assert.True(SpinWait.SpinUntil(() => ServerLogCount("ErrorCondition:boom in level 3") == 1, 5000));
+    }
+
+    [Fact]
+    public void ErrorReportRepeatRules()
+    {
+        ErrorReport report = ErrorReport.GetInstance();
+        report.Init(Constant.ReportingServer, 5000, 1, 3);
+
+        report.AddError("E", "");
+        report.AddError("E", "");                      // the same error within the interval: held back
+        Thread.Sleep(1100);
+        report.AddError("E", "");                      // after the interval: sent again
+        for (int i = 0; i < 4; i++)
+        {
+            report.AddError("E", "");                  // held back, counted
+        }
+        report.AddError("G", "");                      // another error still goes out
+        report.AddError("F", "");
+        for (int i = 0; i < 4; i++)
+        {
+            report.AddError("F", "");
+        }
+        report.AddError("F", "");                      // past maxSameMsgCount repeats: F is dropped for good,
+        report.AddError("F", "");                      // though it is no longer the last error
+        report.AddError("H", "");
+
+        Assert.True(SpinWait.SpinUntil(() => ServerLogCount("ErrorCondition:H") == 1, 5000));
+        Thread.Sleep(100);
+        Assert.Equal(2, ServerLogCount("ErrorCondition:E"));
+        Assert.Equal(1, ServerLogCount("ErrorCondition:G"));
+        Assert.Equal(1, ServerLogCount("ErrorCondition:F"));
+    }
+
+    [Fact]
+    public void FailedRequestReachesLuasErrorHandlerOnTheMainThread()
+    {
+        server.Stop();
+        lua.DoString(@"
+            local NM = CS.AlroZa.NetworkManager
+            failures = 0
+            NM.Init(CS.Constant.SeverUrl)
+            NM.InitErrorHandler(function()
+                failures = failures + 1
+                thread = CS.System.Threading.Thread.CurrentThread.ManagedThreadId
+            end)
+            NM.SendMessage(7, 'nobody there')");
+
+        Assert.True(Host.StepUntil(() => Convert.ToInt64(lua.Global.Get<object>("failures")) == 1));
+        Assert.Equal(Thread.CurrentThread.ManagedThreadId, Convert.ToInt32(lua.Global.Get<object>("thread")));
+        Assert.False(NetworkManager.HasBufferedMessage());
+    }
+
+    [Fact]
+    public void CreateHTTPRequestCallsLuaWithTheResponseThenDecodesIt()
+    {
+        lua.DoString(@"
+            local NM = CS.AlroZa.NetworkManager
+            NM.Init(CS.Constant.SeverUrl)
+            local request = NM.CreateHTTPRequest(CS.Constant.SeverUrl, 'POST', function(response)
+                status = response.StatusCode
+                decodedBefore = NM.HasBufferedMessage()
+            end)
+            request:SetPostBytes(string.pack('>i2i2', 4 + 5, 9) .. 'hello')
+            request:Start()");
+        Assert.True(Host.StepUntil(NetworkManager.HasBufferedMessage));
+
+        Assert.Equal(200L, Convert.ToInt64(lua.Global.Get<object>("status")));
+        Assert.False((bool)lua.Global.Get<object>("decodedBefore"));
+        Message m = NetworkManager.GetBufferedMessage();
+        Assert.Equal("9:hello", m.Type + ":" + Encoding.UTF8.GetString(m.Payload));
+    }
+
+    [Fact]
+    public void MessageBufferDecodesFramesFromABlock()
+    {
+        // several frames in one block, one with no payload
+        MessageBuffer buffer = new MessageBuffer();
+        byte[] block = new byte[0];
+        foreach (byte[] frame in new[] { Frame(1, "ab"), Frame(2, ""), Frame(-3, "xyz") })
+        {
+            block = Concat(block, frame);
+        }
+        buffer.DecodeMsg(block);
+        Assert.Equal("1/6:ab 2/4: -3/7:xyz ", Read(buffer));
+
+        // a frame cut short is dropped, and its bytes do not spoil the next block
+        buffer.DecodeMsg(Concat(Frame(4, "ok"), Frame(5, "cut").AsSpan(0, 5).ToArray()));
+        Assert.Equal("4/6:ok ", Read(buffer));
+        buffer.DecodeMsg(Frame(6, "next"));
+        Assert.Equal("6/8:next ", Read(buffer));
+
+        // a zero length is skipped over
+        buffer.DecodeMsg(Concat(new byte[] { 0, 0 }, Frame(7, "after")));
+        Assert.Equal("7/9:after ", Read(buffer));
+    }
+
+    static byte[] Concat(byte[] a, byte[] b)
+    {
+        byte[] both = new byte[a.Length + b.Length];
+        a.CopyTo(both, 0);
+        b.CopyTo(both, a.Length);
+        return both;
+    }
+
+    [Fact]
+    public void ByteBufferIsBigEndianAndCompactKeepsTheUnreadBytes()
+    {
+        ByteBuffer buffer = new ByteBuffer(8);
+        buffer.PutShort(300);
+        buffer.PutShort(-2);
+        buffer.Put(new byte[] { 9, 8, 7 });
+        buffer.Flip();
+        byte[] head = new byte[3];
+        buffer.Get(head);
+        Assert.Equal(new byte[] { 0x01, 0x2C, 0xFF }, head);
+
+        buffer.Compact();
+        buffer.Put(new byte[] { 6, 5 });
+        buffer.Flip();
+        byte[] rest = new byte[buffer.Remaining()];
+        buffer.Get(rest);
+        Assert.Equal(new byte[] { 0xFE, 9, 8, 7, 6, 5 }, rest);
+        Assert.False(buffer.HasRemaining());
+    }
+}
