@@ -19,7 +19,7 @@ public class Performance : MonoBehaviour
 
     private int curIndex =0;
     private bool filp;
-    private string[] names = new string[]{ "idea", "hit" };
+    private string[] names = new string[]{ "idle", "hit" };
     /// <summary>
     /// 当前TimeScale
     /// </summary>

@@ -81,7 +81,7 @@ public class ResourceManager{
         for (int i = 0; i < AsyncAssetBundleNames.Count; i++)
         {
             string[] depends = null;
-            depends = AssetBundleManager.Instance.LoadAsyncDepends(AsyncAssetBundleNames[i].Name);
+            depends = AssetBundleManager.Instance.LoadAsyncDepends(AsyncAssetBundleNames[i].BundleName);
             if (depends != null)
             {
                 for (int d = 0; d < depends.Length; d++)
@@ -172,6 +172,7 @@ public class ResourceManager{
             }
         }
         AssetBundles.Clear();
+        AsyncAssetsNames.Clear();
         AsyncAssetBundleNames.Clear();
         AsyncAssetDependsBundleNames.Clear();
         AsyncAssetBundleRes.Clear();

@@ -140,23 +140,22 @@ namespace AlroZa
             try
             {
                 DirectoryInfo dir = new DirectoryInfo(srcPath);
-                // Only the top level is listed; subfolders are handled by recursion. Paths are
-                // joined with backslashes.
+                // Only the top level is listed; subfolders are handled by recursion.
                 FileSystemInfo[] fileinfo = dir.GetFileSystemInfos();  //获取目录下（不包含子目录）的文件和子目录
 
                 foreach (FileSystemInfo i in fileinfo)
                 {
                     if (i is DirectoryInfo)     //判断是否文件夹
                     {
-                        if (!Directory.Exists(targetPath + "\\" + i.Name))
+                        if (!Directory.Exists(targetPath + "/" + i.Name))
                         {
-                            Directory.CreateDirectory(targetPath + "\\" + i.Name);   //目标目录下不存在此文件夹即创建子文件夹
+                            Directory.CreateDirectory(targetPath + "/" + i.Name);   //目标目录下不存在此文件夹即创建子文件夹
                         }
-                        CopyDirectory(i.FullName, targetPath + "\\" + i.Name);    //递归调用复制子文件夹
+                        CopyDirectory(i.FullName, targetPath + "/" + i.Name);    //递归调用复制子文件夹
                     }
                     else
                     {
-                        File.Copy(i.FullName, targetPath + "\\" + i.Name, true);      //不是文件夹即复制文件，true表示可以覆盖同名文件
+                        File.Copy(i.FullName, targetPath + "/" + i.Name, true);      //不是文件夹即复制文件，true表示可以覆盖同名文件
                     }
                 }
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using RenteNor.ad;
 using RenteNor.Config;
 using UnityEngine;
+using XLua;
 using Xunit;
 
 // Job 17: ads through CompositeAdAdapter over UnionAdAdapter and UparpuAdAdapter.
@@ -68,21 +69,42 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void RewardVideoPreloadedShownCompletedAndClosedThroughComposite()
+    public void LuaPreloadsShowsAndClosesARewardVideoThroughTheComposite()
     {
-        var ads = new CompositeAdAdapter();
-        ads.init(new List<AdConfig> { Config("nosuch", "x"), Config("union", "r1") });
-        Assert.Contains(logs, l => l.Contains("AdAdapter is Null![adID=nosuch]"));
+        using (var env = new LuaEnv())
+        {
+            env.DoString(@"
+                events = {}
+                local function config(adID, rewardID)
+                    local c = CS.RenteNor.Config.AdConfig()
+                    c.adID, c.appID, c.appKey, c.enableReward, c.rewardID = adID, 'app', 'key', true, rewardID
+                    return c
+                end
+                local configs = CS.System.Collections.Generic['List`1[[RenteNor.Config.AdConfig, Game]]']()
+                configs:Add(config('nosuch', 'x'))
+                configs:Add(config('union', 'r1'))
+                ads = CS.RenteNor.ad.CompositeAdAdapter()
+                ads:init(configs)
 
-        ads.preloadRewardVideoAd(true, LoadListener());
-        Assert.False(ads.canShowRewardAd());
-        StepUntilEvent("loaded r1");
-        Assert.True(ads.canShowRewardAd());
+                local load = CS.RenteNor.ad.AdLoadListener()
+                load.onSuccessListener = function(id) table.insert(events, 'loaded ' .. id) end
+                load.onErrorListener = function(id, message) table.insert(events, 'loadError ' .. id) end
+                ads:preloadRewardVideoAd(true, load)
+                readyAtOnce = ads:canShowRewardAd()
 
-        ads.showRewardVideo(ShowListener(), "shop");
-        StepUntilEvent("close r1");
-        Assert.Equal(new[] { "loaded r1", "show r1", "complete r1", "close r1" }, events);
-        Assert.False(ads.canShowRewardAd());
+                show = CS.RenteNor.ad.AdShowListener()
+                for _, name in ipairs({ 'onAdShow', 'onComplete', 'onClose', 'onError' }) do
+                    show[name .. 'Listener'] = function(id) table.insert(events, name .. ' ' .. id) end
+                end");
+            Assert.Contains(logs, l => l.Contains("AdAdapter is Null![adID=nosuch]"));
+            Assert.False(env.Global.Get<bool>("readyAtOnce"));
+            Assert.True(Host.StepUntil(() => env.DoString("return #events")[0].Equals(1L), 5f));
+
+            env.DoString("assert(ads:canShowRewardAd()) ads:showRewardVideo(show, 'shop')");
+            Assert.True(Host.StepUntil(() => env.DoString("return #events")[0].Equals(4L), 5f));
+            Assert.Equal("loaded r1,onAdShow r1,onComplete r1,onClose r1", env.DoString("return table.concat(events, ',')")[0]);
+            Assert.False((bool)env.DoString("return ads:canShowRewardAd()")[0]);
+        }
         foreach (var tracked in new[] { "TTRewardVideoRequestShow", "TTRewardVideoPlayShow", "TTRewardVideoPlayComplete" })
         {
             Assert.Contains(logs, l => l.Contains("trackEvent " + tracked + " position=shop"));

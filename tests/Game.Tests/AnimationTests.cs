@@ -18,6 +18,7 @@ public class AnimationTests : IDisposable
     {
         Host.Reset();
         Application.dataPath = AssetsFolder();
+        Application.logMessageReceived += (m, st, ty) => Console.WriteLine("LOG " + ty + " " + m + " " + st);
     }
 
     // The repository's Assets folder, found from this file's place (tests/Game.Tests/).
@@ -122,20 +123,29 @@ public class AnimationTests : IDisposable
         }
     }
 
+    // Job 5's tween helpers as Lua calls them: NumberChange shows each floor, DOColor/DOFade reach their targets.
     [Fact]
-    public void NumberChangeShowsEachFloorUpToItsEndValue()
+    public void LuaDefinitionTweensReachTheirEndValues()
     {
         Text text = new GameObject("number").AddComponent<Text>();
+        Image image = new GameObject("image").AddComponent<Image>();
+        var material = new Material(Shader.Find("UI/Default"));
         LuaDefinition.NumberChange(text, 10, 5, 1f);
+        LuaDefinition.DOTweenModuleUIDOColor(image, Color.red, 1f);
+        LuaDefinition.ShortcutExtensionsDOFade(material, 0.25f, 1f);
         Host.Step(0.5f);
-        int middle = int.Parse(text.text);
-        Assert.InRange(middle, 11, 14);
+        Assert.InRange(int.Parse(text.text), 11, 14);
+        Assert.InRange(image.color.g, 0.01f, 0.99f);
         Host.Step(0.6f);
         Assert.Equal("15", text.text);
+        Assert.Equal(Color.red, image.color);
+        Assert.Equal(new Color(1, 1, 1, 0.25f), material.color);
 
         LuaDefinition.NumberChange(text, 0, -0.5f, 0.2f);
+        LuaDefinition.DOTweenModuleUIDOFade(image, 0, 0.2f);
         Host.Step(0.3f);
         Assert.Equal("-1", text.text);
+        Assert.Equal(new Color(1, 0, 0, 0), image.color);
     }
 
     [Fact]

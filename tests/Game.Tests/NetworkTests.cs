@@ -109,10 +109,13 @@ public class NetworkTests : IDisposable
     [Fact]
     public void LoggedErrorArrivesAtTheServer()
     {
+        var cw = new StringWriter(); Console.SetOut(cw);
         ErrorReport.GetInstance();
         Debug.LogError("boom in level 3");
+        Thread.Sleep(1000);
+        Assert.Fail(cw.ToString());
 
-        Assert.True(SpinWait.SpinUntil(() => ServerLogCount("ErrorCondition:boom in level 3") == 1, 5000));
+        Assert.True(SpinWait.SpinUntil(() => ServerLogCount("ErrorCondition:boom in level 3") == 1, 5000), serverLog.ToString());
     }
 
     [Fact]

@@ -1,0 +1,60 @@
+using System;
+using AlroZa;
+using NatCorder.Examples;
+using UnityEngine;
+using XLua;
+using Xunit;
+
+// Job 19: SDKManager (debug Reporter, tracking), SDKManagerHelper recording through ReplayCam, ShowFps.
+public class DebugToolsTests : IDisposable
+{
+    private readonly bool wasDebug = Constant.GameIsDebug;
+
+    public DebugToolsTests()
+    {
+        Host.Reset();
+    }
+
+    public void Dispose()
+    {
+        Constant.GameIsDebug = wasDebug;
+        Host.Reset();
+    }
+
+    [Fact]
+    public void FpsLabelShowsTheRateInItsColour()
+    {
+        new GameObject("Fps").AddComponent<ShowFps>();
+        foreach (var (rate, colour) in new[] { (60, Color.green), (40, Color.yellow), (20, Color.red) })
+        {
+            for (int i = 0; i < rate; i++) Host.Step(1f / rate);
+            GUI.DrawnBox box = Assert.Single(GUI.drawnBoxes);
+            Assert.Equal("FPS:" + rate.ToString("f2"), box.text);
+            Assert.Equal(colour, box.color);
+        }
+    }
+
+    [Fact]
+    public void DebugConfigShowsReporterAndLuaRecordsThroughReplayCam()
+    {
+        SDKManager sdk = SDKManager.Instance;
+        sdk.Reporter = new GameObject("Reporter");
+        sdk.Reporter.SetActive(false);
+        sdk.replayCam = sdk.gameObject.AddComponent<ReplayCam>();
+        Constant.GameIsDebug = false;
+        sdk.Init();
+        Assert.False(sdk.Reporter.activeSelf);
+        Constant.GameIsDebug = true;
+        sdk.Init();
+        Assert.True(sdk.Reporter.activeSelf);
+
+        using (var env = new LuaEnv())
+        {
+            env.DoString("CS.AlroZa.SDKManagerHelper.StartRecording()");
+            Assert.True(sdk.replayCam.isRecording);
+            env.DoString("CS.AlroZa.SDKManagerHelper.StopRecording()");
+            Assert.False(sdk.replayCam.isRecording);
+            Assert.NotNull(sdk.replayCam.videoPath);
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using AlroZa;
+using ICSharpCode.SharpZipLib.Zip;
+using LitJson;
+using NatCorder.Examples;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The host's and editor's part of a start for StartTests: paths, packing StreamingAssets, the start scene,
+// a config server and CDN that are one file:// folder.
+static class StartScene
+{
+    static readonly string Root = Path.Combine(Path.GetTempPath(), "start-tests-" + Environment.ProcessId);
+    public static readonly string Project = Path.GetFullPath(Path.Combine(SourceDir(), "../.."));
+    public static readonly string Server = Path.Combine(Root, "server");
+    public static readonly string Cdn = Path.Combine(Server, "Android");
+    public static List<string> Log = new List<string>();
+    public static AsyncLoad Load;
+
+    static string SourceDir([CallerFilePath] string path = "") { return Path.GetDirectoryName(path); }
+
+    // A phone with nothing installed: empty persistent folder and PlayerPrefs, StreamingAssets packed from
+    // Assets/ (AppConfig.json pointed at Server and changed by edit), an empty Server.
+    public static void FreshInstall(Action<JsonData> edit = null, string luaProject = null)
+    {
+        Host.Reset();
+        Application.streamingAssetsPath = Path.Combine(Root, "StreamingAssets");
+        Application.persistentDataPath = Path.Combine(Root, "persistent");
+        // Constant keeps the paths it first saw: follow them.
+        Application.streamingAssetsPath = Constant.StreamingAssetPath.TrimEnd('/');
+        Application.persistentDataPath = Constant.PersistentDataPath.TrimEnd('/');
+        foreach (string dir in new[] { Application.persistentDataPath, Application.streamingAssetsPath, Server })
+        {
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            Directory.CreateDirectory(dir);
+        }
+        Directory.CreateDirectory(Cdn + "/AssetBundle");
+        PlayerPrefs.DeleteAll();
+        NetworkManager.Fault_Tolerance = 0;
+
+        PackLua(luaProject ?? Project, Constant.LuaZipPath);
+        Directory.CreateDirectory(Constant.AssetBundleLocalPath);
+        Zip(Constant.AssetBundleZipStreamingAssetPath, Path.Combine(Project, "Assets/TempAssetBundle"));
+        JsonData config = JsonMapper.ToObject(File.ReadAllText(Path.Combine(Project, "Assets/StreamingAssets/Android/AppConfig.json")));
+        config["ConfigSever"] = config["CdnConfigSever"] = "file://" + Server + "/";
+        edit?.Invoke(config);
+        File.WriteAllText(Constant.AppConfigJsonLocalPath, config.ToJson());
+    }
+
+    // The editor's packing: projectDir/Assets/LuaScripts encrypted by LuaEncryption, zipped as LuaScripts/...
+    public static void PackLua(string projectDir, string zipPath)
+    {
+        LuaEncryption encryption = Singleton<LuaEncryption>.Instance;
+        encryption.outputPath = Path.Combine(Root, "TempLuaScripts", "LuaScripts");
+        if (Directory.Exists(encryption.outputPath)) Directory.Delete(encryption.outputPath, true);
+        Directory.CreateDirectory(encryption.outputPath);
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(projectDir);
+        try
+        {
+            encryption.Encryption();
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+        }
+        Zip(zipPath, Path.GetDirectoryName(encryption.outputPath));
+    }
+
+    // folder's contents zipped with their paths below folder.
+    public static void Zip(string zipPath, string folder)
+    {
+        new FastZip().CreateZip(zipPath, folder, true, null);
+    }
+
+    // A bundle patch on the CDN: AssetBundle.<from>_<name>.zip holding AssetBundle/<file> = text, pair by pair.
+    public static void Patch(string from, string name, params string[] fileThenText)
+    {
+        string folder = Path.Combine(Root, "patch");
+        if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        for (int i = 0; i < fileThenText.Length; i += 2)
+        {
+            string file = Path.Combine(folder, "AssetBundle", fileThenText[i]);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, fileThenText[i + 1]);
+        }
+        Zip(Cdn + "/AssetBundle/AssetBundle." + from + "_" + name + ".zip", folder);
+    }
+
+    // The remote WebAppConfigNew on the config server.
+    public static void WebConfig(WebAppConfigNew config)
+    {
+        config.Platform = "Android";
+        File.WriteAllText(Cdn + "/WebAppConfig.json", JsonMapper.ToJson(config));
+    }
+
+    // The same settings for release, test and review.
+    public static void WebConfig(WebAppConfig config)
+    {
+        WebConfig(new WebAppConfigNew { ReleaseConfig = config, TestConfig = config, ReviewConfig = config });
+    }
+
+    // Remote settings: a Lua version, the bundle versions in order (patch names are the versions without dots).
+    public static WebAppConfig Settings(int luaVersion = 1, params string[] bundleVersions)
+    {
+        if (bundleVersions.Length == 0) bundleVersions = new[] { "1.0.0" };
+        return new WebAppConfig
+        {
+            LuaVersion = new LuaVersion { Version = luaVersion, Count = 1 },
+            MaxFault_Tolerance = 3,
+            SourceDcitionary = new List<string>(bundleVersions),
+            SourceNamesDcitionary = new List<string>(Array.ConvertAll(bundleVersions, v => v.Replace(".", string.Empty))),
+            SourceVersionManagement = new List<BundleVersion> { new BundleVersion { VersionName = "1.0.0", Count = 2 } },
+        };
+    }
+
+    // The app started on the phone as it is: a new scene with the loading screen, SDKManager and the start component.
+    public static void Launch()
+    {
+        Host.Reset();
+        Log = new List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) => { lock (Log) Log.Add(type + " " + condition); };
+        GameObject canvas = new GameObject("Canvas");
+        Load = canvas.AddComponent<AsyncLoad>();
+        Load.loadScene = Child<Transform>(canvas, "LoadScene").gameObject;
+        Load.loadPress = Child<Slider>(Load.loadScene, "Slider");
+        Load.textPress = Child<Text>(Load.loadScene, "Progress");
+        Load.textTips = Child<Text>(Load.loadScene, "Tips");
+        Load.RepairBtn = Child<Button>(Load.loadScene, "Repair");
+        Load.ConfirmWindow = Child<Transform>(canvas, "ConfirmWindow").gameObject;
+        Load.ConfirmBtn = Child<Button>(Load.ConfirmWindow, "Confirm");
+        Load.CloseBtn = Child<Button>(Load.ConfirmWindow, "Close");
+        Load.ConfirmWindow.SetActive(false);
+        SDKManager sdk = new GameObject("SDKManager").AddComponent<SDKManager>();
+        sdk.Reporter = Child<Transform>(sdk.gameObject, "Reporter").gameObject;
+        sdk.Reporter.SetActive(false);
+        sdk.replayCam = sdk.gameObject.AddComponent<ReplayCam>();
+        new GameObject("GameStart").AddComponent<GameStart>();
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    public static int Count(string start)
+    {
+        lock (Log) return Log.FindAll(line => line.StartsWith(start)).Count;
+    }
+
+    // Steps frames until Lua has logged "Game started" `times` times, then a few more for anything left running.
+    public static bool RunUntilStarted(int times = 1)
+    {
+        bool started = Host.StepUntil(() => Count("Log Game started") >= times, 20f);
+        for (int i = 0; i < 10; i++) Host.Step();
+        return started;
+    }
+}
