@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// 字节缓冲区：position 为读写位置，limit 为数据末尾（写入时随之后移）。
+/// 字节缓冲区：position 为读写位置，limit 为数据末尾（新建时为容量，写入时随之后移）。
 /// Flip 转为从头读取，Clear 清空，Compact 把未读的数据移到开头；短整型按大端序写入。
 /// </summary>
 public class ByteBuffer
@@ -13,6 +13,7 @@ public class ByteBuffer
     public ByteBuffer(int capacity)
     {
         buffer = new byte[capacity];
+        limit = capacity;
     }
 
     public void PutShort(short value)

@@ -172,7 +172,6 @@ public class ResourceManager{
             }
         }
         AssetBundles.Clear();
-        AsyncAssetsNames.Clear();
         AsyncAssetBundleNames.Clear();
         AsyncAssetDependsBundleNames.Clear();
         AsyncAssetBundleRes.Clear();

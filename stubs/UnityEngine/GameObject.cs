@@ -93,6 +93,9 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // [RequireComponent] types come first, as in Unity.
+            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             if (c is Transform t)

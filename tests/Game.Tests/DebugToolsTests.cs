@@ -47,6 +47,7 @@ public class DebugToolsTests : IDisposable
         Constant.GameIsDebug = true;
         sdk.Init();
         Assert.True(sdk.Reporter.activeSelf);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<DataTrackingManager>());
 
         using (var env = new LuaEnv())
         {

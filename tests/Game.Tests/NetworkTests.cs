@@ -16,6 +16,7 @@ using Xunit;
 public class NetworkTests : IDisposable
 {
     readonly StringWriter serverLog = new StringWriter();
+    readonly TextWriter serverOut;
     readonly GameServer.Server server;
     readonly LuaEnv lua = new LuaEnv();
 
@@ -23,7 +24,8 @@ public class NetworkTests : IDisposable
     {
         Host.Reset();
         int port = FreePort();
-        server = new GameServer.Server(port, TextWriter.Synchronized(serverLog));
+        serverOut = TextWriter.Synchronized(serverLog);
+        server = new GameServer.Server(port, serverOut);
         Constant.SeverUrl = "http://127.0.0.1:" + port + "/";
         Constant.ReportingServer = Constant.SeverUrl + "report";
         ForgetErrorReport();
@@ -52,9 +54,17 @@ public class NetworkTests : IDisposable
         return port;
     }
 
+    string ServerLog()
+    {
+        lock (serverOut)                                // the synchronized writer locks on itself
+        {
+            return serverLog.ToString();
+        }
+    }
+
     int ServerLogCount(string text)
     {
-        return Regex.Matches(serverLog.ToString(), Regex.Escape(text)).Count;
+        return Regex.Matches(ServerLog(), Regex.Escape(text)).Count;
     }
 
     static byte[] Frame(short type, string payload)
@@ -109,13 +119,10 @@ public class NetworkTests : IDisposable
     [Fact]
     public void LoggedErrorArrivesAtTheServer()
     {
-        var cw = new StringWriter(); Console.SetOut(cw);
         ErrorReport.GetInstance();
         Debug.LogError("boom in level 3");
-        Thread.Sleep(1000);
-        Assert.Fail(cw.ToString());
 
-        Assert.True(SpinWait.SpinUntil(() => ServerLogCount("ErrorCondition:boom in level 3") == 1, 5000), serverLog.ToString());
+        Assert.True(SpinWait.SpinUntil(() => ServerLogCount("ErrorCondition:boom in level 3") == 1, 5000), ServerLog());
     }
 
     [Fact]

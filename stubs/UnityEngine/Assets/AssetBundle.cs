@@ -123,7 +123,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, AssetBundle> s_Loaded = new Dictionary<string, AssetBundle>();
 
-        static AssetBundle() { Host.Resetting += () => UnloadAllAssetBundles(false); }
+        static AssetBundle() { Host.Resetting += () => UnloadAllAssetBundles(true); }
 
         readonly string m_Path;
         readonly List<KeyValuePair<string, string>> m_Lines;
@@ -206,12 +206,12 @@ namespace UnityEngine
             return names.ToArray();
         }
 
-        // unloadAllLoadedObjects also destroys the assets taken from it.
+        // The bundle object is destroyed; unloadAllLoadedObjects also destroys the assets taken from it.
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (m_Unloaded)
                 return;
-            m_Unloaded = true;
+            m_Unloaded = m_Destroyed = true;
             s_Loaded.Remove(m_Path);
             if (unloadAllLoadedObjects)
                 foreach (var asset in m_Assets.Values)

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using AlroZa;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// Job 22: the data helpers as Lua and the managers call them (JsonDataManager, CommonUtils, DeviceInfo,
+// MultiKeyDictionary, GameLog); job 23: CommonUtils.UploadFile to an FTP server on loopback.
+public class DataHelperTests : IDisposable
+{
+    readonly string temp = Path.Combine(Path.GetTempPath(), "data-helper-tests-" + Guid.NewGuid().ToString("N"));
+    readonly List<string> log = new List<string>();
+    readonly string forcedUpdateUrl = Constant.ForcedUpdateUrl, packageName = Constant.UpdatePackageName;
+    readonly bool gameIsDebug = Constant.GameIsDebug;
+
+    public DataHelperTests()
+    {
+        ResourceTests.UsePaths();
+        PlayerPrefs.DeleteAll();
+        Directory.CreateDirectory(temp);
+        Application.logMessageReceived += (condition, stackTrace, type) => log.Add(type + " " + condition);
+    }
+
+    public void Dispose()
+    {
+        PlayerPrefs.DeleteAll();
+        Constant.ForcedUpdateUrl = forcedUpdateUrl;
+        Constant.UpdatePackageName = packageName;
+        Constant.GameIsDebug = gameIsDebug;
+        Host.Reset();
+        Directory.Delete(temp, true);
+    }
+
+    string Write(string relative, string text)
+    {
+        string path = Path.Combine(temp, relative);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, text);
+        return path;
+    }
+
+    [Fact]
+    public void File_helpers_hash_copy_count_and_empty_folders()
+    {
+        string abc = Write("src/abc.txt", "abc");
+        Write("src/ui/panel.lua", "return {}");
+        Write("src/ui/panel.lua.meta", "guid");
+        string target = Path.Combine(temp, "copy");
+        Directory.CreateDirectory(target);
+
+        TempIncremental md5 = CommonUtils.BuildFileMd5(abc);
+        Assert.Equal(abc, md5.FullName);
+        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", md5.MD5);
+
+        CommonUtils.CopyDirectory(Path.Combine(temp, "src"), target);
+        Assert.Equal("return {}", File.ReadAllText(Path.Combine(target, "ui/panel.lua")));
+        Assert.Equal(2, CommonUtils.GetFilesCount(target));
+        Assert.Equal(-1, CommonUtils.GetFilesCount(Path.Combine(temp, "none")));
+
+        CommonUtils.DispDirs(new DirectoryInfo(target));
+        Assert.Empty(Directory.GetFileSystemEntries(target));
+        CommonUtils.DeletDirectory(target);
+        Assert.False(CommonUtils.CheckDirectory(target));
+    }
+
+    [Fact]
+    public void Settings_device_info_and_small_helpers()
+    {
+        Assert.True(CommonUtils.JudgeFirstIn());
+        PlayerPrefs.SetString("VisitorToken", "visitor");
+        Assert.False(CommonUtils.JudgeFirstIn());
+        Assert.False(CommonUtils.JudgeForcedUpdate());
+        CommonUtils.ChangeForcedUpdate(1);
+        Assert.True(CommonUtils.JudgeForcedUpdate());
+        CommonUtils.SetPlayerPrefsString(PlayerPrefsType.AssetBundleVersion, "1.0.2");
+        CommonUtils.SetPlayerPrefsInt(PlayerPrefsType.LuaVersion, 7);
+        Assert.Equal("1.0.2", PlayerPrefs.GetString("AssetBundleVersion"));
+        Assert.Equal(7, CommonUtils.GetPlayerPrefsInt(PlayerPrefsType.LuaVersion));
+        Assert.Equal("1.0.2", CommonUtils.GetPlayerPrefsString(PlayerPrefsType.AssetBundleVersion));
+
+        Assert.Equal("visitor", DeviceInfo.Instance.GetBaseParameters()["PlayerToken"]);
+        PlayerPrefs.SetString("NormalToken", "player");
+        Assert.Equal("player", DeviceInfo.Instance.GetBaseParameters()["PlayerToken"]);
+        JsonData info = JsonMapper.ToObject(CommonUtils.GetDeviceInfo());
+        Assert.Equal("android", (string)info["Device"]);
+        Assert.Equal(SystemInfo.deviceModel, (string)info["DeviceType"]);
+        Assert.Equal(SystemInfo.deviceUniqueIdentifier, (string)info["DeviceUDID"]);
+        Assert.Equal(Application.version, (string)info["Appversion"]);
+        Assert.False(info.ContainsKey("PlayerToken") || info.ContainsKey("F") || info.ContainsKey("timestamp"));
+
+        Constant.ForcedUpdateUrl = "https://cdn.test";
+        Constant.UpdatePackageName = "game.apk";
+        long before = CommonUtils.CurrentTimeMillis();
+        CommonUtils.ForcedUpdateAppVersion();
+        string url = Application.OpenedURLs[0];
+        Assert.StartsWith("https://cdn.test/APK/game.apk?d=", url);
+        Assert.InRange(long.Parse(url.Substring(url.IndexOf("=") + 1)), before, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+
+        Assert.True(CommonUtils.CheckUri(new Uri(Write("cdn/ok.txt", "ok")).AbsoluteUri));
+        Assert.False(CommonUtils.CheckUri(new Uri(Path.Combine(temp, "cdn/missing.txt")).AbsoluteUri));
+        Texture2D texture = new Texture2D(2, 2);
+        Assert.Same(texture, CommonUtils.ConvertBase<Texture2D>(texture));
+        Assert.Null(CommonUtils.ConvertBase<Sprite>(texture));
+        Assert.Equal(Path.Combine(Application.dataPath.Replace("/Assets", string.Empty) + "/TempAssetBundle/Android/Release/1.0.2", "AssetBundle"),
+            CommonUtils.GetAssetBundleName("1.0.2", "Android", true));
+
+        int fired = 0;
+        Assert.Null(CommonUtils.DelayExcute(0f, () => fired++));
+        Assert.Equal(1, fired);
+        Assert.NotNull(CommonUtils.DelayExcute(0.5f, () => fired++));
+        Host.Step(0.25f);
+        Assert.Equal(1, fired);
+        Assert.True(Host.StepUntil(() => fired == 2, 2f, 0.25f));
+    }
+
+    [Fact]
+    public void JsonDataManager_writes_and_reads_the_settings()
+    {
+        JsonDataManager data = Singleton<JsonDataManager>.Instance;
+        JsonDataManager.GlobalConfigJson config = data.GetGlobalConfig();
+        config.UISoundValue = 0.5f;
+        config.CurLanguageType = 2;
+
+        string json = data.GetGlobalConfigJson(config);
+        JsonDataManager.GlobalConfigJson read = data.GetGlobalConfigJson(json);
+        Assert.Equal(0.5f, read.UISoundValue);
+        Assert.Equal(2, read.CurLanguageType);
+
+        string file = Path.Combine(temp, "GlobalConfig.json");
+        JsonDataManager.Set(config, file);
+        Assert.Equal(2, data.Get<JsonDataManager.GlobalConfigJson>(File.ReadAllText(file, Encoding.UTF8)).CurLanguageType);
+        Assert.Null(data.Get<JsonDataManager.GlobalConfigJson>(""));
+    }
+
+    [Fact]
+    public void VersionTOInt_drops_the_dots_and_takes_empty_as_zero()
+    {
+        Assert.Equal(102, CommonUtils.VersionTOInt("1.0.2"));
+        Assert.Equal(1210, CommonUtils.VersionTOInt("1.2.10"));
+        Assert.Equal(0, CommonUtils.VersionTOInt(string.Empty));
+        Assert.True(CommonUtils.VersionTOInt("1.0.9") < CommonUtils.VersionTOInt("1.1.0"));
+    }
+
+    [Fact]
+    public void MultiKeyDictionary_reading_indexer_adds_the_missing_inner_dictionary()
+    {
+        var dictionary = new MultiKeyDictionary<string, int, string>();
+        Assert.False(dictionary.ContainsKey("land", 1));
+        Assert.Empty(dictionary);
+
+        dictionary["land"][1] = "tile";
+        Assert.True(dictionary.ContainsKey("land", 1));
+        Assert.Equal("tile", dictionary["land"][1]);
+        Assert.Empty(dictionary["sea"]);
+        Assert.Equal(2, dictionary.Count);
+    }
+
+    [Fact]
+    public void GameLog_prints_for_no_user_or_the_named_user_only()
+    {
+        Constant.GameIsDebug = true;
+        GameLog.Log("a", "Test", Constant.User_Landarex);
+        GameLog.Log("b", "Test");
+        GameLog.Log("c", "Test", "someone");
+        Constant.GameIsDebug = false;
+        GameLog.Log("d", "Test");
+        GameLog.LogError("e", "Test", Constant.User_Landarex);
+        GameLog.LogError("f", "Test", "someone");
+
+        Assert.Equal(new[] { "Log User=landarex,Class=Test,content=a", "Log Class=Test,content=b", "Error User=landarex,Class=Test,content=e" }, log);
+    }
+
+    [Fact]
+    public void UploadFile_puts_the_file_on_the_FTP_server_under_its_own_name()
+    {
+        string ftpRoot = Path.Combine(temp, "ftp");
+        Directory.CreateDirectory(Path.Combine(ftpRoot, "cdn"));
+        string content = new string('x', 5000) + "end";
+        string file = Write("upload/AssetBundle.1_2.zip", content);
+
+        using (var server = new FtpServer(ftpRoot))
+            CommonUtils.UploadFile(new FileInfo(file), "cdn", server.Host, "user", "secret");
+
+        string[] stored = Directory.GetFiles(Path.Combine(ftpRoot, "cdn"));
+        Assert.Equal(new[] { Path.Combine(ftpRoot, "cdn", "AssetBundle.1_2.zip") }, stored);
+        Assert.Equal(content, File.ReadAllText(stored[0]));
+    }
+}
