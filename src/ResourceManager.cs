@@ -172,6 +172,7 @@ public class ResourceManager{
             }
         }
         AssetBundles.Clear();
+        AsyncAssetsNames.Clear();
         AsyncAssetBundleNames.Clear();
         AsyncAssetDependsBundleNames.Clear();
         AsyncAssetBundleRes.Clear();

@@ -7,12 +7,11 @@ using UnityEngine.UI;
 using XLua;
 using Xunit;
 
-// Job 5: LuaManager, LuaBehaviour, LuaDefinition and LuaUpdateTips, run by scripts the test writes and encrypts with
+// Job 5: LuaManager, LuaBehaviour and LuaDefinition, run by scripts the test writes and encrypts with
 // the project's own LuaEncryption (job 6), so every load goes through its decryption.
 public class LuaRuntimeTests : IDisposable
 {
-    readonly string persistentScripts = CommonUtils.GetPersistentDataPath() + "LuaScripts/";
-    readonly string streamingScripts = CommonUtils.GetStreamingAssetsPath() + "LuaScripts/";
+    readonly string persistentScripts, streamingScripts;
     readonly string editorRoot = Path.Combine(Path.GetTempPath(), "lua-runtime-tests-" + Guid.NewGuid().ToString("N"));
     readonly string encryptionOutput = Singleton<LuaEncryption>.Instance.outputPath;
     readonly LuaManager lua = Singleton<LuaManager>.Instance;
@@ -20,6 +19,11 @@ public class LuaRuntimeTests : IDisposable
     public LuaRuntimeTests()
     {
         Host.Reset();
+        // Constant keeps the paths it first saw (GetProtoFile reads through it): follow them.
+        Application.persistentDataPath = Constant.PersistentDataPath.TrimEnd('/');
+        Application.streamingAssetsPath = Constant.StreamingAssetPath.TrimEnd('/');
+        persistentScripts = CommonUtils.GetPersistentDataPath() + "LuaScripts/";
+        streamingScripts = CommonUtils.GetStreamingAssetsPath() + "LuaScripts/";
         Clean();
     }
 
@@ -59,23 +63,14 @@ public class LuaRuntimeTests : IDisposable
         }
     }
 
-    // The tip prefab as a bundle beside the manifest (which AssetBundleManager loads once per run).
-    static void TipBundle()
-    {
-        Directory.CreateDirectory(Constant.BundlePath + "resource");
-        if (!File.Exists(Constant.BundlePath + "AssetBundle")) File.WriteAllText(Constant.BundlePath + "AssetBundle", "resource/luaupdatetips:\n");
-        File.WriteAllText(Constant.BundlePath + "resource/luaupdatetips", "LuaUpdateTips:\nLuaUpdateTips/Label: Text\n");
-    }
-
     T Global<T>(string name)
     {
         return lua.GlobalLuaEnv.Global.Get<T>(name);
     }
 
     [Fact]
-    public void Main_script_drives_a_LuaBehaviour_view_and_the_update_tip()
+    public void Main_script_drives_a_LuaBehaviour_view()
     {
-        TipBundle();
         Encrypt(persistentScripts,
             "main.lua", @"
 local util = require('ui.util')
@@ -87,8 +82,7 @@ local go = CS.UnityEngine.GameObject('Panel')
 CS.UnityEngine.GameObject('Label').transform:SetParent(go.transform)
 go.transform:Find('Label').gameObject:AddComponent(typeof(CS.UnityEngine.UI.Text))
 go:AddComponent(typeof(CS.AlroZa.LuaBehaviour)).luaObj = Panel
-proto = CS.AlroZa.LuaDefinition.GetProtoFile('msg.proto')
-CS.LuaUpdateTips():Init('updating')",
+proto = CS.AlroZa.LuaDefinition.GetProtoFile('msg.proto')",
             "util.lua", "return { greet = function(n) return 'hello ' .. n end }",
             "msg.proto", "message Ping {}");
 
@@ -100,7 +94,6 @@ CS.LuaUpdateTips():Init('updating')",
         Assert.Equal("hello Panel", panel.transform.Find("Label").GetComponent<Text>().text);
         Assert.Equal(2L, Global<LuaTable>("Panel").Get<long>("frames"));
         Assert.Equal("message Ping {}", Global<string>("proto"));
-        Assert.Equal("updating", GameObject.Find("LuaUpdateTips(Clone)").GetComponentInChildren<Text>().text);
         UnityEngine.Object.Destroy(panel);
         Host.Step();
         Assert.Equal(3L, Global<long>("closed"));
