@@ -47,8 +47,8 @@ public class AsyncLoad : MonoBehaviour
         RepairBtn.onClick.AddListener(() =>
         {
             ConfirmWindow.gameObject.SetActive(true);
-            InitConfirmWindow();
         });
+        InitConfirmWindow();
     }
     /// <summary>
     /// 初始化弹窗

@@ -496,6 +496,26 @@ namespace AlroZa
             OnFocusPostionFinishAction = null;
         }
 
+        // 聚焦到位置：相机在 FocusMaxMoveTime 内（至少以 FocusMinSpeed）滑到使 position 位于视线上，结束时回调
+        public void FocusPosition(Vector3 position, Action onFinish = null)
+        {
+            DragFinishInertiaStop();
+            focusStartPosition = attachedCamera.transform.position;
+            FocusTargetPosition = focusStartPosition + position - CalculateCurrentLookPosition(position);
+            _focusMoveTime = 0;
+            _focusMoveTotalTime = Mathf.Max(0.01f, Mathf.Min(FocusMaxMoveTime, Vector3.Distance(focusStartPosition, FocusTargetPosition) / FocusMinSpeed));
+            OnFocusPostionFinishAction = onFinish;
+            focusType = FocusType.POSITION;
+        }
+
+        // 跟随物体，直到 StopFocus 或物体被销毁
+        public void FocusTransform(Transform target)
+        {
+            DragFinishInertiaStop();
+            FocusTarget = target;
+            focusType = FocusType.TRANSFORM;
+        }
+
         void handleFocusMove()
         {
             if (focusType == FocusType.POSITION)

@@ -18,7 +18,6 @@ public class AnimationTests : IDisposable
     {
         Host.Reset();
         Application.dataPath = AssetsFolder();
-        Application.logMessageReceived += (m, st, ty) => Console.WriteLine("LOG " + ty + " " + m + " " + st);
     }
 
     // The repository's Assets folder, found from this file's place (tests/Game.Tests/).

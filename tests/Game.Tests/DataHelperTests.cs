@@ -15,6 +15,7 @@ public class DataHelperTests : IDisposable
     readonly List<string> log = new List<string>();
     readonly string forcedUpdateUrl = Constant.ForcedUpdateUrl, packageName = Constant.UpdatePackageName;
     readonly bool gameIsDebug = Constant.GameIsDebug;
+    readonly List<BundleVersion> versions = Constant.SourceVersionManagement;
 
     public DataHelperTests()
     {
@@ -30,6 +31,7 @@ public class DataHelperTests : IDisposable
         Constant.ForcedUpdateUrl = forcedUpdateUrl;
         Constant.UpdatePackageName = packageName;
         Constant.GameIsDebug = gameIsDebug;
+        Constant.SourceVersionManagement = versions;
         Host.Reset();
         Directory.Delete(temp, true);
     }
@@ -104,6 +106,9 @@ public class DataHelperTests : IDisposable
         Texture2D texture = new Texture2D(2, 2);
         Assert.Same(texture, CommonUtils.ConvertBase<Texture2D>(texture));
         Assert.Null(CommonUtils.ConvertBase<Sprite>(texture));
+        Constant.SourceVersionManagement = new List<BundleVersion> { new BundleVersion { VersionName = "1.0.2", Count = 3 } };
+        Assert.Equal(3, CommonUtils.GetCurAssetBundlesCount("1.0.2"));
+        Assert.Equal(0, CommonUtils.GetCurAssetBundlesCount("1.0.3"));
         Assert.Equal(Path.Combine(Application.dataPath.Replace("/Assets", string.Empty) + "/TempAssetBundle/Android/Release/1.0.2", "AssetBundle"),
             CommonUtils.GetAssetBundleName("1.0.2", "Android", true));
 

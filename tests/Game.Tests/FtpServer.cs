@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -13,7 +12,6 @@ sealed class FtpServer : IDisposable
     readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
     readonly Thread thread;
     public readonly string Root;
-    public readonly List<string> Commands = new List<string>();
 
     public FtpServer(string root)
     {
@@ -59,7 +57,6 @@ sealed class FtpServer : IDisposable
                 int space = line.IndexOf(' ');
                 string cmd = (space < 0 ? line : line.Substring(0, space)).ToUpperInvariant();
                 string arg = space < 0 ? "" : line.Substring(space + 1);
-                lock (Commands) Commands.Add(line);
                 string path = arg.StartsWith("/") ? arg : cwd.TrimEnd('/') + "/" + arg;
                 string local = Path.Combine(Root, path.TrimStart('/'));
                 switch (cmd)

@@ -85,6 +85,7 @@ public class StartTests
         Assert.False(Load.ConfirmWindow.activeSelf);
         Assert.True(RunUntilStarted(2));
         Assert.Equal(2, Count("Log Game started: AssetBundle 1.0.0, Lua 1"));
+        Assert.Equal(0, Count("Exception"));
         Assert.False(File.Exists(Persistent("save.txt")));
         Assert.True(File.Exists(Persistent("LuaScripts/main.lua")) && File.Exists(Persistent("AssetBundle/resource/main")));
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UI): ScrollRect (dragging moves its content, inertia, onValueChanged with the normalized position).
+// Stand-in for Unity's engine (UI): ScrollRect (dragging moves its content, inertia, onValueChanged with the normalized position each frame it moved).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -16,6 +16,7 @@ namespace UnityEngine.UI
         public float decelerationRate = 0.135f;
         ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         bool m_Dragging;
+        Vector2 m_PrevPosition;
 
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
@@ -51,21 +52,27 @@ namespace UnityEngine.UI
         public virtual void StopMovement() { velocity = Vector2.zero; }
 
         // After a drag the content keeps moving with its velocity, which dies away by decelerationRate a second.
+        // As in Unity, onValueChanged is raised here, once a frame, when the content moved (by a drag, inertia or a script).
         protected virtual void LateUpdate()
         {
-            if (m_Dragging || content == null || velocity == Vector2.zero)
+            if (content == null)
                 return;
             float dt = Time.deltaTime;
-            if (!inertia || dt <= 0f)
-            {
+            if (!m_Dragging && velocity != Vector2.zero && (!inertia || dt <= 0f))
                 velocity = inertia ? velocity : Vector2.zero;
-                return;
+            else if (!m_Dragging && velocity != Vector2.zero)
+            {
+                Vector2 v = velocity * Mathf.Pow(decelerationRate, dt);
+                if (Mathf.Abs(v.x) < 1f) v.x = 0f;
+                if (Mathf.Abs(v.y) < 1f) v.y = 0f;
+                velocity = v;
+                SetContentAnchoredPosition(content.anchoredPosition + v * dt);
             }
-            Vector2 v = velocity * Mathf.Pow(decelerationRate, dt);
-            if (Mathf.Abs(v.x) < 1f) v.x = 0f;
-            if (Mathf.Abs(v.y) < 1f) v.y = 0f;
-            velocity = v;
-            SetContentAnchoredPosition(content.anchoredPosition + v * dt);
+            if (content.anchoredPosition != m_PrevPosition)
+            {
+                m_PrevPosition = content.anchoredPosition;
+                m_OnValueChanged.Invoke(normalizedPosition);
+            }
         }
 
         protected virtual void SetContentAnchoredPosition(Vector2 position)
@@ -76,7 +83,6 @@ namespace UnityEngine.UI
             if (position == old)
                 return;
             content.anchoredPosition = position;
-            m_OnValueChanged.Invoke(normalizedPosition);
         }
 
         // The content's rect in the view's space.
