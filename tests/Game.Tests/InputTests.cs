@@ -90,6 +90,7 @@ public class InputTests : IDisposable
         Frame(At(0, 100 + threshold, 140));
         // Coming back to the start keeps the drag.
         Frame(At(0, 100, 100, TouchPhase.Ended));
+        Assert.Equal(threshold + 40f + new Vector2(threshold, 40f).magnitude, manager.GetTouchByFingerId(0).MovedDistance, 3);
         Frame();
 
         Assert.Equal(new[] { "Down0", "Update0", "Update0", "DragBegan0", "Update0", "DragMove0", "Update0", "DragMove0", "DragEnd0", "Up0" }, events);
