@@ -145,7 +145,7 @@ namespace AlroZa
         /// </summary>
         public void Update(Touch touch)
         {
-            MovedDistance += Vector3.Distance(LastPostion, touch.position);
+            MovedDistance += Vector3.Distance(Touch.position, touch.position);
             LastPostion = Touch.position;
             Touch = touch;
             TouchTime += Time.deltaTime;
