@@ -18,6 +18,7 @@ namespace AlroZa
         readonly string method;
         readonly int timeout;
         readonly Action<HTTPResponse> callback;
+        readonly UnityMainThreadDispatcher dispatcher;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         byte[] postBytes;
 
@@ -28,7 +29,7 @@ namespace AlroZa
             this.timeout = timeout;
             this.callback = callback;
             // 在主线程上先建好分发器，请求线程才能把结果交回主线程
-            UnityMainThreadDispatcher.Instance();
+            dispatcher = UnityMainThreadDispatcher.Instance();
         }
 
         public void AddHeader(string name, string value)
@@ -79,7 +80,7 @@ namespace AlroZa
             else
             {
                 GameLog.Log("HTTPRequest " + url + " failed: " + response.Error, "HTTPRequest", null);
-                UnityMainThreadDispatcher.Instance().Enqueue(NetworkManager.Instance.ErrorCallBack);
+                dispatcher.Enqueue(NetworkManager.Instance.ErrorCallBack);
             }
         }
     }

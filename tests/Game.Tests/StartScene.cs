@@ -13,12 +13,25 @@ using UnityEngine.UI;
 // a config server and CDN that are one file:// folder.
 static class StartScene
 {
-    static readonly string Root = Path.Combine(Path.GetTempPath(), "start-tests-" + Environment.ProcessId);
+    public static readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
     public static readonly string Project = Path.GetFullPath(Path.Combine(SourceDir(), "../.."));
     public static readonly string Server = Path.Combine(Root, "server");
     public static readonly string Cdn = Path.Combine(Server, "Android");
     public static List<string> Log = new List<string>();
     public static AsyncLoad Load;
+
+    // Constant keeps the paths it first sees: give the whole test run this process's own folders before any
+    // test touches it (the stand-in's default persistent folder is shared by every process).
+    [ModuleInitializer]
+    internal static void OwnFolders()
+    {
+        Application.streamingAssetsPath = Path.Combine(Root, "StreamingAssets");
+        Application.persistentDataPath = Path.Combine(Root, "persistent");
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+        {
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        };
+    }
 
     static string SourceDir([CallerFilePath] string path = "") { return Path.GetDirectoryName(path); }
 
@@ -27,8 +40,6 @@ static class StartScene
     public static void FreshInstall(Action<JsonData> edit = null, string luaProject = null)
     {
         Host.Reset();
-        Application.streamingAssetsPath = Path.Combine(Root, "StreamingAssets");
-        Application.persistentDataPath = Path.Combine(Root, "persistent");
         // Constant keeps the paths it first saw: follow them.
         Application.streamingAssetsPath = Constant.StreamingAssetPath.TrimEnd('/');
         Application.persistentDataPath = Constant.PersistentDataPath.TrimEnd('/');

@@ -52,7 +52,7 @@ public class StartTests
     [Fact]
     public void Lua_hot_update_downloads_the_newer_scripts_and_runs_them()
     {
-        string project = Path.Combine(Path.GetTempPath(), "start-tests-lua2-" + System.Environment.ProcessId);
+        string project = Path.Combine(Root, "lua2");
         Directory.CreateDirectory(project + "/Assets/LuaScripts");
         File.WriteAllText(project + "/Assets/LuaScripts/main.lua", "CS.UnityEngine.Debug.Log('main.lua 2')\n" + File.ReadAllText(Project + "/Assets/LuaScripts/main.lua"));
         FreshInstall();
@@ -65,7 +65,6 @@ public class StartTests
         Assert.Equal(1, Count("Log Game started: AssetBundle 1.0.0, Lua 2"));
         Assert.Equal(2, CommonUtils.GetPlayerPrefsInt(PlayerPrefsType.LuaVersion));
         Assert.False(File.Exists(Constant.LuaZipPersistentPath));
-        Directory.Delete(project, true);
     }
 
     [Fact]
@@ -93,7 +92,7 @@ public class StartTests
     [Fact]
     public void Scripts_encrypted_at_pack_time_are_decrypted_by_the_loader()
     {
-        string project = Path.Combine(Path.GetTempPath(), "start-tests-crypt-" + System.Environment.ProcessId);
+        string project = Path.Combine(Root, "crypt");
         Directory.CreateDirectory(project + "/Assets/LuaScripts/ui");
         File.WriteAllText(project + "/Assets/LuaScripts/main.lua", "CS.UnityEngine.Debug.Log('loaded ' .. require('ui.lib').text)");
         File.WriteAllText(project + "/Assets/LuaScripts/ui/lib.lua", "return { text = 'lib' }");
@@ -104,7 +103,6 @@ public class StartTests
         byte[] stored = File.ReadAllBytes(Persistent("LuaScripts/lib.lua"));
         Assert.NotEqual(Encoding.UTF8.GetBytes("return { text = 'lib' }"), stored);
         Assert.Equal("return { text = 'lib' }", Encoding.UTF8.GetString(Singleton<LuaEncryption>.Instance.Decrypt(Persistent("LuaScripts/lib.lua"))));
-        Directory.Delete(project, true);
     }
 
     [Fact]
