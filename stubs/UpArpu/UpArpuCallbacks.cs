@@ -1,43 +1,21 @@
 // Stand-in for the UpArpu ad SDK: delivers the SDK's callbacks on Unity's main thread, a frame after the call.
 using System;
-using System.Collections.Generic;
+using ByteDance.Union;
 using UnityEngine;
 
 namespace UpArpuAds.Api
 {
-    internal sealed class UpArpuCallbacks : MonoBehaviour
+    // The frame-later delivery is the same as the Union SDK stand-in's dispatcher, so it hands on to it.
+    internal static class UpArpuCallbacks
     {
-        private static readonly List<Action> tasks = new List<Action>();
-        private static UpArpuCallbacks instance;
-
         internal static void Post(Action task)
         {
-            lock (tasks)
-            {
-                tasks.Add(task);
-            }
-            if (instance == null)
-            {
-                instance = new GameObject("UpArpuCallbacks").AddComponent<UpArpuCallbacks>();
-            }
+            UnityDispatcher.PostTask(task);
         }
 
-        // Each step a frame after the one before, as the SDK reports a playing ad.
         internal static void PostSteps(params Action[] steps)
         {
-            PostStep(steps, 0);
-        }
-
-        private static void PostStep(Action[] steps, int index)
-        {
-            if (index < steps.Length)
-            {
-                Post(() =>
-                {
-                    steps[index]();
-                    PostStep(steps, index + 1);
-                });
-            }
+            UnityDispatcher.PostSteps(steps);
         }
 
         internal static void Log(string message)
@@ -45,28 +23,6 @@ namespace UpArpuAds.Api
             if (UpArpuSDKAPI.logDebug)
             {
                 Debug.Log("[UpArpu] " + message);
-            }
-        }
-
-        private void Update()
-        {
-            Action[] run;
-            lock (tasks)
-            {
-                run = tasks.ToArray();
-                tasks.Clear();
-            }
-            foreach (var task in run)
-            {
-                task();
-            }
-        }
-
-        private void OnDestroy()
-        {
-            lock (tasks)
-            {
-                tasks.Clear();
             }
         }
     }
