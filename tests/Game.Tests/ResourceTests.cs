@@ -190,4 +190,13 @@ CS.ResourceManager.LoadLuaView(layer, 'UI/Prefabs/Bag', View, View.Loaded)");
         Assert.Equal(new[] { "False", "False", "2", "depends materials", "depends textures" }, log);
         Assert.Null(AssetBundle.LoadFromFile(android + "textures"));
     }
+
+    [Fact]
+    public void LuaUpdateTips_shows_its_text_in_the_tips_prefab()
+    {
+        Bundles(Constant.BundlePath, "resource/luaupdatetips", "LuaUpdateTips: Image\nLuaUpdateTips/Tip: Text");
+
+        lua.DoString("CS.LuaUpdateTips():Init('new version')");
+        Assert.Equal("new version", GameObject.Find("LuaUpdateTips(Clone)").GetComponentInChildren<Text>().text);
+    }
 }
