@@ -52,7 +52,7 @@ new GameObject("GameStart").AddComponent<GameStart>();
 bool started = false;
 Application.logMessageReceived += (condition, stackTrace, type) => started |= condition.StartsWith("Game started");
 bool done = Host.StepUntil(() => started, 30f);
-Console.WriteLine(done ? "Boot: the game started (persistent data in " + Application.persistentDataPath + ")" : "Boot: the game did not start");
+Console.WriteLine(done ? "Boot: the game started" : "Boot: the game did not start");
 Directory.Delete(Application.persistentDataPath, true);
 File.Delete(Application.persistentDataPath + ".prefs");
 return done ? 0 : 1;
