@@ -107,25 +107,9 @@ namespace AlroZa
             Constant.IsEvaluate = get("OpenEvaluate");
         }
 
-        /// <summary>
-        /// 逐段按数字比较："1.9.5" 低于 "1.10"
-        /// </summary>
         private static bool VersionBelow(string version, string minimum)
         {
-            if (string.IsNullOrEmpty(minimum))
-            {
-                return false;
-            }
-            string[] a = version.Split('.'), b = minimum.Split('.');
-            for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
-            {
-                int x = i < a.Length ? int.Parse(a[i]) : 0, y = i < b.Length ? int.Parse(b[i]) : 0;
-                if (x != y)
-                {
-                    return x < y;
-                }
-            }
-            return false;
+            return !string.IsNullOrEmpty(minimum) && CommonUtils.VersionTOInt(version) < CommonUtils.VersionTOInt(minimum);
         }
 
         public void UpdateLuaVersion()
