@@ -2,11 +2,7 @@
 // pack StreamingAssets as the editor does, build the start scene, step frames until Lua's callback has run.
 using System;
 using System.IO;
-using AlroZa;
-using ICSharpCode.SharpZipLib.Zip;
-using NatCorder.Examples;
 using UnityEngine;
-using UnityEngine.UI;
 
 Host.Reset();
 Application.dataPath = Path.GetFullPath("Assets");
@@ -16,38 +12,9 @@ Directory.CreateDirectory(Application.persistentDataPath);
 Screen.width = 1280;
 Screen.height = 720;
 
-// Editor: encrypt Assets/LuaScripts and zip it as LuaScripts/..., zip the bundles as AssetBundle/...
-LuaEncryption encryption = Singleton<LuaEncryption>.Instance;
-Directory.CreateDirectory(encryption.outputPath);
-encryption.Encryption();
-new FastZip().CreateZip(Path.Combine(Application.streamingAssetsPath, "LuaScripts.zip"), Path.GetDirectoryName(encryption.outputPath), true, null);
-new FastZip().CreateZip(Path.Combine(Application.streamingAssetsPath, "Android", "AssetBundle.zip"), Path.Combine(Application.dataPath, "TempAssetBundle"), true, null);
-
-// The scene: loading screen, SDKManager, start component.
-T Child<T>(GameObject parent, string name) where T : Component
-{
-    GameObject go = new GameObject(name);
-    go.transform.SetParent(parent.transform);
-    return go.GetComponent<T>() ?? go.AddComponent<T>();
-}
-GameObject canvas = new GameObject("Canvas");
-AsyncLoad load = canvas.AddComponent<AsyncLoad>();
-load.loadScene = Child<Transform>(canvas, "LoadScene").gameObject;
-load.loadPress = Child<Slider>(load.loadScene, "Slider");
-load.textPress = Child<Text>(load.loadScene, "Progress");
-load.textTips = Child<Text>(load.loadScene, "Tips");
-load.RepairBtn = Child<Button>(load.loadScene, "Repair");
-load.ConfirmWindow = Child<Transform>(canvas, "ConfirmWindow").gameObject;
-load.ConfirmBtn = Child<Button>(load.ConfirmWindow, "Confirm");
-load.CloseBtn = Child<Button>(load.ConfirmWindow, "Close");
-load.ConfirmWindow.SetActive(false);
-
-SDKManager sdk = new GameObject("SDKManager").AddComponent<SDKManager>();
-sdk.Reporter = Child<Transform>(sdk.gameObject, "Reporter").gameObject;
-sdk.Reporter.SetActive(false);
-sdk.replayCam = sdk.gameObject.AddComponent<ReplayCam>();
-
-new GameObject("GameStart").AddComponent<GameStart>();
+BootScene.PackLua(Directory.GetCurrentDirectory(), Path.Combine(Application.streamingAssetsPath, "LuaScripts.zip"));
+BootScene.Zip(Path.Combine(Application.streamingAssetsPath, "Android", "AssetBundle.zip"), Path.Combine(Application.dataPath, "TempAssetBundle"));
+BootScene.Build();
 
 bool started = false;
 Application.logMessageReceived += (condition, stackTrace, type) => started |= condition.StartsWith("Game started");

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using AlroZa;
-using ICSharpCode.SharpZipLib.Zip;
 using LitJson;
-using NatCorder.Examples;
 using UnityEngine;
-using UnityEngine.UI;
 
 // The host's and editor's part of a start for StartTests: paths, packing StreamingAssets, the start scene,
 // a config server and CDN that are one file:// folder.
@@ -54,37 +51,18 @@ static class StartScene
 
         PackLua(luaProject ?? Project, Constant.LuaZipPath);
         Directory.CreateDirectory(Constant.AssetBundleLocalPath);
-        Zip(Constant.AssetBundleZipStreamingAssetPath, Path.Combine(Project, "Assets/TempAssetBundle"));
+        BootScene.Zip(Constant.AssetBundleZipStreamingAssetPath, Path.Combine(Project, "Assets/TempAssetBundle"));
         JsonData config = JsonMapper.ToObject(File.ReadAllText(Path.Combine(Project, "Assets/StreamingAssets/Android/AppConfig.json")));
         config["ConfigSever"] = config["CdnConfigSever"] = "file://" + Server + "/";
         edit?.Invoke(config);
         File.WriteAllText(Constant.AppConfigJsonLocalPath, config.ToJson());
     }
 
-    // The editor's packing: projectDir/Assets/LuaScripts encrypted by LuaEncryption, zipped as LuaScripts/...
+    // The editor's packing, its encrypted output kept in this run's folder.
     public static void PackLua(string projectDir, string zipPath)
     {
-        LuaEncryption encryption = Singleton<LuaEncryption>.Instance;
-        encryption.outputPath = Path.Combine(Root, "TempLuaScripts", "LuaScripts");
-        if (Directory.Exists(encryption.outputPath)) Directory.Delete(encryption.outputPath, true);
-        Directory.CreateDirectory(encryption.outputPath);
-        string cwd = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(projectDir);
-        try
-        {
-            encryption.Encryption();
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(cwd);
-        }
-        Zip(zipPath, Path.GetDirectoryName(encryption.outputPath));
-    }
-
-    // folder's contents zipped with their paths below folder.
-    public static void Zip(string zipPath, string folder)
-    {
-        new FastZip().CreateZip(zipPath, folder, true, null);
+        Singleton<LuaEncryption>.Instance.outputPath = Path.Combine(Root, "TempLuaScripts", "LuaScripts");
+        BootScene.PackLua(projectDir, zipPath);
     }
 
     // A bundle patch on the CDN: AssetBundle.<from>_<name>.zip holding AssetBundle/<file> = text, pair by pair.
@@ -98,7 +76,7 @@ static class StartScene
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, fileThenText[i + 1]);
         }
-        Zip(Cdn + "/AssetBundle/AssetBundle." + from + "_" + name + ".zip", folder);
+        BootScene.Zip(Cdn + "/AssetBundle/AssetBundle." + from + "_" + name + ".zip", folder);
     }
 
     // The remote WebAppConfigNew on the config server.
@@ -134,29 +112,7 @@ static class StartScene
         Host.Reset();
         Log = new List<string>();
         Application.logMessageReceived += (condition, stackTrace, type) => { lock (Log) Log.Add(type + " " + condition); };
-        GameObject canvas = new GameObject("Canvas");
-        Load = canvas.AddComponent<AsyncLoad>();
-        Load.loadScene = Child<Transform>(canvas, "LoadScene").gameObject;
-        Load.loadPress = Child<Slider>(Load.loadScene, "Slider");
-        Load.textPress = Child<Text>(Load.loadScene, "Progress");
-        Load.textTips = Child<Text>(Load.loadScene, "Tips");
-        Load.RepairBtn = Child<Button>(Load.loadScene, "Repair");
-        Load.ConfirmWindow = Child<Transform>(canvas, "ConfirmWindow").gameObject;
-        Load.ConfirmBtn = Child<Button>(Load.ConfirmWindow, "Confirm");
-        Load.CloseBtn = Child<Button>(Load.ConfirmWindow, "Close");
-        Load.ConfirmWindow.SetActive(false);
-        SDKManager sdk = new GameObject("SDKManager").AddComponent<SDKManager>();
-        sdk.Reporter = Child<Transform>(sdk.gameObject, "Reporter").gameObject;
-        sdk.Reporter.SetActive(false);
-        sdk.replayCam = sdk.gameObject.AddComponent<ReplayCam>();
-        new GameObject("GameStart").AddComponent<GameStart>();
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
+        Load = BootScene.Build();
     }
 
     public static int Count(string start)

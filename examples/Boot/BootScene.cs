@@ -1,0 +1,67 @@
+// The host's and editor's part of a start, shared by Program.cs and the tests: pack StreamingAssets as the
+// editor does, and build the objects the start scene holds.
+using System.IO;
+using AlroZa;
+using ICSharpCode.SharpZipLib.Zip;
+using NatCorder.Examples;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class BootScene
+{
+    // Editor: projectDir/Assets/LuaScripts encrypted by LuaEncryption (into its outputPath), zipped as LuaScripts/...
+    public static void PackLua(string projectDir, string zipPath)
+    {
+        LuaEncryption encryption = Singleton<LuaEncryption>.Instance;
+        if (Directory.Exists(encryption.outputPath)) Directory.Delete(encryption.outputPath, true);
+        Directory.CreateDirectory(encryption.outputPath);
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(projectDir);
+        try
+        {
+            encryption.Encryption();
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+        }
+        Zip(zipPath, Path.GetDirectoryName(encryption.outputPath));
+    }
+
+    // folder's contents zipped with their paths below folder.
+    public static void Zip(string zipPath, string folder)
+    {
+        new FastZip().CreateZip(zipPath, folder, true, null);
+    }
+
+    // The scene: loading screen with its bar, texts, repair/confirm/close buttons and window, SDKManager, start component.
+    public static AsyncLoad Build()
+    {
+        GameObject canvas = new GameObject("Canvas");
+        AsyncLoad load = canvas.AddComponent<AsyncLoad>();
+        load.loadScene = Child<Transform>(canvas, "LoadScene").gameObject;
+        load.loadPress = Child<Slider>(load.loadScene, "Slider");
+        load.textPress = Child<Text>(load.loadScene, "Progress");
+        load.textTips = Child<Text>(load.loadScene, "Tips");
+        load.RepairBtn = Child<Button>(load.loadScene, "Repair");
+        load.ConfirmWindow = Child<Transform>(canvas, "ConfirmWindow").gameObject;
+        load.ConfirmBtn = Child<Button>(load.ConfirmWindow, "Confirm");
+        load.CloseBtn = Child<Button>(load.ConfirmWindow, "Close");
+        load.ConfirmWindow.SetActive(false);
+
+        SDKManager sdk = new GameObject("SDKManager").AddComponent<SDKManager>();
+        sdk.Reporter = Child<Transform>(sdk.gameObject, "Reporter").gameObject;
+        sdk.Reporter.SetActive(false);
+        sdk.replayCam = sdk.gameObject.AddComponent<ReplayCam>();
+
+        new GameObject("GameStart").AddComponent<GameStart>();
+        return load;
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+}
