@@ -69,7 +69,7 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void LuaPreloadsShowsAndClosesARewardVideoThroughTheComposite()
+    public void Lua_preloads_shows_and_closes_a_reward_video_through_the_composite()
     {
         using (var env = new LuaEnv())
         {
@@ -112,7 +112,7 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void SecondPreloadWhileOneIsHeldIsSkipped()
+    public void A_second_preload_while_one_is_held_is_skipped()
     {
         string uparpuReward = Unit("p");
         var ads = new CompositeAdAdapter();
@@ -135,7 +135,7 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void ReadinessClearedOnCloseAndOnError()
+    public void Readiness_is_cleared_on_close_and_on_error()
     {
         var config = Config("union", "r1", "i1");
         config.rewardID = string.Empty;
@@ -167,7 +167,7 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void InterstitialIsReadyOnlyOnceCached()
+    public void An_interstitial_is_ready_only_once_cached()
     {
         var ads = new CompositeAdAdapter();
         ads.init(new List<AdConfig> { Config("union", "", "i1") });
@@ -182,7 +182,7 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void ShowGoesToTheFirstReadyAdapter()
+    public void Show_goes_to_the_first_ready_adapter()
     {
         string uparpuReward = Unit("p");
         var ads = new CompositeAdAdapter();
@@ -207,7 +207,7 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void UparpuBannerIs320x50CentredAtTheBottom()
+    public void Uparpu_banner_is_320x50_centred_at_the_bottom()
     {
         Screen.width = 1080;
         Screen.height = 1920;

@@ -49,7 +49,7 @@ public class AnimationTests : IDisposable
     }
 
     [Fact]
-    public void PerformanceKeysDriveTheArmature()
+    public void Performance_keys_drive_the_armature()
     {
         UnityArmatureComponent armature = StartPerformance(out Performance performance);
         Assert.Equal("idle", armature.animation.lastAnimationName);
@@ -90,7 +90,7 @@ public class AnimationTests : IDisposable
     }
 
     [Fact]
-    public void PlayOnShowPlaysOneOfItsAnimations()
+    public void PlayOnShow_plays_one_of_its_animations()
     {
         UnityArmatureComponent armature = StartPerformance(out Performance performance);
         var go = new GameObject("show");
@@ -103,7 +103,7 @@ public class AnimationTests : IDisposable
     }
 
     [Fact]
-    public void LuaBuildsAnArmatureThroughTheFactoryWrap()
+    public void Lua_builds_an_armature_through_the_factory_wrap()
     {
         using (var env = new LuaEnv())
         {
@@ -124,7 +124,7 @@ public class AnimationTests : IDisposable
 
     // Job 5's tween helpers as Lua calls them: NumberChange shows each floor, DOColor/DOFade reach their targets.
     [Fact]
-    public void LuaDefinitionTweensReachTheirEndValues()
+    public void LuaDefinition_tweens_reach_their_end_values()
     {
         Text text = new GameObject("number").AddComponent<Text>();
         Image image = new GameObject("image").AddComponent<Image>();
@@ -148,7 +148,7 @@ public class AnimationTests : IDisposable
     }
 
     [Fact]
-    public void TimeScaleStaysWithinHalfAndTwo()
+    public void Time_scale_stays_within_half_and_two()
     {
         UnityArmatureComponent armature = StartPerformance(out Performance performance);
         for (int i = 0; i < 15; i++)
@@ -167,7 +167,7 @@ public class AnimationTests : IDisposable
 
     // Performance tints its atlas material to half grey over one second and back, for ever.
     [Fact]
-    public void YoyoLoopsReturnToTheStart()
+    public void Yoyo_loops_return_to_the_start()
     {
         StartPerformance(out Performance performance);
         Material material = performance.siknTextureData.uiTexture;
@@ -191,7 +191,7 @@ public class AnimationTests : IDisposable
     }
 
     [Fact]
-    public void GetLoopTypeFallsBackToIncremental()
+    public void GetLoopType_falls_back_to_Incremental()
     {
         Assert.Equal(LoopType.Restart, LuaDefinition.GetLoopType(0));
         Assert.Equal(LoopType.Yoyo, LuaDefinition.GetLoopType(1));

@@ -63,7 +63,7 @@ public class BillingTests : IDisposable
     }
 
     [Fact]
-    public void UnpaidPurchaseReachesPayFailedCallBack()
+    public void An_unpaid_purchase_reaches_PayFailedCallBack()
     {
         LuaShop(true);
         Lua("purchaser:BuyProductID(CS.Purchaser.kProductIDConsumable)");
@@ -73,7 +73,7 @@ public class BillingTests : IDisposable
     }
 
     [Fact]
-    public void PaidPurchaseSetByTestReachesPaySucceedCallBackWithReceipt()
+    public void A_paid_purchase_set_by_the_test_reaches_PaySucceedCallBack_with_its_receipt()
     {
         LuaShop(true);
         UnityPurchasing.AnswerNextPurchasePaid("receipt-42");
@@ -83,7 +83,7 @@ public class BillingTests : IDisposable
     }
 
     [Fact]
-    public void BuyingBeforeInitOrAnUnknownProductAsksNothing()
+    public void Buying_before_init_or_an_unknown_product_asks_nothing()
     {
         LuaShop(false);
         Lua("purchaser:BuyProductID(CS.Purchaser.kProductIDConsumable)");
@@ -96,7 +96,7 @@ public class BillingTests : IDisposable
     }
 
     [Fact]
-    public void RestorePurchasesRunsOnlyOnApplePlatforms()
+    public void RestorePurchases_runs_only_on_Apple_platforms()
     {
         LuaShop(true);
         Lua("purchaser:RestorePurchases()");
@@ -107,7 +107,7 @@ public class BillingTests : IDisposable
     }
 
     [Fact]
-    public void SubscriptionIsCheckedOnResumeOnlyWithBothSwitchesOn()
+    public void Subscription_is_checked_on_resume_only_with_both_switches_on()
     {
         new GameObject("Subscription").AddComponent<SubscriptionCtrl>();
         Host.Step();
@@ -134,7 +134,7 @@ public class BillingTests : IDisposable
     }
 
     [Fact]
-    public void WeChatMissingAnswersMinus99()
+    public void WeChat_missing_answers_minus_99()
     {
         LuaPay();
         Lua("pay:WeChatBuyShopItem('{}')");
@@ -142,7 +142,7 @@ public class BillingTests : IDisposable
     }
 
     [Fact]
-    public void AliAndWeChatAnswersReachLuaAFrameLater()
+    public void Ali_and_WeChat_answers_reach_Lua_a_frame_later()
     {
         WeChatComponent.installed = true;
         LuaPay();

@@ -22,7 +22,7 @@ public class DebugToolsTests : IDisposable
     }
 
     [Fact]
-    public void FpsLabelShowsTheRateInItsColour()
+    public void Fps_label_shows_the_rate_in_its_colour()
     {
         new GameObject("Fps").AddComponent<ShowFps>();
         foreach (var (rate, colour) in new[] { (60, Color.green), (40, Color.yellow), (20, Color.red) })
@@ -35,7 +35,7 @@ public class DebugToolsTests : IDisposable
     }
 
     [Fact]
-    public void DebugConfigShowsReporterAndLuaRecordsThroughReplayCam()
+    public void Debug_config_shows_the_Reporter_and_Lua_records_through_ReplayCam()
     {
         SDKManager sdk = SDKManager.Instance;
         sdk.Reporter = new GameObject("Reporter");

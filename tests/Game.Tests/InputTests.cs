@@ -67,7 +67,7 @@ public class InputTests : IDisposable
     const float Unit = 5f / 360f;
 
     [Fact]
-    public void Tap_GivesDownClickUp()
+    public void A_tap_gives_down_click_up()
     {
         Frame(At(0, 100, 100, TouchPhase.Began));
         Assert.NotNull(manager.GetTouchByFingerId(0));
@@ -80,7 +80,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void Drag_BeginsOnlyPastTheThreshold()
+    public void A_drag_begins_only_past_the_threshold()
     {
         float threshold = Screen.dpi / 7f;
         Frame(At(0, 100, 100, TouchPhase.Began));
@@ -97,7 +97,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void FingersFiveAndOver_AreIgnored()
+    public void Fingers_five_and_over_are_ignored()
     {
         Frame(At(4, 100, 100, TouchPhase.Began), At(5, 200, 100, TouchPhase.Began), At(7, 300, 100, TouchPhase.Began));
 
@@ -107,7 +107,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void TouchStartOnUI_ReadsTheEventSystem()
+    public void A_touch_start_on_UI_reads_the_EventSystem()
     {
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.AddComponent<Canvas>();
@@ -134,7 +134,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void ForceUpdate_RunsOnePassNowAndTheNextUpdateSkipsIt()
+    public void ForceUpdate_runs_one_pass_now_and_the_next_Update_skips_it()
     {
         Host.Step();
         Input.SetTouches(At(0, 100, 100, TouchPhase.Began));
@@ -153,7 +153,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void Drag_MovesTheCameraAgainstTheFingerAndStaysInsideTheBorder()
+    public void A_drag_moves_the_camera_against_the_finger_and_stays_inside_the_border()
     {
         CameraDragMover mover = Mover();
         Transform cam = mover.transform;
@@ -178,7 +178,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void PinchZoom_IsClampedToTheSizeLimits()
+    public void Pinch_zoom_is_clamped_to_the_size_limits()
     {
         CameraDragMover mover = Mover();
         Frame(At(0, 540, 360, TouchPhase.Began), At(1, 740, 360, TouchPhase.Began));
@@ -193,7 +193,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void Border_CentresTheViewWhenItIsWiderThanTheMap()
+    public void The_border_centres_the_view_when_it_is_wider_than_the_map()
     {
         CameraDragMover mover = Mover();
         mover.SetCameraBorder(new Vector3(-5f, -100f, 0f), new Vector3(3f, 100f, 0f));
@@ -206,7 +206,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void FingerNearAnEdge_ScrollsWithARampingSpeed()
+    public void A_finger_near_an_edge_scrolls_with_a_ramping_speed()
     {
         CameraDragMover mover = Mover();
         mover.EnableBorderMove();
@@ -231,7 +231,7 @@ public class InputTests : IDisposable
     }
 
     [Fact]
-    public void LookAtScaleAndFocus_PutTheTargetUnderTheView()
+    public void Look_at_scale_and_focus_put_the_target_under_the_view()
     {
         CameraDragMover mover = Mover();
         Transform cam = mover.transform;

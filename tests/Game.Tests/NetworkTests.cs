@@ -91,7 +91,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void LuaSendsTwoMessagesAndReadsTheRepliesInOrderOfArrival()
+    public void Lua_sends_two_messages_and_reads_the_replies_in_order_of_arrival()
     {
         lua.DoString(@"
             local NM = CS.AlroZa.NetworkManager
@@ -117,7 +117,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void LoggedErrorArrivesAtTheServer()
+    public void A_logged_error_arrives_at_the_server()
     {
         ErrorReport.GetInstance();
         Debug.LogError("boom in level 3");
@@ -126,7 +126,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void ErrorReportRepeatRules()
+    public void ErrorReport_repeat_rules()
     {
         ErrorReport report = ErrorReport.GetInstance();
         report.Init(Constant.ReportingServer, 5000, 1, 3);
@@ -157,7 +157,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void FailedRequestReachesLuasErrorHandlerOnTheMainThread()
+    public void A_failed_request_reaches_Luas_error_handler_on_the_main_thread()
     {
         server.Stop();
         lua.DoString(@"
@@ -176,7 +176,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void CreateHTTPRequestCallsLuaWithTheResponseThenDecodesIt()
+    public void CreateHTTPRequest_calls_Lua_with_the_response_then_decodes_it()
     {
         lua.DoString(@"
             local NM = CS.AlroZa.NetworkManager
@@ -196,7 +196,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void MessageBufferDecodesFramesFromABlock()
+    public void MessageBuffer_decodes_frames_from_a_block()
     {
         // several frames in one block, one with no payload
         MessageBuffer buffer = new MessageBuffer();
@@ -228,7 +228,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void ByteBufferIsBigEndianAndCompactKeepsTheUnreadBytes()
+    public void ByteBuffer_is_big_endian_and_Compact_keeps_the_unread_bytes()
     {
         ByteBuffer buffer = new ByteBuffer(8);
         buffer.PutShort(300);

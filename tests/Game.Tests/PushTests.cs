@@ -29,7 +29,7 @@ public class PushTests : IDisposable
     }
 
     [Fact]
-    public void LocalNotificationPadsMonthDayHourAndMinute()
+    public void A_local_notification_pads_month_day_hour_and_minute()
     {
         env.DoString("xg = CS.XGManager.Instance");
         Host.Step();
@@ -42,7 +42,7 @@ public class PushTests : IDisposable
     }
 
     [Fact]
-    public void ClearLocalNotificationsRefusesBeforeInit()
+    public void ClearLocalNotifications_refuses_before_init()
     {
         XGManager xg = XGManager.Instance;
         xg.ClearLocalNotifications();

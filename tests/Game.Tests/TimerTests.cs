@@ -26,7 +26,7 @@ public class TimerTests : IDisposable
     }
 
     [Fact]
-    public void DelayExcute_FiresOnceAtItsTime()
+    public void DelayExcute_fires_once_at_its_time()
     {
         List<float> fired = new List<float>();
         Assert.NotNull(CommonUtils.DelayExcute(0.5f, () => fired.Add(Time.time)));
@@ -41,7 +41,7 @@ public class TimerTests : IDisposable
     }
 
     [Fact]
-    public void TimerDestory_CallsOnce()
+    public void Timer_Destory_calls_once()
     {
         int fired = 0;
         Timer timer = DelayManager.Instance.Create(() => fired++);
@@ -61,7 +61,7 @@ public class TimerTests : IDisposable
     }
 
     [Fact]
-    public void Timer_StopResetAndUnscaledTime()
+    public void Timer_Stop_Reset_and_unscaled_time()
     {
         Time.timeScale = 0f;
         List<string> fired = new List<string>();
@@ -92,7 +92,7 @@ public class TimerTests : IDisposable
     }
 
     [Fact]
-    public void UpdateManager_DispatchesWithoutDuplicates()
+    public void UpdateManager_dispatches_without_duplicates()
     {
         UpdateManager updates = SingletonMonoBehaviour<UpdateManager>.Instance;
         List<string> calls = new List<string>();
@@ -118,7 +118,7 @@ public class TimerTests : IDisposable
     }
 
     [Fact]
-    public void LoadFile_ProgressMovesTheBarAndTheResultReachesTheCallback()
+    public void LoadFile_progress_moves_the_bar_and_the_result_reaches_the_callback()
     {
         StartScene.Launch();
         UnityEngine.Object.DestroyImmediate(GameObject.Find("GameStart"));
