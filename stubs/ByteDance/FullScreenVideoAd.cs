@@ -14,15 +14,9 @@ namespace ByteDance.Union
     {
         void OnAdShow();
 
-        void OnAdVideoBarClick();
-
         void OnAdClose();
 
         void OnVideoComplete();
-
-        void OnVideoError();
-
-        void OnSkippedVideo();
     }
 
     /// <summary>

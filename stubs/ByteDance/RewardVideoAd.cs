@@ -14,13 +14,9 @@ namespace ByteDance.Union
     {
         void OnAdShow();
 
-        void OnAdVideoBarClick();
-
         void OnAdClose();
 
         void OnVideoComplete();
-
-        void OnVideoError();
 
         void OnRewardVerify(bool rewardVerify, int rewardAmount, string rewardName);
     }

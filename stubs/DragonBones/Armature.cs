@@ -32,9 +32,6 @@ namespace DragonBones
 
         public string name { get { return animationData.name; } }
 
-        // Rises from 0 to 1 over the fade-in time.
-        public float weight { get { return fadeTotalTime <= 0 ? 1 : Mathf.Min(currentTime / fadeTotalTime, 1); } }
-
         public int currentPlayTimes { get { return animationData.duration <= 0 ? 0 : (int)(currentTime / animationData.duration); } }
 
         // A play count of 0 loops for ever.
@@ -90,7 +87,6 @@ namespace DragonBones
         public readonly Animation animation;
         public readonly List<Slot> slots = new List<Slot>();
         public bool flipX;
-        public bool flipY;
 
         internal Armature(ArmatureData data)
         {

@@ -1,14 +1,11 @@
-// Stand-in for the Alipay SDK's Unity component: answers a frame later, unpaid unless a test set paid.
+// Stand-in for the Alipay SDK's Unity component: answers unpaid a frame later.
 using System;
 using System.Collections;
 using UnityEngine;
 
 public class AliComponent : MonoBehaviour
 {
-    public const string Paid = "9000";
     public const string Cancelled = "6001";
-
-    private static bool paidNext;
 
     public Action<string> aliPayCallBack;
     private string callbackObject;
@@ -20,9 +17,7 @@ public class AliComponent : MonoBehaviour
 
     public void AliPay(string orderInfo)
     {
-        string result = paidNext ? Paid : Cancelled;
-        paidNext = false;
-        StartCoroutine(Answer(result));
+        StartCoroutine(Answer(Cancelled));
     }
 
     private IEnumerator Answer(string result)
@@ -33,11 +28,5 @@ public class AliComponent : MonoBehaviour
         {
             aliPayCallBack(result);
         }
-    }
-
-    /// <summary>Stand-in only, for a test's own call: the next payment is paid.</summary>
-    public static void AnswerNextPaid()
-    {
-        paidNext = true;
     }
 }

@@ -1,16 +1,14 @@
-// Stand-in for the WeChat SDK's Unity component: WeChat is not installed unless a test says so; pays a frame later, unpaid unless a test set paid.
+// Stand-in for the WeChat SDK's Unity component: WeChat is not installed unless a test says so; answers unpaid a frame later.
 using System;
 using System.Collections;
 using UnityEngine;
 
 public class WeChatComponent : MonoBehaviour
 {
-    public const int Paid = 0;
     public const int Cancelled = -2;
 
     /// <summary>Stand-in only, for a test's own call: whether the WeChat app is on the phone.</summary>
     public static bool installed;
-    private static bool paidNext;
 
     public Action<int> weChatPayCallback;
     private string callbackObject;
@@ -27,9 +25,7 @@ public class WeChatComponent : MonoBehaviour
 
     public void WeChatPay(string appId, string partnerId, string prepayId, string nonceStr, string timestamp, string sign)
     {
-        int result = paidNext ? Paid : Cancelled;
-        paidNext = false;
-        StartCoroutine(Answer(result));
+        StartCoroutine(Answer(Cancelled));
     }
 
     private IEnumerator Answer(int result)
@@ -40,11 +36,5 @@ public class WeChatComponent : MonoBehaviour
         {
             weChatPayCallback(result);
         }
-    }
-
-    /// <summary>Stand-in only, for a test's own call: the next payment is paid.</summary>
-    public static void AnswerNextPaid()
-    {
-        paidNext = true;
     }
 }

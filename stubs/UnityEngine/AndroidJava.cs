@@ -11,12 +11,6 @@ namespace UnityEngine
 
         internal readonly string m_Name;
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            m_Name = className;
-            Record(className, "<init>", args);
-        }
-
         internal AndroidJavaObject(string name, bool quiet) { m_Name = name; }
 
         static void Record(string target, string method, object[] args)
@@ -40,29 +34,11 @@ namespace UnityEngine
             return Answer<T>(methodName);
         }
 
-        public void CallStatic(string methodName, params object[] args) { Record(m_Name, methodName, args); }
-
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            Record(m_Name, methodName, args);
-            return Answer<T>(methodName);
-        }
-
-        public T Get<T>(string fieldName)
-        {
-            Record(m_Name, fieldName, null);
-            return Answer<T>(fieldName);
-        }
-
         public T GetStatic<T>(string fieldName)
         {
             Record(m_Name, fieldName, null);
             return Answer<T>(fieldName);
         }
-
-        public void Set<T>(string fieldName, T value) { Record(m_Name, fieldName, new object[] { value }); }
-
-        public void SetStatic<T>(string fieldName, T value) { Record(m_Name, fieldName, new object[] { value }); }
 
         public void Dispose() { }
 
@@ -76,18 +52,11 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className, true) { }
     }
 
-    // A C# object standing in for a Java interface: the device calls its methods by name through Invoke.
+    // A C# object standing in for a Java interface.
     public class AndroidJavaProxy
     {
         public readonly string javaInterface;
 
         public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-
-        public virtual AndroidJavaObject Invoke(string methodName, object[] args)
-        {
-            var m = GetType().GetMethod(methodName);
-            if (m == null) throw new Exception("No such proxy method: " + javaInterface + "." + methodName);
-            return m.Invoke(this, args) as AndroidJavaObject;
-        }
     }
 }

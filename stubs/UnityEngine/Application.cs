@@ -17,10 +17,7 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent");
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string version { get; set; } = "1.0";
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         // Stand-in only: every URL the game asked the device to open.
         public static readonly List<string> OpenedURLs = new List<string>();
@@ -30,8 +27,6 @@ namespace UnityEngine
             OpenedURLs.Add(url);
             System.Console.WriteLine("[Application.OpenURL] " + url);
         }
-
-        public static void Quit() { System.Console.WriteLine("[Application.Quit]"); }
 
         static readonly object s_Lock = new object();
 

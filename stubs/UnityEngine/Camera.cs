@@ -8,13 +8,9 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
 
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
         public static Camera main
@@ -43,14 +39,6 @@ namespace UnityEngine
             var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             float unit = HalfHeight(local.z) / (pixelHeight / 2f);
             return new Vector3(local.x / unit + pixelWidth / 2f, local.y / unit + pixelHeight / 2f, local.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z)); }
-
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            var s = WorldToScreenPoint(p);
-            return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
         }
     }
 }

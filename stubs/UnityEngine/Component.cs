@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: Component, Behaviour, MonoBehaviour (coroutines).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -15,29 +14,15 @@ namespace UnityEngine
 
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
 
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-
         public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 
         public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -67,34 +52,10 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Scene.StartCoroutine(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Scene.FindMethod(GetType(), methodName);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            var co = StartCoroutine(routine);
-            if (co != null) co.m_MethodName = methodName;
-            return co;
+            return Scene.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in Scene.coroutines.ToArray())
-                if (co.m_Owner == this && co.m_Stack.Count > 0 && co.m_Stack.ToArray()[co.m_Stack.Count - 1] == routine) co.m_Done = true;
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var co in Scene.coroutines.ToArray())
-                if (co.m_Owner == this && co.m_MethodName == methodName) co.m_Done = true;
-        }
 
         public void StopAllCoroutines() { Scene.StopCoroutines(this); }
 

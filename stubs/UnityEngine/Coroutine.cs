@@ -13,7 +13,6 @@ namespace UnityEngine
         internal object m_Wait;
         internal int m_WaitFrame;
         internal float m_WaitStart;
-        internal string m_MethodName;
         internal bool m_Done;
     }
 
@@ -44,9 +43,5 @@ namespace UnityEngine
         public virtual bool isDone { get; internal set; }
 
         public virtual float progress { get; internal set; }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
     }
 }

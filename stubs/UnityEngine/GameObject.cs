@@ -87,8 +87,6 @@ namespace UnityEngine
             Scene.Activate(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -163,18 +161,6 @@ namespace UnityEngine
             foreach (Transform child in go.transform) Collect(child.gameObject, type, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.activeInHierarchy ? t.gameObject.GetComponent(type) : null;
-                if (c != null) return c;
-            }
-            return null;
-        }
-
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
         public void SendMessage(string methodName, object value)
@@ -197,14 +183,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var go in Scene.objects)
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
 }

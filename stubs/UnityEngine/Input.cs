@@ -34,12 +34,10 @@ namespace UnityEngine
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static int touchCount { get { return s_Touches.Length; } }
 
-        public static Touch GetTouch(int index) { return s_Touches[index]; }
-
         // Host: the touches of the next frame(s).
         public static void SetTouches(params Touch[] value) { s_Touches = value ?? new Touch[0]; }
 
-        // Host: press or release; GetKeyDown/GetKeyUp answer true in the first frame after.
+        // Host: press or release; GetKeyDown answers true in the first frame after.
         public static void SetKey(KeyCode key, bool pressed) { Set((int)key, pressed); }
 
         public static void SetMouseButton(int button, bool pressed) { Set(MouseBase + button, pressed); }
@@ -59,9 +57,7 @@ namespace UnityEngine
         static bool Pressed(int code) { return s_Down.TryGetValue(code, out var f) && f == Time.frameCount; }
         static bool Released(int code) { return s_Up.TryGetValue(code, out var f) && f == Time.frameCount; }
 
-        public static bool GetKey(KeyCode key) { return Held((int)key); }
         public static bool GetKeyDown(KeyCode key) { return Pressed((int)key); }
-        public static bool GetKeyUp(KeyCode key) { return Released((int)key); }
         public static bool GetMouseButton(int button) { return Held(MouseBase + button); }
         public static bool GetMouseButtonDown(int button) { return Pressed(MouseBase + button); }
         public static bool GetMouseButtonUp(int button) { return Released(MouseBase + button); }

@@ -46,8 +46,6 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) { Scene.DestroyNow(obj); }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Scene.DestroyNow(obj); }
-
         public static void DontDestroyOnLoad(Object target) { }
 
         // ---- find ----
@@ -83,41 +81,7 @@ namespace UnityEngine
         // ---- instantiate ----
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
-
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Clone(original, parent, false, position, rotation);
-        }
+        public static Object Instantiate(Object original) { return Clone(original); }
 
         // Plain objects (sprites, materials...) are copied member by member.
         internal virtual Object CloneObject()
@@ -127,7 +91,7 @@ namespace UnityEngine
             return o;
         }
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        static Object Clone(Object original)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -142,9 +106,6 @@ namespace UnityEngine
             root.name = src.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Value is Component c) CopyFields((Component)pair.Key, c, map);
-            if (parent != null) root.transform.Link(parent, worldStays);
-            if (position.HasValue) root.transform.position = position.Value;
-            if (rotation.HasValue) root.transform.rotation = rotation.Value;
             Scene.Activate(root);
             return map[original];
         }

@@ -25,8 +25,7 @@ namespace UnityEngine
                         var p = line.Split('\t');
                         if (p.Length != 3) continue;
                         string key = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-                        s_Values[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                            : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                        s_Values[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                     }
                 return s_Values;
             }
@@ -41,17 +40,9 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) { return Values.TryGetValue(key, out var v) && v is T t ? t : defaultValue; }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Save();
-        }
 
         public static void DeleteAll()
         {
@@ -64,7 +55,7 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (var pair in Values)
             {
-                string t = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
+                string t = pair.Value is int ? "i" : "s";
                 string v = pair.Value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : (string)pair.Value ?? "";
                 lines.Add(t + "\t" + Uri.EscapeDataString(pair.Key) + "\t" + Uri.EscapeDataString(v));
             }

@@ -7,8 +7,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public bool isVisible { get { return m_Visible; } }
-
         // World-space corners of what it draws, in the xy plane; a point at its position by default.
         internal virtual void GetExtent(out Vector3 min, out Vector3 max) { min = max = transform.position; }
 
@@ -41,8 +39,6 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-
-        public Color color { get; set; } = Color.white;
 
         internal override void GetExtent(out Vector3 min, out Vector3 max)
         {

@@ -36,7 +36,7 @@ namespace UnityEngine
             try
             {
                 var r = m.Invoke(c, args);
-                if (r is IEnumerator e && c is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e, name);
+                if (r is IEnumerator e && c is MonoBehaviour mb && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e);
                 return r;
             }
             catch (TargetInvocationException ex)
@@ -107,9 +107,9 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { m_Owner = owner, m_MethodName = methodName };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             coroutines.Add(co);
             Advance(co);

@@ -6,17 +6,13 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
@@ -24,7 +20,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            time = deltaTime = unscaledTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

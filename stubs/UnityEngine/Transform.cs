@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform m_Parent;
@@ -29,8 +27,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -76,12 +72,6 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.m_Parent) if (t == p) return true;
-            return false;
-        }
-
         List<Transform> Siblings
         {
             get { return m_Parent != null ? m_Parent.m_Children : Scene.objects.ConvertAll(g => g.transform).FindAll(t => t.m_Parent == null); }
@@ -89,31 +79,12 @@ namespace UnityEngine
 
         public int GetSiblingIndex() { return Siblings.IndexOf(this); }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            var list = m_Parent.m_Children;
-            list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void DetachChildren()
-        {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null);
-        }
-
         // ---- local ----
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         // ---- world ----
         public Vector3 position
@@ -134,17 +105,11 @@ namespace UnityEngine
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             var v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return m_Parent == null ? v : m_Parent.TransformPoint(v);
         }
-
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -154,41 +119,5 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 axis, float angle) { m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
-
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
-        }
     }
 }

@@ -17,10 +17,6 @@ namespace UpArpuAds.Api
 
         void onInterstitialAdEndPlayingVideo(string unitId);
 
-        void onInterstitialAdFailedToPlayVideo(string unitId, string code, string message);
-
-        void onInterstitialAdClick(string unitId);
-
         void onInterstitialAdClose(string unitId);
     }
 

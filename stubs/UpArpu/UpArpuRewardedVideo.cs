@@ -16,8 +16,6 @@ namespace UpArpuAds.Api
         void onRewardedVideoAdPlayFail(string unitId, string code, string message);
 
         void onRewardedVideoAdPlayClosed(string unitId, bool isReward);
-
-        void onRewardedVideoAdPlayClicked(string unitId);
     }
 
     /// <summary>

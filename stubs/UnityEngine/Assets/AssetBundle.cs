@@ -197,15 +197,6 @@ namespace UnityEngine
             return new AssetBundleRequest { asset = LoadAsset(name, type), isDone = true, progress = 1f };
         }
 
-        public string[] GetAllAssetNames()
-        {
-            var names = new List<string>();
-            foreach (var line in m_Lines)
-                if (line.Key.IndexOf('/') < 0)
-                    names.Add(line.Key.ToLowerInvariant());
-            return names.ToArray();
-        }
-
         // The bundle object is destroyed; unloadAllLoadedObjects also destroys the assets taken from it.
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -241,8 +232,6 @@ namespace UnityEngine
                     m_Direct[line.Key] = (line.Value ?? "").Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        public string[] GetAllAssetBundles() { return new List<string>(m_Direct.Keys).ToArray(); }
-
         public string[] GetDirectDependencies(string assetBundleName)
         {
             return m_Direct.TryGetValue(assetBundleName, out string[] deps) ? (string[])deps.Clone() : new string[0];
@@ -273,8 +262,6 @@ namespace UnityEngine
         static Resources() { Host.Resetting += () => s_Cache.Clear(); }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         // A file under dataPath/Resources with that path and any extension; a .prefab holds the bundle lines of one asset.
         public static Object Load(string path, Type systemTypeInstance)

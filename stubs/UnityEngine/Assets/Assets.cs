@@ -31,14 +31,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth;
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-        }
     }
 
     public sealed class Sprite : Object
@@ -74,8 +66,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
-
-        public byte[] bytes { get { return m_Bytes; } }
 
         public string text
         {

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (asset loading): JsonUtility, handing on to LitJson.
 using System;
-using System.Reflection;
 using LitJson;
 
 namespace UnityEngine
@@ -26,18 +25,6 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json))
                 return type.IsValueType ? Activator.CreateInstance(type) : null;
             return JsonMapper.ToObject(json, type);
-        }
-
-        // Sets only the public fields the text names, leaving the others as they are.
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json))
-                return;
-            JsonData data = JsonMapper.ToObject(json);
-            object read = JsonMapper.ToObject(json, objectToOverwrite.GetType());
-            foreach (FieldInfo f in objectToOverwrite.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (data.IsObject && data.ContainsKey(f.Name))
-                    f.SetValue(objectToOverwrite, f.GetValue(read));
         }
     }
 }

@@ -4,8 +4,6 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         Vector2 m_SizeDelta = new Vector2(100f, 100f);
@@ -99,17 +97,6 @@ namespace UnityEngine
             fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
         }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 ps = ParentSize;
-            Vector2 d = m_SizeDelta;
-            if (axis == Axis.Horizontal)
-                d.x = size - (m_AnchorMax.x - m_AnchorMin.x) * ps.x;
-            else
-                d.y = size - (m_AnchorMax.y - m_AnchorMin.y) * ps.y;
-            sizeDelta = d;
-        }
     }
 
     public static class RectTransformUtility
@@ -154,11 +141,6 @@ namespace UnityEngine
             Vector3 local = rect.InverseTransformPoint(world);
             localPoint = new Vector2(local.x, local.y);
             return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
         }
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)

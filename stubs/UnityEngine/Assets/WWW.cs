@@ -83,7 +83,6 @@ namespace UnityEngine
         public float progress { get { return m_Progress; } }
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public string text { get { return m_Done ? DecodeText(m_Bytes) : ""; } }
 
         static string DecodeText(byte[] data)

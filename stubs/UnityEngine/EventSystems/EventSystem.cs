@@ -60,19 +60,7 @@ namespace UnityEngine.EventSystems
             }
             hits.Sort((a, b) => Topmost(a, b));
             for (int i = 0; i < hits.Count; i++)
-            {
-                Canvas canvas = hits[i].Key.canvas;
-                raycastResults.Add(new RaycastResult
-                {
-                    gameObject = hits[i].Key.gameObject,
-                    index = i,
-                    depth = hits[i].Value.Count,
-                    sortingOrder = canvas.rootCanvas.sortingOrder,
-                    screenPosition = eventData.position,
-                    worldPosition = hits[i].Key.transform.position,
-                    eventCamera = canvas.eventCamera,
-                });
-            }
+                raycastResults.Add(new RaycastResult { gameObject = hits[i].Key.gameObject });
         }
 
         // Sibling indices from the root canvas down: a later path is drawn later, so it lies on top.
@@ -100,8 +88,6 @@ namespace UnityEngine.EventSystems
                     return pb[i].CompareTo(pa[i]);
             return pb.Count.CompareTo(pa.Count);
         }
-
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
 
         // Raycasts now at the pointer: the mouse for -1, else the touch with that finger id.
         public bool IsPointerOverGameObject(int pointerId)
@@ -146,14 +132,12 @@ namespace UnityEngine.EventSystems
         {
             PointerEventData data;
             if (!m_Pointers.TryGetValue(id, out data))
-                m_Pointers[id] = data = new PointerEventData(this) { pointerId = id, position = pos };
-            data.Reset();
+                m_Pointers[id] = data = new PointerEventData(this) { position = pos };
             data.delta = pos - data.position;
             data.position = pos;
             RaycastAll(data, m_Results);
             data.pointerCurrentRaycast = m_Results.Count > 0 ? m_Results[0] : default(RaycastResult);
             GameObject over = data.pointerCurrentRaycast.gameObject;
-            data.pointerEnter = over;
 
             if (pressed)
             {
@@ -161,13 +145,10 @@ namespace UnityEngine.EventSystems
                 data.delta = Vector2.zero;
                 data.dragging = false;
                 data.pressPosition = pos;
-                data.pointerPressRaycast = data.pointerCurrentRaycast;
                 if (ExecuteEvents.GetEventHandler<ISelectHandler>(over) != m_Selected)
                     SetSelectedGameObject(null, data);
                 GameObject press = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
                 data.pointerPress = press != null ? press : ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
-                data.rawPointerPress = over;
-                data.clickTime = Time.unscaledTime;
                 data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
             }
 
@@ -202,7 +183,6 @@ namespace UnityEngine.EventSystems
                     ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
                 data.pointerDrag = null;
                 data.dragging = false;
                 if (isTouch)

@@ -10,8 +10,6 @@ namespace UnityEngine.UI
         public Vector3 normal;
         public Color32 color;
         public Vector2 uv0;
-
-        public static UIVertex simpleVert = new UIVertex { normal = Vector3.back, color = new Color32(255, 255, 255, 255) };
     }
 
     public class VertexHelper
@@ -20,23 +18,15 @@ namespace UnityEngine.UI
         readonly List<int> m_Indices = new List<int>();
 
         public int currentVertCount { get { return m_Verts.Count; } }
-        public int currentIndexCount { get { return m_Indices.Count; } }
 
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
         public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_Verts[i]; }
         public void SetUIVertex(UIVertex vertex, int i) { m_Verts[i] = vertex; }
-        public void AddVert(UIVertex v) { m_Verts.Add(v); }
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
         {
             m_Verts.Add(new UIVertex { position = position, normal = Vector3.back, color = color, uv0 = uv0 });
         }
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-        public void GetUIVertexStream(List<UIVertex> stream)
-        {
-            stream.Clear();
-            foreach (int i in m_Indices)
-                stream.Add(m_Verts[i]);
-        }
         internal List<UIVertex> Vertices { get { return m_Verts; } }
 
         // A quad (bottom-left, top-left, top-right, bottom-right) as two triangles.
@@ -143,24 +133,16 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
     {
         Sprite m_Sprite;
-        float m_FillAmount = 1f;
 
         public Sprite sprite
         {
             get { return m_Sprite; }
             set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); }
-        }
-
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); }
         }
     }
 

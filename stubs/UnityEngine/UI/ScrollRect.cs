@@ -49,8 +49,6 @@ namespace UnityEngine.UI
                 m_Dragging = false;
         }
 
-        public virtual void StopMovement() { velocity = Vector2.zero; }
-
         // After a drag the content keeps moving with its velocity, which dies away by decelerationRate a second.
         // As in Unity, onValueChanged is raised here, once a frame, when the content moved (by a drag, inertia or a script).
         protected virtual void LateUpdate()
@@ -126,18 +124,6 @@ namespace UnityEngine.UI
                 return;
             float d = xAxis ? view.xMin - value * room - c.xMin : view.yMin - value * room - c.yMin;
             SetContentAnchoredPosition(content.anchoredPosition + (xAxis ? new Vector2(d, 0f) : new Vector2(0f, d)));
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return normalizedPosition.x; }
-            set { SetNormalized(value, true); }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return normalizedPosition.y; }
-            set { SetNormalized(value, false); }
         }
     }
 }

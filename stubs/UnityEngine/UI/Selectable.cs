@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UI): Selectable, Button (onClick) and Slider (clamped value, onValueChanged).
+// Stand-in for Unity's engine (UI): Selectable, Button (onClick) and Slider (clamped value).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -6,17 +6,9 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerDownHandler, ISelectHandler
     {
-        bool m_Interactable = true;
-
-        public Graphic targetGraphic { get; set; }
-
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
-        // Interactable, and no enabled CanvasGroup above says otherwise.
+        // No enabled CanvasGroup above says otherwise.
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable)
-                return false;
             for (var t = transform; t != null; t = t.parent)
             {
                 var g = t.GetComponent<CanvasGroup>();
@@ -35,12 +27,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnSelect(BaseEventData eventData) { }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject);
-        }
     }
 
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler
@@ -68,40 +54,10 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-
         float m_MinValue = 0f;
         float m_MaxValue = 1f;
-        bool m_WholeNumbers;
         float m_Value;
-        SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
-
-        public virtual float value { get { return m_Value; } set { Set(value, true); } }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public void SetValueWithoutNotify(float input) { Set(input, false); }
-
-        protected virtual void Set(float input, bool sendCallback)
-        {
-            float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers)
-                v = Mathf.Round(v);
-            if (m_Value == v)
-                return;
-            m_Value = v;
-            if (sendCallback)
-                m_OnValueChanged.Invoke(v);
-        }
+        public virtual float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
     }
 }
