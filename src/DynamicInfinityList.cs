@@ -269,10 +269,11 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
         mRectTransformContainer.anchoredPosition = v2Pos;
 
-
-        if (isNeedBeSelect && mList_item[index].OnSelectHandler != null)
+        UpdateRender();
+        var item = GetDynmicItem(mDict_dRect[index]);
+        if (isNeedBeSelect && item.OnSelectHandler != null)
         {
-            StartCoroutine(DoItemSelectHandler(mList_item[index]));
+            StartCoroutine(DoItemSelectHandler(item));
         }
     }
 

@@ -228,12 +228,12 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         int row = index / ColumnCount;
         Vector2 v2Pos = new Vector2(pos.x, row * GetBlockSizeY());
         mRectTransformContainer.anchoredPosition = v2Pos;
-        // mList_items is indexed by the data index here, so the chosen item is the pooled view at
-        // that slot, not whichever view is bound to the index.
-        if (isNeedBeSelect &&  mList_items[index].OnSelectHandler != null)
+        UpdateRender();
+        DynamicInfinityItem item = GetDynmicItem(mDict_dRect[index]);
+        if (isNeedBeSelect &&  item.OnSelectHandler != null)
         {
             
-            StartCoroutine(DoItemSelectHandler(mList_items[index]));
+            StartCoroutine(DoItemSelectHandler(item));
         }
     }
 

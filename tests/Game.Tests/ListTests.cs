@@ -126,6 +126,11 @@ end
         Assert.Equal(-360f, content.anchoredPosition.x);
         Host.Step();
         Assert.Equal("shop:cell3", lua.Global.Get<string>("selected"));
+        // The item selected is the one showing the cell, beyond the pool's six copies as well.
+        lua.DoString("list:LocateRenderItemAtIndex(8, true)");
+        Assert.Equal(-960f, content.anchoredPosition.x);
+        Host.Step();
+        Assert.Equal("shop:cell8", lua.Global.Get<string>("selected"));
     }
 
     [Fact]
@@ -171,6 +176,11 @@ end
         Host.Step();
         Assert.Equal("9,10,11,12,13,14,15,16,17", Asked());
         Assert.Equal("9,10,11,12,13,14,15,16,17", Shown(grid, Grid));
+
+        lua.DoString("grid:LocateRenderItemAtIndex(4, true)");
+        Assert.Equal(120f, content.anchoredPosition.y);
+        Host.Step();
+        Assert.Equal("shop:cell4", lua.Global.Get<string>("selected"));
 
         grid.Reset();
         Assert.Equal(0f, content.anchoredPosition.y);
