@@ -102,6 +102,13 @@ public class UparpuAdAdapter : IAdAdapter
             interstitialAd = new UpArpuAdWrapper();
         }
 
+        // The banner is requested here and counted as loaded at once, as initialized is above;
+        // the SDK shows it once its load has arrived.
+        if (config.enableBanner)
+        {
+            loadBannerAd();
+            bannerLoaded = true;
+        }
     }
 
     public void preloadRewardVideoAd(bool vertical, AdLoadListener listener)

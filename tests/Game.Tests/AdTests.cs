@@ -212,18 +212,13 @@ public class AdTests : IDisposable
         Screen.width = 1080;
         Screen.height = 1920;
         string banner = Unit("b");
-        var adapter = new UparpuAdAdapter();
-        adapter.init("app", "key", Config("uparpu", bannerID: banner));
-        adapter.loadBannerAd();
-        for (int i = 0; i < 3; i++)
-        {
-            Host.Step();
-        }
-
-        adapter.showBannerAd(600, 100, true, ShowListener());
-        Assert.DoesNotContain(logs, l => l.Contains("banner " + banner));
-        adapter.bannerLoaded = true;
-        adapter.showBannerAd(600, 100, true, ShowListener());
+        var ads = new CompositeAdAdapter();
+        ads.init(new List<AdConfig> { Config("uparpu", bannerID: banner) });
+        ads.showBannerAd(600, 100, true, ShowListener());
+        Assert.Contains("[UpArpu] banner " + banner + " not loaded", logs);
+        Host.Step();
+        Host.Step();
+        ads.showBannerAd(600, 100, true, ShowListener());
         Assert.Contains("[UpArpu] banner " + banner + " shown at x=380 y=1870 width=320 height=50", logs);
     }
 }
