@@ -39,6 +39,7 @@ sealed class FtpServer : IDisposable
         }
         catch (SocketException) { }
         catch (ObjectDisposedException) { }
+        catch (InvalidOperationException) { }   // stopped between two accepts
     }
 
     void Session(TcpClient client)
