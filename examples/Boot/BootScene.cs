@@ -9,11 +9,20 @@ using UnityEngine.UI;
 
 public static class BootScene
 {
-    // Editor: projectDir/Assets/LuaScripts encrypted by LuaEncryption (into its outputPath), zipped as LuaScripts/...
+    // Editor: projectDir/Assets/LuaScripts encrypted by LuaEncryption (into a fresh outputPath), zipped as LuaScripts/...
     public static void PackLua(string projectDir, string zipPath)
     {
         LuaEncryption encryption = Singleton<LuaEncryption>.Instance;
         if (Directory.Exists(encryption.outputPath)) Directory.Delete(encryption.outputPath, true);
+        Encrypt(projectDir);
+        Zip(zipPath, Path.GetDirectoryName(encryption.outputPath));
+    }
+
+    // Editor: projectDir/Assets/LuaScripts encrypted by LuaEncryption into its outputPath (LuaEncryption reads the
+    // scripts relative to the current folder, as in Unity's editor).
+    public static void Encrypt(string projectDir)
+    {
+        LuaEncryption encryption = Singleton<LuaEncryption>.Instance;
         Directory.CreateDirectory(encryption.outputPath);
         string cwd = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(projectDir);
@@ -25,7 +34,6 @@ public static class BootScene
         {
             Directory.SetCurrentDirectory(cwd);
         }
-        Zip(zipPath, Path.GetDirectoryName(encryption.outputPath));
     }
 
     // folder's contents zipped with their paths below folder.

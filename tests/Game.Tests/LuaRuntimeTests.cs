@@ -48,19 +48,8 @@ public class LuaRuntimeTests : IDisposable
         Directory.CreateDirectory(source);
         for (int i = 0; i < nameThenCode.Length; i += 2)
             File.WriteAllText(Path.Combine(source, nameThenCode[i]), nameThenCode[i + 1]);
-        Directory.CreateDirectory(outDir);
-        LuaEncryption encryption = Singleton<LuaEncryption>.Instance;
-        encryption.outputPath = outDir;
-        string cwd = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(editorRoot);
-        try
-        {
-            encryption.Encryption();
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(cwd);
-        }
+        Singleton<LuaEncryption>.Instance.outputPath = outDir;
+        BootScene.Encrypt(editorRoot);
     }
 
     T Global<T>(string name)
