@@ -215,14 +215,13 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
             throw new Exception("Locate Index Error " + index);
         }
 
-        // The target is capped near the end so the view stays within the content: length 20 with a
-        // pool of 12 caps at 10, and a negative cap becomes 0.
-        index = Math.Min(index, DataLength - mRendererCount + 2);
-        index = Math.Max(0, index);
+        // The target stack is capped near the end so the view stays within the content: 20 stacks
+        // with a pool of 6 stacks cap at 16, and a negative cap becomes 0.
+        int mdRow = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
+        mdRow = Math.Max(0, mdRow);
 
         var pos = mRectTransformContainer.anchoredPosition;
 
-        int mdRow = index / ColumnCount;
         var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
 
         m_Coroutine = StartCoroutine(TweenMoveToPos(pos, v2Pos, delay));
@@ -260,12 +259,11 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         {
             throw new Exception("Locate Index Error " + index);
         }
-        index = Math.Min(index, DataLength - mRendererCount + 2);
-        index = Math.Max(0, index);
+        int mdRow = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
+        mdRow = Math.Max(0, mdRow);
 
         var pos = mRectTransformContainer.anchoredPosition;
 
-        int mdRow = index / ColumnCount;
         var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
         mRectTransformContainer.anchoredPosition = v2Pos;
 

@@ -176,12 +176,11 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         {
             throw new Exception("Locate Index Error " + index);
         }
-        // The target is pulled back so the list does not scroll past where the pool can still fill
-        // the view, then floored at 0 for short lists.
-        index = Math.Min(index, DataLength - mRendererCount +2);
-        index = Math.Max(0, index);
+        // The target row is pulled back so the list does not scroll past where the pool can still
+        // fill the view, then floored at 0 for short lists.
+        int row = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
+        row = Math.Max(0, row);
         Vector2 pos = mRectTransformContainer.anchoredPosition;
-        int row = index / ColumnCount;
         // Positive content y scrolls down; the target keeps the current x.
         Vector2 v2Pos = new Vector2(pos.x, row * GetBlockSizeY());
         m_Coroutine = StartCoroutine(TweenMoveToPos(pos, v2Pos , delay));
@@ -222,10 +221,9 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         {
             throw new Exception("Locate Index Error " + index);
         }
-        index = Math.Min(index, DataLength - mRendererCount + 2);
-        index = Math.Max(0, index);
+        int row = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
+        row = Math.Max(0, row);
         Vector2 pos = mRectTransformContainer.anchoredPosition;
-        int row = index / ColumnCount;
         Vector2 v2Pos = new Vector2(pos.x, row * GetBlockSizeY());
         mRectTransformContainer.anchoredPosition = v2Pos;
         UpdateRender();

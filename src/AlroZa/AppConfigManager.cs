@@ -107,9 +107,25 @@ namespace AlroZa
             Constant.IsEvaluate = get("OpenEvaluate");
         }
 
+        /// <summary>
+        /// 逐段按数字比较："1.9.5" 低于 "1.10"，缺的段按 0 算
+        /// </summary>
         private static bool VersionBelow(string version, string minimum)
         {
-            return !string.IsNullOrEmpty(minimum) && CommonUtils.VersionTOInt(version) < CommonUtils.VersionTOInt(minimum);
+            if (string.IsNullOrEmpty(minimum))
+            {
+                return false;
+            }
+            string[] have = version.Split('.'), need = minimum.Split('.');
+            for (int i = 0; i < Math.Max(have.Length, need.Length); i++)
+            {
+                int a = i < have.Length ? int.Parse(have[i]) : 0, b = i < need.Length ? int.Parse(need[i]) : 0;
+                if (a != b)
+                {
+                    return a < b;
+                }
+            }
+            return false;
         }
 
         public void UpdateLuaVersion()

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Threading;
+using System.IO;
+using System.Net;
 
 namespace AlroZa
 {
@@ -12,8 +12,6 @@ namespace AlroZa
     /// </summary>
     public class HTTPRequest
     {
-        static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
-
         readonly string url;
         readonly string method;
         readonly int timeout;
@@ -47,30 +45,33 @@ namespace AlroZa
             HTTPResponse response;
             try
             {
-                HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), url);
+                // WebRequest 会用 NetworkManager.Init 在 ServicePointManager 上设的证书校验
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                request.Method = method;
+                request.Timeout = request.ReadWriteTimeout = timeout;
                 foreach (KeyValuePair<string, string> header in headers)
                 {
-                    request.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                    request.Headers[header.Key] = header.Value;
                 }
                 if (postBytes != null)
                 {
-                    request.Content = new ByteArrayContent(postBytes);
-                }
-                using (CancellationTokenSource cts = new CancellationTokenSource(timeout))
-                using (HttpResponseMessage answer = client.Send(request, cts.Token))
-                {
-                    response = new HTTPResponse(answer.Content.ReadAsByteArrayAsync(cts.Token).Result);
-                    response.StatusCode = (int)answer.StatusCode;
-                    if (!answer.IsSuccessStatusCode)
+                    using (Stream stream = request.GetRequestStream())
                     {
-                        response.Error = "HTTP " + response.StatusCode + " " + answer.ReasonPhrase;
+                        stream.Write(postBytes, 0, postBytes.Length);
                     }
+                }
+                using (HttpWebResponse answer = (HttpWebResponse)request.GetResponse())
+                using (MemoryStream body = new MemoryStream())
+                {
+                    answer.GetResponseStream().CopyTo(body);
+                    response = new HTTPResponse(body.ToArray());
+                    response.StatusCode = (int)answer.StatusCode;
                 }
             }
             catch (Exception e)
             {
                 response = new HTTPResponse();
-                response.Error = (e is OperationCanceledException) ? "timed out after " + timeout + " ms" : e.Message;
+                response.Error = (e is WebException && ((WebException)e).Status == WebExceptionStatus.Timeout) ? "timed out after " + timeout + " ms" : e.Message;
             }
 
             if (response.Error == null)

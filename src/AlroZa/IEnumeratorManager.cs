@@ -19,12 +19,12 @@ namespace AlroZa
         {
             // Only one download is tracked; a second LoadFile replaces www, and the first one's
             // progress handler then reports the new download.
-            www = new WWW(url);
+            WWW request = www = new WWW(url);
             SingletonMonoBehaviour<UpdateManager>.Instance.update += UpdateProgress;
-            yield return www;
+            yield return request;
             if (call != null)
             {
-                call(www);
+                call(request);
             }
         }
 

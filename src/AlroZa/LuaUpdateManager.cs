@@ -122,7 +122,7 @@ namespace AlroZa
                     }, null, null, null);
 
                     var unzipAsyncData = new ZipManager.UnZipAsyncData(Constant.LuaZipPersistentPath, Constant.ZipOutPutPath, null, callback);
-                    ZipManager.UnzipFileAsync(unzipAsyncData,Constant.WebFilesCount);
+                    ZipManager.UnzipFileAsync(unzipAsyncData,Constant.WebLuaVersion);
                 });
                 ZipManager.LoadZipAsync(zipAsyncData, LoadingType.Type_WebDownload);
             }

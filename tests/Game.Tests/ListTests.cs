@@ -141,13 +141,15 @@ end
 
         Assert.Throws<Exception>(() => list.LocateRenderItemAtIndex(20, false));
         // 19 is pulled back to 20 - 6 + 2 = 16.
-        list.LocateRenderItemAtIndex(19, false);
+        list.LocateRenderItemAtIndex(19, true);
         Assert.Equal(-1920f, ((RectTransform)list.transform).anchoredPosition.x);
 
         // Four new cells with one spare copy: only freeing the five left behind first makes room.
-        list.UpdateRender();
         Assert.Equal("16,17,18,19", Asked());
         Assert.Equal("16,17,18,19", Shown(list, Stack));
+        // The item selected is the one showing 19, not the one at the clamped index.
+        Host.Step();
+        Assert.Equal("shop:cell19", lua.Global.Get<string>("selected"));
     }
 
     [Fact]
@@ -167,20 +169,26 @@ end
         Assert.Equal(12, grid.GetComponentsInChildren<DynamicInfinityItem>(true).Length);
         Assert.Equal("0,1,2,3,4,5,6,7,8", Shown(grid, Grid));
 
-        // Index 20 passes here; it is pulled back to 20 - 12 + 2 = 10, row 3.
+        // Index 20 passes here; row 6 is pulled back in rows to 7 - 4 + 2 = 5.
         lua.DoString("grid:LocateRenderItemAtIndexInTime(20, 0.5)");
         for (int i = 0; i < 15; i++)
             Host.Step();
-        Assert.InRange(content.anchoredPosition.y, 100f, 260f);
-        Assert.True(Host.StepUntil(() => content.anchoredPosition.y == 360f, 2f));
+        Assert.InRange(content.anchoredPosition.y, 200f, 450f);
+        Assert.True(Host.StepUntil(() => content.anchoredPosition.y == 600f, 2f));
         Host.Step();
-        Assert.Equal("9,10,11,12,13,14,15,16,17", Asked());
-        Assert.Equal("9,10,11,12,13,14,15,16,17", Shown(grid, Grid));
+        Assert.Equal("9,10,11,12,13,14,15,16,17,18,19", Asked());
+        Assert.Equal("15,16,17,18,19", Shown(grid, Grid));
 
         lua.DoString("grid:LocateRenderItemAtIndex(4, true)");
         Assert.Equal(120f, content.anchoredPosition.y);
         Host.Step();
         Assert.Equal("shop:cell4", lua.Global.Get<string>("selected"));
+        // Near the end the last row comes into view and its cell is the one selected.
+        lua.DoString("grid:LocateRenderItemAtIndex(19, true)");
+        Assert.Equal(600f, content.anchoredPosition.y);
+        Assert.Equal("15,16,17,18,19", Shown(grid, Grid));
+        Host.Step();
+        Assert.Equal("shop:cell19", lua.Global.Get<string>("selected"));
 
         grid.Reset();
         Assert.Equal(0f, content.anchoredPosition.y);

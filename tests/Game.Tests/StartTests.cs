@@ -142,6 +142,7 @@ public class StartTests
 
     [Theory]
     [InlineData("1.9.6", null, true)]
+    [InlineData("1.10", null, true)]
     [InlineData("1.9", "1.0.1", true)]
     [InlineData("1.9.5", "1.0.0", false)]
     public void Minimum_versions_force_an_update(string minimumApp, string minimumSource, bool forced)

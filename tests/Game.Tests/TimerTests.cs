@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -115,6 +116,21 @@ public class TimerTests : IDisposable
         Host.Step();
 
         Assert.Equal(new[] { "routine 1", "update", "routine 2", "pause True", "focus False", "update", "update" }, calls);
+    }
+
+    [Fact]
+    public void LoadFile_hands_each_callback_its_own_file()
+    {
+        string first = Path.Combine(StartScene.Root, "first.txt"), second = Path.Combine(StartScene.Root, "second.txt");
+        Directory.CreateDirectory(StartScene.Root);
+        File.WriteAllText(first, "one");
+        File.WriteAllText(second, "two");
+        List<string> texts = new List<string>();
+        IEnumeratorManager manager = SingletonMonoBehaviour<IEnumeratorManager>.Instance;
+        manager.LoadFile(first, www => texts.Add(www.text));
+        manager.LoadFile(second, www => texts.Add(www.text));
+        Steps(2);
+        Assert.Equal(new[] { "one", "two" }, texts);
     }
 
     [Fact]
