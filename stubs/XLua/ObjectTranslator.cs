@@ -90,6 +90,9 @@ return E, fn, meta, function(t) return setmetatable(t, clsmeta) end,
         readonly Dictionary<object, int> handles = new Dictionary<object, int>(ReferenceEqualityComparer.Instance);
         readonly Dictionary<Type, TypeInfo> types = new Dictionary<Type, TypeInfo>();
         readonly Dictionary<Type, Action<IntPtr>> wraps = new Dictionary<Type, Action<IntPtr>>();
+        // One delegate per Lua function and delegate type, as xLua gives: the function is kept referenced, so its
+        // address names it.
+        readonly Dictionary<(IntPtr, Type), Delegate> delegates = new Dictionary<(IntPtr, Type), Delegate>();
         internal readonly int errRef, fnRef, metaRef, clsRef, getRef, setRef, addSearcherRef, tracebackRef, cacheRef;
         TypeInfo registering;
 
@@ -232,6 +235,16 @@ return E, fn, meta, function(t) return setmetatable(t, clsmeta) end,
             s.PushCopy(-1);
             ti.Methods = s.Ref(LuaRegistry.Index);
             s.Call(1, 1);
+            if (IsDelegate(t) && t != typeof(lua_CSFunction))
+            {
+                // Delegates add and remove with + and -, a Lua function on either side taken as the same type.
+                s.PushString("__add");
+                PushFunction(s, (lua_CSFunction)(L => Combine(L, true)));
+                s.RawSet(-3);
+                s.PushString("__sub");
+                PushFunction(s, (lua_CSFunction)(L => Combine(L, false)));
+                s.RawSet(-3);
+            }
             ti.Meta = s.Ref(LuaRegistry.Index);
             GetRef(s, clsRef);
             s.NewTable();
@@ -342,9 +355,11 @@ return E, fn, meta, function(t) return setmetatable(t, clsmeta) end,
                     s.PushCopy(idx);
                     return new LuaTable(s.Ref(LuaRegistry.Index), env);
                 case LuaType.Function:
+                    Delegate d;
+                    if (IsDelegate(t) && delegates.TryGetValue((s.ToPointer(idx), t), out d)) return d;
                     s.PushCopy(idx);
                     LuaFunction f = new LuaFunction(s.Ref(LuaRegistry.Index), env);
-                    return IsDelegate(t) ? MakeDelegate(t, f) : f;
+                    return IsDelegate(t) ? delegates[(s.ToPointer(idx), t)] = MakeDelegate(t, f) : f;
                 case LuaType.UserData:
                     object o = GetCSObj(s, idx);
                     return t.IsEnum && o is Enum && !t.IsInstanceOfType(o) ? Enum.ToObject(t, o) : o;
@@ -482,6 +497,17 @@ return E, fn, meta, function(t) return setmetatable(t, clsmeta) end,
         {
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             return LuaDLL.Lua.luaL_error(L, "c# exception:" + e);
+        }
+
+        // (a, b): a + b or a - b, one of them a delegate.
+        static int Combine(IntPtr L, bool add)
+        {
+            KLua s = KLua.FromIntPtr(L);
+            ObjectTranslator tr = ObjectTranslatorPool.Instance.Find(L);
+            Type t = (tr.GetCSObj(s, 1) as Delegate ?? (Delegate)tr.GetCSObj(s, 2)).GetType();
+            Delegate a = (Delegate)tr.Checked(s, 1, t), b = (Delegate)tr.Checked(s, 2, t);
+            tr.Push(s, add ? Delegate.Combine(a, b) : Delegate.Remove(a, b));
+            return 1;
         }
 
         // (callable, args...): a function or delegate userdata, or a class table (construct).

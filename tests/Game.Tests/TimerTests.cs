@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using AlroZa;
 using UnityEngine;
+using XLua;
 using Xunit;
 
 // Job 12: DelayManager/Timer/DelayExcute, UpdateManager's dispatch, IEnumeratorManager.LoadFile.
@@ -116,6 +117,30 @@ public class TimerTests : IDisposable
         Host.Step();
 
         Assert.Equal(new[] { "routine 1", "update", "routine 2", "pause True", "focus False", "update", "update" }, calls);
+    }
+
+    [Fact]
+    public void Lua_adds_a_pause_handler_once_and_its_update_beside_the_one_from_CSharp()
+    {
+        UpdateManager updates = SingletonMonoBehaviour<UpdateManager>.Instance;
+        List<string> calls = new List<string>();
+        updates.update += () => calls.Add("C# update");
+        using (LuaEnv lua = new LuaEnv())
+        {
+            lua.Global.Set("um", updates);
+            lua.Global.Set("calls", calls);
+            lua.DoString(@"
+local function pause(p) calls:Add('pause ' .. tostring(p)) end
+um:SetApplicationPause(pause)
+um:SetApplicationPause(pause)
+function tick() calls:Add('Lua update') end
+um.update = um.update + tick");
+            Host.Step();
+            Host.ApplicationPause(true);
+            lua.DoString("um.update = um.update - tick");
+            Host.Step();
+        }
+        Assert.Equal(new[] { "C# update", "Lua update", "pause true", "C# update" }, calls);
     }
 
     [Fact]
