@@ -5,6 +5,7 @@ using AlroZa;
 using ICSharpCode.SharpZipLib.Zip;
 using NatCorder.Examples;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class BootScene
@@ -42,19 +43,21 @@ public static class BootScene
         new FastZip().CreateZip(zipPath, folder, true, null);
     }
 
-    // The scene: loading screen with its bar, texts, repair/confirm/close buttons and window, SDKManager, start component.
+    // The scene: canvas with the loading screen (bar, texts, repair/confirm/close buttons and window), its EventSystem,
+    // SDKManager, start component.
     public static AsyncLoad Build()
     {
-        GameObject canvas = new GameObject("Canvas");
+        GameObject canvas = new GameObject("Canvas", typeof(Canvas));
+        new GameObject("EventSystem").AddComponent<EventSystem>();
         AsyncLoad load = canvas.AddComponent<AsyncLoad>();
         load.loadScene = Child<Transform>(canvas, "LoadScene").gameObject;
         load.loadPress = Child<Slider>(load.loadScene, "Slider");
         load.textPress = Child<Text>(load.loadScene, "Progress");
         load.textTips = Child<Text>(load.loadScene, "Tips");
-        load.RepairBtn = Child<Button>(load.loadScene, "Repair");
+        load.RepairBtn = Button(load.loadScene, "Repair", new Vector2(0f, -250f));
         load.ConfirmWindow = Child<Transform>(canvas, "ConfirmWindow").gameObject;
-        load.ConfirmBtn = Child<Button>(load.ConfirmWindow, "Confirm");
-        load.CloseBtn = Child<Button>(load.ConfirmWindow, "Close");
+        load.ConfirmBtn = Button(load.ConfirmWindow, "Confirm", new Vector2(-100f, 0f));
+        load.CloseBtn = Button(load.ConfirmWindow, "Close", new Vector2(100f, 0f));
         load.ConfirmWindow.SetActive(false);
 
         SDKManager sdk = new GameObject("SDKManager").AddComponent<SDKManager>();
@@ -66,10 +69,18 @@ public static class BootScene
         return load;
     }
 
+    // A button as the editor makes one: an Image that the pointer hits, placed from the canvas centre.
+    static Button Button(GameObject parent, string name, Vector2 position)
+    {
+        Button button = Child<Image>(parent, name).gameObject.AddComponent<Button>();
+        ((RectTransform)button.transform).anchoredPosition = position;
+        return button;
+    }
+
     static T Child<T>(GameObject parent, string name) where T : Component
     {
         GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
+        go.transform.SetParent(parent.transform, false);
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 }

@@ -13,6 +13,16 @@ public class StartTests
 {
     static string Persistent(string path) { return Constant.PersistentDataPath + path; }
 
+    // A press and release of the mouse over the button (an overlay canvas: world points are screen points).
+    static void Click(UnityEngine.UI.Button button)
+    {
+        Input.mousePosition = button.transform.position;
+        Input.SetMouseButton(0, true);
+        Host.Step();
+        Input.SetMouseButton(0, false);
+        Host.Step();
+    }
+
     [Fact]
     public void First_install_unpacks_Lua_and_bundles_then_Lua_starts_the_game()
     {
@@ -65,28 +75,6 @@ public class StartTests
         Assert.Equal(1, Count("Log Game started: AssetBundle 1.0.0, Lua 2"));
         Assert.Equal(2, CommonUtils.GetPlayerPrefsInt(PlayerPrefsType.LuaVersion));
         Assert.False(File.Exists(Constant.LuaZipPersistentPath));
-    }
-
-    [Fact]
-    public void Repair_confirmed_once_wipes_stored_data_and_versions_and_installs_again()
-    {
-        FreshInstall();
-        Launch();
-        Assert.True(RunUntilStarted());
-        File.WriteAllText(Persistent("save.txt"), "old");
-        CommonUtils.SetPlayerPrefsInt(PlayerPrefsType.LuaVersion, 5);
-
-        Load.RepairBtn.onClick.Invoke();
-        Load.RepairBtn.onClick.Invoke();
-        Assert.True(Load.ConfirmWindow.activeSelf);
-        Load.ConfirmBtn.onClick.Invoke();
-
-        Assert.False(Load.ConfirmWindow.activeSelf);
-        Assert.True(RunUntilStarted(2));
-        Assert.Equal(2, Count("Log Game started: AssetBundle 1.0.0, Lua 1"));
-        Assert.Equal(0, Count("Exception"));
-        Assert.False(File.Exists(Persistent("save.txt")));
-        Assert.True(File.Exists(Persistent("LuaScripts/main.lua")) && File.Exists(Persistent("AssetBundle/resource/main")));
     }
 
     [Fact]
@@ -162,7 +150,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Failed_download_is_retried_then_reported()
+    public void Failed_download_is_retried_then_reported_and_repair_installs_again()
     {
         FreshInstall();
         WebConfig(Settings(1, "1.0.0", "1.0.1"));
@@ -175,6 +163,23 @@ public class StartTests
         Assert.Equal("更新失败，请重启应用", Load.textTips.text);
         Assert.Equal("1.0.0", Constant.AssetBundleVersion);
         Assert.Equal(0, Count("Log Game started"));
+
+        // The patch reaches the CDN; on the error screen the player presses repair twice, then confirms.
+        File.WriteAllText(Persistent("save.txt"), "old");
+        CommonUtils.SetPlayerPrefsInt(PlayerPrefsType.LuaVersion, 5);
+        Patch("1.0.0", "101", "resource/main", "Main 101");
+        Click(Load.RepairBtn);
+        Click(Load.RepairBtn);
+        Assert.True(Load.ConfirmWindow.activeSelf);
+        Click(Load.ConfirmBtn);
+
+        Assert.False(Load.ConfirmWindow.activeSelf);
+        Assert.True(RunUntilStarted());
+        Assert.Equal(1, Count("Log Game started: AssetBundle 1.0.1, Lua 1"));
+        Assert.Equal(0, Count("Exception"));
+        Assert.False(File.Exists(Persistent("save.txt")));
+        Assert.True(File.Exists(Persistent("LuaScripts/main.lua")));
+        Assert.Equal("Main 101", File.ReadAllText(Persistent("AssetBundle/resource/main")));
     }
 
     [Fact]
