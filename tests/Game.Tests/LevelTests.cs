@@ -15,14 +15,9 @@ public class LevelTests : IDisposable
 
     public LevelTests()
     {
-        ResourceTests.UsePaths();
-        Directory.CreateDirectory(Constant.StreamingAssetPath);
+        // The shipped bundles, the tile prefab's among them, as the start installs them.
+        StartScene.Installed();
         level = Constant.StreamingAssetPath + "lists_level.xml";
-        // The unpacked bundles: a manifest (kept if another test wrote one) and the tile prefab's bundle.
-        Directory.CreateDirectory(Constant.BundlePath + "resource");
-        if (!File.Exists(Constant.BundlePath + "AssetBundle"))
-            File.WriteAllText(Constant.BundlePath + "AssetBundle", "");
-        File.WriteAllText(Constant.BundlePath + "resource/tile_editor", "Tile_Editor: Image");
     }
 
     public void Dispose()

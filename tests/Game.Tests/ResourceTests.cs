@@ -11,15 +11,12 @@ using Xunit;
 // persistent folder, the shipped ones under StreamingAssets/Android, and LoadAssetsBundle.
 public class ResourceTests : IDisposable
 {
-    static readonly string Root = Path.Combine(Path.GetTempPath(), "resource-tests-" + Environment.ProcessId);
     readonly LuaEnv lua = new LuaEnv();
 
-    // A reset scene on this run's folders. Constant keeps the paths it first saw: follow them.
+    // A reset scene on this run's folders (StartScene's). Constant keeps the paths it first saw: follow them.
     internal static void UsePaths()
     {
         Host.Reset();
-        Application.streamingAssetsPath = Path.Combine(Root, "StreamingAssets");
-        Application.persistentDataPath = Path.Combine(Root, "persistent");
         Application.streamingAssetsPath = Constant.StreamingAssetPath.TrimEnd('/');
         Application.persistentDataPath = Constant.PersistentDataPath.TrimEnd('/');
     }
@@ -192,9 +189,9 @@ CS.ResourceManager.LoadLuaView(layer, 'UI/Prefabs/Bag', View, View.Loaded)");
     }
 
     [Fact]
-    public void LuaUpdateTips_shows_its_text_in_the_tips_prefab()
+    public void LuaUpdateTips_shows_its_text_in_the_shipped_tips_prefab()
     {
-        Bundles(Constant.BundlePath, "resource/luaupdatetips", "LuaUpdateTips: Image\nLuaUpdateTips/Tip: Text");
+        StartScene.Installed();
 
         lua.DoString("CS.LuaUpdateTips():Init('new version')");
         Assert.Equal("new version", GameObject.Find("LuaUpdateTips(Clone)").GetComponentInChildren<Text>().text);

@@ -115,6 +115,15 @@ static class StartScene
         Load = BootScene.Build();
     }
 
+    // A first install run to its end, then an empty scene: what the start unpacked (the shipped bundles) stays.
+    public static void Installed()
+    {
+        FreshInstall();
+        Launch();
+        if (!RunUntilStarted()) throw new InvalidOperationException("the first install did not finish");
+        Host.Reset();
+    }
+
     public static int Count(string start)
     {
         lock (Log) return Log.FindAll(line => line.StartsWith(start)).Count;
