@@ -121,9 +121,10 @@ namespace GameServer
                 return 2;
             }
             int seconds = args.Length > 1 ? int.Parse(args[1]) : 300;
-            Console.WriteLine("GameServer: a plain stand-in for the game's server on http://127.0.0.1:" + port + "/ (frames echoed, error reports at /report printed, POST /stop ends it)");
             TextWriter log = TextWriter.Synchronized(Console.Out);
             Server server = new Server(port, log);
+            // Printed once listening, so a script that waits for this line can connect.
+            log.WriteLine("GameServer: a plain stand-in for the game's server on http://127.0.0.1:" + port + "/ (frames echoed, error reports at /report printed, POST /stop ends it)");
             if (!server.Stopped.Wait(TimeSpan.FromSeconds(seconds)))
             {
                 log.WriteLine("time limit reached");

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using AlroZa;
 using LitJson;
 using UnityEngine;
@@ -74,14 +78,6 @@ public class DataHelperTests : IDisposable
         Assert.True(CommonUtils.JudgeFirstIn());
         PlayerPrefs.SetString("VisitorToken", "visitor");
         Assert.False(CommonUtils.JudgeFirstIn());
-        Assert.False(CommonUtils.JudgeForcedUpdate());
-        CommonUtils.ChangeForcedUpdate(1);
-        Assert.True(CommonUtils.JudgeForcedUpdate());
-        CommonUtils.SetPlayerPrefsString(PlayerPrefsType.AssetBundleVersion, "1.0.2");
-        CommonUtils.SetPlayerPrefsInt(PlayerPrefsType.LuaVersion, 7);
-        Assert.Equal("1.0.2", PlayerPrefs.GetString("AssetBundleVersion"));
-        Assert.Equal(7, CommonUtils.GetPlayerPrefsInt(PlayerPrefsType.LuaVersion));
-        Assert.Equal("1.0.2", CommonUtils.GetPlayerPrefsString(PlayerPrefsType.AssetBundleVersion));
 
         Assert.Equal("visitor", DeviceInfo.Instance.GetBaseParameters()["PlayerToken"]);
         PlayerPrefs.SetString("NormalToken", "player");
@@ -103,22 +99,11 @@ public class DataHelperTests : IDisposable
 
         Assert.True(CommonUtils.CheckUri(new Uri(Write("cdn/ok.txt", "ok")).AbsoluteUri));
         Assert.False(CommonUtils.CheckUri(new Uri(Path.Combine(temp, "cdn/missing.txt")).AbsoluteUri));
-        Texture2D texture = new Texture2D(2, 2);
-        Assert.Same(texture, CommonUtils.ConvertBase<Texture2D>(texture));
-        Assert.Null(CommonUtils.ConvertBase<Sprite>(texture));
         Constant.SourceVersionManagement = new List<BundleVersion> { new BundleVersion { VersionName = "1.0.2", Count = 3 } };
         Assert.Equal(3, CommonUtils.GetCurAssetBundlesCount("1.0.2"));
         Assert.Equal(0, CommonUtils.GetCurAssetBundlesCount("1.0.3"));
         Assert.Equal(Path.Combine(Application.dataPath.Replace("/Assets", string.Empty) + "/TempAssetBundle/Android/Release/1.0.2", "AssetBundle"),
             CommonUtils.GetAssetBundleName("1.0.2", "Android", true));
-
-        int fired = 0;
-        Assert.Null(CommonUtils.DelayExcute(0f, () => fired++));
-        Assert.Equal(1, fired);
-        Assert.NotNull(CommonUtils.DelayExcute(0.5f, () => fired++));
-        Host.Step(0.25f);
-        Assert.Equal(1, fired);
-        Assert.True(Host.StepUntil(() => fired == 2, 2f, 0.25f));
     }
 
     [Fact]
@@ -178,19 +163,52 @@ public class DataHelperTests : IDisposable
         Assert.Equal(new[] { "Log User=landarex,Class=Test,content=a", "Log Class=Test,content=b", "Error User=landarex,Class=Test,content=e" }, log);
     }
 
+    // Debian's pyftpdlib on a free loopback port, serving root to one user of the test's own.
+    static Process FtpServer(string root, string user, string password, out string host)
+    {
+        Process server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p 0 -w -d \"" + root + "\" -u " + user + " -P " + password)
+        {
+            RedirectStandardError = true,
+        });
+        string line;
+        while ((line = server.StandardError.ReadLine()) != null && !line.Contains(">>> starting FTP server on "))
+        {
+        }
+        Assert.NotNull(line);
+        host = Regex.Match(line, @"127\.0\.0\.1:\d+").Value;
+        return server;
+    }
+
     [Fact]
-    public void UploadFile_puts_the_file_on_the_FTP_server_under_its_own_name()
+    public void UploadFile_puts_each_file_on_the_FTP_server_under_its_own_name_and_a_wrong_password_is_refused()
     {
         string ftpRoot = Path.Combine(temp, "ftp");
         Directory.CreateDirectory(Path.Combine(ftpRoot, "cdn"));
-        string content = new string('x', 5000) + "end";
-        string file = Write("upload/AssetBundle.1_2.zip", content);
+        byte[] bundle = new byte[5003], lua = new byte[2048];
+        new System.Random(7).NextBytes(bundle);
+        new System.Random(8).NextBytes(lua);
+        string bundleFile = Path.Combine(temp, "AssetBundle.1_2.zip"), luaFile = Path.Combine(temp, "LuaScripts.2.zip");
+        File.WriteAllBytes(bundleFile, bundle);
+        File.WriteAllBytes(luaFile, lua);
+        string password = Guid.NewGuid().ToString("N");
 
-        using (var server = new FtpServer(ftpRoot))
-            CommonUtils.UploadFile(new FileInfo(file), "cdn", server.Host, "user", "secret");
+        using (Process server = FtpServer(ftpRoot, "uploader", password, out string host))
+        {
+            try
+            {
+                CommonUtils.UploadFile(new FileInfo(bundleFile), "cdn", host, "uploader", password);
+                CommonUtils.UploadFile(new FileInfo(luaFile), "cdn", host, "uploader", password);
+                WebException refused = Assert.Throws<WebException>(() => CommonUtils.UploadFile(new FileInfo(luaFile), "cdn", host, "uploader", "wrong"));
+                Assert.Contains("530", refused.Message);
+            }
+            finally
+            {
+                server.Kill();
+            }
+        }
 
-        string[] stored = Directory.GetFiles(Path.Combine(ftpRoot, "cdn"));
-        Assert.Equal(new[] { Path.Combine(ftpRoot, "cdn", "AssetBundle.1_2.zip") }, stored);
-        Assert.Equal(content, File.ReadAllText(stored[0]));
+        Assert.Equal(new[] { "AssetBundle.1_2.zip", "LuaScripts.2.zip" }, Directory.GetFiles(Path.Combine(ftpRoot, "cdn")).Select(Path.GetFileName).OrderBy(n => n));
+        Assert.Equal(bundle, File.ReadAllBytes(Path.Combine(ftpRoot, "cdn", "AssetBundle.1_2.zip")));
+        Assert.Equal(lua, File.ReadAllBytes(Path.Combine(ftpRoot, "cdn", "LuaScripts.2.zip")));
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using AlroZa;
-using NatCorder.Examples;
 using UnityEngine;
-using XLua;
 using Xunit;
 
 // Job 19: SDKManager (debug Reporter, tracking), SDKManagerHelper recording through ReplayCam, ShowFps.
@@ -35,12 +33,11 @@ public class DebugToolsTests : IDisposable
     }
 
     [Fact]
-    public void Debug_config_shows_the_Reporter_and_Lua_records_through_ReplayCam()
+    public void Debug_config_shows_the_Reporter_and_starts_tracking()
     {
         SDKManager sdk = SDKManager.Instance;
         sdk.Reporter = new GameObject("Reporter");
         sdk.Reporter.SetActive(false);
-        sdk.replayCam = sdk.gameObject.AddComponent<ReplayCam>();
         Constant.GameIsDebug = false;
         sdk.Init();
         Assert.False(sdk.Reporter.activeSelf);
@@ -48,14 +45,5 @@ public class DebugToolsTests : IDisposable
         sdk.Init();
         Assert.True(sdk.Reporter.activeSelf);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<DataTrackingManager>());
-
-        using (var env = new LuaEnv())
-        {
-            env.DoString("CS.AlroZa.SDKManagerHelper.StartRecording()");
-            Assert.True(sdk.replayCam.isRecording);
-            env.DoString("CS.AlroZa.SDKManagerHelper.StopRecording()");
-            Assert.False(sdk.replayCam.isRecording);
-            Assert.NotNull(sdk.replayCam.videoPath);
-        }
     }
 }

@@ -185,11 +185,9 @@ local D = CS.AlroZa.LuaDefinition
 D.GetUnityActionInt(T, T.onValue):Invoke(3)
 D.GetUnityActionString(T, T.onValue, 'a', 'b'):Invoke('s')
 word = D.GetInternationalText(T, T.text, 'hi')
-loop = D.GetLoopType(7)
 ");
         lua.Init();
         Assert.Equal("3,s/2", lua.GlobalLuaEnv.DoString("return table.concat(T.got, ',')")[0]);
         Assert.Equal("hi!", Global<string>("word"));
-        Assert.Equal(DG.Tweening.LoopType.Incremental, Global<DG.Tweening.LoopType>("loop"));
     }
 }

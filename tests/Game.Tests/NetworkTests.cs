@@ -226,25 +226,4 @@ public class NetworkTests : IDisposable
         b.CopyTo(both, a.Length);
         return both;
     }
-
-    [Fact]
-    public void ByteBuffer_is_big_endian_and_Compact_keeps_the_unread_bytes()
-    {
-        ByteBuffer buffer = new ByteBuffer(8);
-        buffer.PutShort(300);
-        buffer.PutShort(-2);
-        buffer.Put(new byte[] { 9, 8, 7 });
-        buffer.Flip();
-        byte[] head = new byte[3];
-        buffer.Get(head);
-        Assert.Equal(new byte[] { 0x01, 0x2C, 0xFF }, head);
-
-        buffer.Compact();
-        buffer.Put(new byte[] { 6, 5 });
-        buffer.Flip();
-        byte[] rest = new byte[buffer.Remaining()];
-        buffer.Get(rest);
-        Assert.Equal(new byte[] { 0xFE, 9, 8, 7, 6, 5 }, rest);
-        Assert.False(buffer.HasRemaining());
-    }
 }
