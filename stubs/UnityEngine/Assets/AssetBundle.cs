@@ -106,16 +106,22 @@ namespace UnityEngine
                 asset = new Texture2D(2, 2);
             else if (type == typeof(Sprite))
                 asset = Sprite.Create(new Texture2D(2, 2) { name = assetName }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
-            else if (type == typeof(AudioClip))
-                asset = new AudioClip();
-            else if (type == typeof(AnimationClip))
-                asset = new AnimationClip();
-            else if (type == typeof(Material))
-                asset = new Material(Shader.Find("Standard"));
-            else
+            else if ((asset = Blank(type)) == null)
                 return null;
             asset.name = assetName;
             return asset;
+        }
+
+        // The assets with nothing to read: clips and a material; null for any other type.
+        internal static Object Blank(Type type)
+        {
+            if (type == typeof(AudioClip))
+                return new AudioClip();
+            if (type == typeof(AnimationClip))
+                return new AnimationClip();
+            if (type == typeof(Material))
+                return new Material(Shader.Find("Standard"));
+            return null;
         }
     }
 
@@ -305,12 +311,8 @@ namespace UnityEngine
                 tex.LoadImage(File.ReadAllBytes(path));
                 asset = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
             }
-            else if (type == typeof(AudioClip))
-                asset = new AudioClip();
-            else if (type == typeof(AnimationClip))
-                asset = new AnimationClip();
-            else if (type == typeof(Material))
-                asset = new Material(Shader.Find("Standard"));
+            else
+                asset = AssetText.Blank(type);
             if (asset != null)
                 asset.name = name;
             return asset;
