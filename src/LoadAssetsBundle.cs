@@ -47,6 +47,14 @@ public class LoadAssetsBundle : MonoBehaviour {
 
 
             var resab = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/Android/cube.data");
+
+            //--用完卸载，下次调用可以再次加载
+            resab.Unload(false);
+            for (int i = 0; i < abs.Length; i++)
+            {
+                abs[i].Unload(false);
+            }
+            ab1.Unload(false);
         }
 
     }

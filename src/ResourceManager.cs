@@ -237,7 +237,10 @@ public class ResourceManager{
                 assetBundles[i].objIsDone = true;
 
                 UnityEngine.Object asset = assetBundles[i].bundleRequest.asset;
-                ResourceManager.AddResource(asset.name, asset);
+                if (asset != null)
+                {
+                    ResourceManager.AddResource(asset.name, asset);
+                }
                 luaAsyncLoadCall.Call();
                 assetBundleCount--;
             }

@@ -43,8 +43,10 @@ namespace AlroZa
         public static List<string> CommonAssetbundleNames = new List<string>();
 
 
-        //异步加载器
+        //异步加载器：进行中的每个加载对它用到的包各记一次
         private List<AssetBundleCreateRequest> AsyncBundles = new List<AssetBundleCreateRequest>();
+        //进行中的加载打开的包，按路径共用
+        private Dictionary<string, AssetBundleCreateRequest> AsyncBundlePaths = new Dictionary<string, AssetBundleCreateRequest>();
        
         /// <summary>
         /// Lazy singleton with no locking, so it must be first touched from the main thread.
@@ -476,9 +478,14 @@ namespace AlroZa
 
             // Dependencies are loaded before the main bundle so its references resolve when the
             // asset is read.
-            AssetBundle AbBundle = AssetBundle.LoadFromFile(BundleName);
+            // A main bundle already cached as a common bundle is read from the cache and stays loaded.
+            bool isCommon = CommonAssetbundle.ContainsKey(bundleName);
+            AssetBundle AbBundle = isCommon ? CommonAssetbundle[bundleName] : AssetBundle.LoadFromFile(BundleName);
             T Request = (T)AbBundle.LoadAssetAsync<T>(name).asset;
-            AbBundle.Unload(false);
+            if (!isCommon)
+            {
+                AbBundle.Unload(false);
+            }
 
             for (int i = 0; i < tempBundles.Count; i++)
             {
@@ -521,9 +528,7 @@ namespace AlroZa
             }
             if (manifestBundle == null)
             {
-                // This path always reads BundlePath and skips the LocalBundlePath fallback used by
-                // the other loaders.
-                manifestBundle = AssetBundle.LoadFromFile(Constant.BundlePath + "AssetBundle");
+                manifestBundle = AssetBundle.LoadFromFile(GetAssetBundlePath("AssetBundle"));
             }
             if (manifest == null)
             {
@@ -566,7 +571,9 @@ namespace AlroZa
             }
 
             string BundleName = GetAssetBundlePath("resource/" + bundleName);
-
+            // The paths of this load's bundles: it lets go of only these when it ends, so overlapping
+            // loads keep theirs.
+            List<string> ownBundles = new List<string>();
 
             if (manifestBundle != null)
             {
@@ -579,27 +586,35 @@ namespace AlroZa
                     // lands in AsyncBundles and is unloaded at the end.
                     if (!CommonAssetbundle.ContainsKey(tempBundle))
                     {
-                        AssetBundleCreateRequest tempBundleCreateRequest = AssetBundle.LoadFromFileAsync(GetAssetBundlePath(temp));
+                        AssetBundleCreateRequest tempBundleCreateRequest = OpenAsyncBundle(GetAssetBundlePath(temp), ownBundles);
                         yield return tempBundleCreateRequest;
-                        // AsyncBundles is shared by all coroutines, so two overlapping loads also
-                        // unload each other's bundles in the final loop.
-                        AsyncBundles.Add(tempBundleCreateRequest);
                     }
                 }
             }
 
-            AssetBundleCreateRequest Bundle = AssetBundle.LoadFromFileAsync(BundleName);
-            yield return Bundle;
-            AsyncBundles.Add(Bundle);
+            // A main bundle already cached as a common bundle is read from the cache and stays loaded.
+            AssetBundle mainBundle;
+            if (!CommonAssetbundle.TryGetValue(bundleName, out mainBundle))
+            {
+                AssetBundleCreateRequest Bundle = OpenAsyncBundle(BundleName, ownBundles);
+                yield return Bundle;
+                mainBundle = Bundle.assetBundle;
+            }
             // Always loads a GameObject whatever T is.
-            AssetBundleRequest tempBundleRequest = Bundle.assetBundle.LoadAssetAsync<GameObject>(name);
+            AssetBundleRequest tempBundleRequest = mainBundle.LoadAssetAsync<GameObject>(name);
             yield return tempBundleRequest;
             GameObject resource = (GameObject)tempBundleRequest.asset;
-            for (int i = 0; i < AsyncBundles.Count; i++)
+            for (int i = 0; i < ownBundles.Count; i++)
             {
-                AsyncBundles[i].assetBundle.Unload(false);
+                // A bundle is unloaded when the last load that uses it ends.
+                AssetBundleCreateRequest ownBundle = AsyncBundlePaths[ownBundles[i]];
+                AsyncBundles.Remove(ownBundle);
+                if (!AsyncBundles.Contains(ownBundle))
+                {
+                    ownBundle.assetBundle.Unload(false);
+                    AsyncBundlePaths.Remove(ownBundles[i]);
+                }
             }
-            AsyncBundles.Clear();
 
             Handler(resource);
             
@@ -619,6 +634,23 @@ namespace AlroZa
                 AsyncBundles[i].assetBundle.Unload(false);
             }
             AsyncBundles.Clear();
+            AsyncBundlePaths.Clear();
+        }
+
+        /// <summary>
+        /// 异步打开包：进行中的加载已打开同一个包时共用它的请求
+        /// </summary>
+        private AssetBundleCreateRequest OpenAsyncBundle(string path, List<string> ownBundles)
+        {
+            AssetBundleCreateRequest request;
+            if (!AsyncBundlePaths.TryGetValue(path, out request))
+            {
+                request = AssetBundle.LoadFromFileAsync(path);
+                AsyncBundlePaths[path] = request;
+            }
+            AsyncBundles.Add(request);
+            ownBundles.Add(path);
+            return request;
         }
         #endregion 资源加载
     }

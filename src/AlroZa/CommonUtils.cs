@@ -81,6 +81,7 @@ namespace AlroZa
             {
                 WebRequest req = WebRequest.Create(strUri);
                 WebResponse res = req.GetResponse();
+                res.Close();
             }
             catch
             {
@@ -101,9 +102,11 @@ namespace AlroZa
             using (FileStream fs = File.OpenRead(filename))
             {
 
-                MD5 md5 = MD5.Create();
-                byte[] fileMd5Bytes = md5.ComputeHash(fs);
-                tpi.MD5= FormatMD5(fileMd5Bytes);
+                using (MD5 md5 = MD5.Create())
+                {
+                    byte[] fileMd5Bytes = md5.ComputeHash(fs);
+                    tpi.MD5= FormatMD5(fileMd5Bytes);
+                }
             }
             return tpi;
         }
@@ -123,7 +126,17 @@ namespace AlroZa
 
         public static void LoadFile(string url, string outPath, IEnumeratorManager.AsyncHandler call = null)
         {
-            LoadUrl(url, call);
+            LoadUrl(url, (www) =>
+            {
+                if (string.IsNullOrEmpty(www.error))
+                {
+                    File.WriteAllBytes(outPath, www.bytes);
+                }
+                if (call != null)
+                {
+                    call(www);
+                }
+            });
         }
         public static void LoadUrl(string url, IEnumeratorManager.AsyncHandler call = null)
         {
@@ -162,6 +175,7 @@ namespace AlroZa
             catch (System.Exception ex)
             {
                 GameLog.LogError(ex.ToString(), "CommonUtils", Constant.User_Landarex);
+                throw;
             }
         }
 
@@ -269,10 +283,10 @@ namespace AlroZa
             string strJson = "{";
             foreach (var item in listInfo.Keys)
             {
-                strJson += "\"" + item + "\"" + ":" + "\"" + listInfo[item] + "\"";
+                strJson += "\"" + item + "\"" + ":" + "\"" + listInfo[item].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
                 strJson += ",";
             }
-            strJson = strJson.Substring(0, strJson.Length - 1);
+            strJson = strJson.TrimEnd(',');
             strJson += "}";
             return strJson;
         }
@@ -349,9 +363,15 @@ namespace AlroZa
             {
                 return 0;
             }
-            // Dots are simply removed: "1.2.10" becomes 1210 and "1.21.0" becomes 1210 as well.
-            // Non-numeric text throws.
-            return int.Parse(value.Replace(".", string.Empty));
+            // Each part counts in base 1000 and short versions are padded to three parts: "1.2.10"
+            // becomes 1002010 and "1.21.0" 1021000. Non-numeric text throws.
+            string[] parts = value.Split('.');
+            int result = 0;
+            for (int i = 0; i < Math.Max(3, parts.Length); i++)
+            {
+                result = result * 1000 + (i < parts.Length ? int.Parse(parts[i]) : 0);
+            }
+            return result;
         }
 
         /// <summary>
@@ -395,6 +415,7 @@ namespace AlroZa
                 catch (Exception ex)
                 {
                     Debug.Log(ex.Message + "Upload Error");
+                    throw;
                 }
                 finally
                 {

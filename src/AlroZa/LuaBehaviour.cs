@@ -165,6 +165,8 @@ namespace AlroZa
             luaOnDestroy = null;
             luaUpdate = null;
             luaStart = null;
+            fixedUpdate = null;
+            luaLateUpdate = null;
             if (luaObj != null) luaObj.Dispose();
         }
     }

@@ -82,9 +82,8 @@ namespace AlroZa
 			{
 				return;
 			}
-			// The buffer is cleared on every call, so a frame split across two calls is not joined
-			// back together.
-			msgBuf.Clear();
+			// The bytes are added after what the last call left over, so a frame split across two
+			// calls is joined back together.
 			msgBuf.Put(receiveBytes, size);
 			msgBuf.Flip();
 
@@ -105,7 +104,7 @@ namespace AlroZa
 				// header too.
 				msgBuf.SetPosition(markPos);
 				// A frame longer than the remaining bytes stops decoding. The leftover bytes are
-				// dropped by the Clear at the start of the next call.
+				// kept for the next call.
 				if (mLength > msgBuf.Remaining())
 				{
 					break;
@@ -130,7 +129,7 @@ namespace AlroZa
 				{
 					// A frame that fails to decode is logged and skipped, and later frames are
 					// still processed.
-					GameLog.Log("dev", "MessageBuffer", ex.ToString());
+					GameLog.Log(ex.ToString(), "MessageBuffer");
 				}
 
 				if (!msgBuf.HasRemaining())

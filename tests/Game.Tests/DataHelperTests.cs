@@ -4,8 +4,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using AlroZa;
 using LitJson;
 using UnityEngine;
@@ -99,6 +102,28 @@ public class DataHelperTests : IDisposable
 
         Assert.True(CommonUtils.CheckUri(new Uri(Write("cdn/ok.txt", "ok")).AbsoluteUri));
         Assert.False(CommonUtils.CheckUri(new Uri(Path.Combine(temp, "cdn/missing.txt")).AbsoluteUri));
+        // a check lets go of its connection: the next check reuses it, or it is closed
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int open = 0;
+        Task.Run(() =>
+        {
+            while (true)
+            {
+                Socket client = listener.AcceptSocket();
+                Interlocked.Increment(ref open);
+                Task.Run(() =>
+                {
+                    while (client.Receive(new byte[4096]) > 0)
+                        client.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\n\r\nok"));
+                    Interlocked.Decrement(ref open);
+                });
+            }
+        });
+        string address = "http://" + listener.LocalEndpoint + "/";
+        Assert.True(CommonUtils.CheckUri(address) && CommonUtils.CheckUri(address));
+        listener.Stop();
+        Assert.True(SpinWait.SpinUntil(() => open <= 1, 2000));
         Constant.SourceVersionManagement = new List<BundleVersion> { new BundleVersion { VersionName = "1.0.2", Count = 3 } };
         Assert.Equal(3, CommonUtils.GetCurAssetBundlesCount("1.0.2"));
         Assert.Equal(0, CommonUtils.GetCurAssetBundlesCount("1.0.3"));
@@ -126,12 +151,12 @@ public class DataHelperTests : IDisposable
     }
 
     [Fact]
-    public void VersionTOInt_drops_the_dots_and_takes_empty_as_zero()
+    public void VersionTOInt_orders_versions_part_by_part_and_takes_empty_as_zero()
     {
-        Assert.Equal(102, CommonUtils.VersionTOInt("1.0.2"));
-        Assert.Equal(1210, CommonUtils.VersionTOInt("1.2.10"));
         Assert.Equal(0, CommonUtils.VersionTOInt(string.Empty));
         Assert.True(CommonUtils.VersionTOInt("1.0.9") < CommonUtils.VersionTOInt("1.1.0"));
+        Assert.True(CommonUtils.VersionTOInt("1.2.10") < CommonUtils.VersionTOInt("1.21.0"));
+        Assert.True(CommonUtils.VersionTOInt("1.10.0") < CommonUtils.VersionTOInt("2.0"));
     }
 
     [Fact]
@@ -163,13 +188,37 @@ public class DataHelperTests : IDisposable
         Assert.Equal(new[] { "Log User=landarex,Class=Test,content=a", "Log Class=Test,content=b", "Error User=landarex,Class=Test,content=e" }, log);
     }
 
-    // Debian's pyftpdlib on a free loopback port, serving root to one user of the test's own.
+    // Debian's pyftpdlib on a free loopback port, serving root to one user of the test's own, on a disk that fills up
+    // after 8 KiB of a file.
+    const string SmallDiskServer = @"
+import sys
+from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.handlers import FTPHandler
+from pyftpdlib.filesystems import AbstractedFS
+from pyftpdlib.servers import FTPServer
+from pyftpdlib.log import config_logging
+class SmallDisk(AbstractedFS):
+    def open(self, filename, mode):
+        f = AbstractedFS.open(self, filename, mode)
+        write = f.write
+        def limited(chunk):
+            if f.tell() + len(chunk) > 8192: raise OSError(28, 'No space left on device')
+            return write(chunk)
+        f.write = limited
+        return f
+FTPHandler.authorizer, FTPHandler.abstracted_fs = DummyAuthorizer(), SmallDisk
+FTPHandler.authorizer.add_user(sys.argv[2], sys.argv[3], sys.argv[1], perm='elradfmw')
+config_logging()
+FTPServer(('127.0.0.1', 0), FTPHandler).serve_forever()";
+
     static Process FtpServer(string root, string user, string password, out string host)
     {
-        Process server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p 0 -w -d \"" + root + "\" -u " + user + " -P " + password)
+        ProcessStartInfo start = new ProcessStartInfo("/usr/bin/python3") { RedirectStandardError = true };
+        foreach (string arg in new[] { "-c", SmallDiskServer, root, user, password })
         {
-            RedirectStandardError = true,
-        });
+            start.ArgumentList.Add(arg);
+        }
+        Process server = Process.Start(start);
         string line;
         while ((line = server.StandardError.ReadLine()) != null && !line.Contains(">>> starting FTP server on "))
         {
@@ -184,6 +233,9 @@ public class DataHelperTests : IDisposable
     {
         string ftpRoot = Path.Combine(temp, "ftp");
         Directory.CreateDirectory(Path.Combine(ftpRoot, "cdn"));
+        Directory.CreateDirectory(Path.Combine(ftpRoot, "cut"));
+        string bigFile = Path.Combine(temp, "AssetBundle.2_3.zip");
+        File.WriteAllBytes(bigFile, new byte[16 << 20]);
         byte[] bundle = new byte[5003], lua = new byte[2048];
         new System.Random(7).NextBytes(bundle);
         new System.Random(8).NextBytes(lua);
@@ -200,6 +252,9 @@ public class DataHelperTests : IDisposable
                 CommonUtils.UploadFile(new FileInfo(luaFile), "cdn", host, "uploader", password);
                 WebException refused = Assert.Throws<WebException>(() => CommonUtils.UploadFile(new FileInfo(luaFile), "cdn", host, "uploader", "wrong"));
                 Assert.Contains("530", refused.Message);
+                // an upload the server stops storing midway is an error, and no file stands under its name
+                Assert.ThrowsAny<Exception>(() => CommonUtils.UploadFile(new FileInfo(bigFile), "cut", host, "uploader", password));
+                Assert.False(File.Exists(Path.Combine(ftpRoot, "cut", "AssetBundle.2_3.zip")));
             }
             finally
             {

@@ -208,11 +208,11 @@ public class NetworkTests : IDisposable
         buffer.DecodeMsg(block);
         Assert.Equal("1/6:ab 2/4: -3/7:xyz ", Read(buffer));
 
-        // a frame cut short is dropped, and its bytes do not spoil the next block
+        // a frame split across two blocks is joined back together
         buffer.DecodeMsg(Concat(Frame(4, "ok"), Frame(5, "cut").AsSpan(0, 5).ToArray()));
         Assert.Equal("4/6:ok ", Read(buffer));
-        buffer.DecodeMsg(Frame(6, "next"));
-        Assert.Equal("6/8:next ", Read(buffer));
+        buffer.DecodeMsg(Concat(Frame(5, "cut").AsSpan(5).ToArray(), Frame(6, "next")));
+        Assert.Equal("5/7:cut 6/8:next ", Read(buffer));
 
         // a zero length is skipped over
         buffer.DecodeMsg(Concat(new byte[] { 0, 0 }, Frame(7, "after")));

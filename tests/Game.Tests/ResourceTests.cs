@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using AlroZa;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,7 +30,7 @@ public class ResourceTests : IDisposable
         // The manifest bundle and the shared bundles. ResourceManager keeps what it loaded by name for the whole run,
         // so each test loads its own view.
         Bundles(Constant.BundlePath, "AssetBundle", "resource/panel: resource/atlas resource/fx\nresource/shop: resource/atlas resource/fx\n"
-            + "resource/bag: resource/atlas\nresource/mail: resource/atlas\nresource/heroes: resource/atlas\nresource/villains: resource/atlas",
+            + "resource/bag: resource/atlas\nresource/mail: resource/atlas\nresource/chest: resource/atlas resource/fx\nresource/quest: resource/atlas\nresource/heroes: resource/atlas\nresource/villains: resource/atlas",
             "resource/atlas", "Atlas\nStar", "resource/fx", "Fx");
     }
 
@@ -102,6 +103,12 @@ public class ResourceTests : IDisposable
         Assert.True(Loaded("resource/atlas"));
         Assert.False(Loaded("resource/fx"));
         Assert.Equal("Star", ResourceManager.LoadSprite("atlas", Constant.MENU_SPRITE_PATH + "Star").name);
+        // the cached common bundle read as a main bundle, sync and async, stays loaded
+        Assert.Equal("Atlas", ResourceManager.LoadResource<Sprite>("Atlas", Constant.MENU_SPRITE_PATH, false).name);
+        GameObject atlas = null;
+        SingletonMonoBehaviour<UpdateManager>.Instance.StartCoroutine(AssetBundleManager.Instance.AsyncAssetBundle<GameObject>("Atlas", "Atlas", go => atlas = go));
+        Assert.True(Host.StepUntil(() => atlas != null, 5f));
+        Assert.True(Loaded("resource/atlas"));
 
         AssetBundleManager.UnLoadCommon();
         Assert.False(Loaded("resource/atlas"));
@@ -112,6 +119,9 @@ public class ResourceTests : IDisposable
     public void An_async_batch_loads_dependencies_then_assets_and_calls_Lua_back()
     {
         Bundles(Constant.BundlePath, "resource/heroes", "Hero: Image", "resource/icon", "Icon", "resource/villains", "Villain");
+        // the manifest as shipped only, not downloaded
+        Directory.CreateDirectory(Constant.LocalBundlePath);
+        File.Move(Constant.BundlePath + "AssetBundle", Constant.LocalBundlePath + "AssetBundle");
         lua.DoString(@"
 local R = CS.ResourceManager
 seen, ended, count = {}, 0, 0
@@ -156,6 +166,18 @@ CS.ResourceManager.LoadLuaView(layer, 'UI/Prefabs/Bag', View, View.Loaded)");
         Assert.False(Loaded("resource/atlas"));
         Assert.False(Loaded("resource/bag"));
 
+        // overlapping loads: each keeps its own bundles until its asset is read, a shared one included
+        Bundles(Constant.BundlePath, "resource/chest", "Chest: Image", "resource/quest", "Quest: Image");
+        lua.DoString("CS.ResourceManager.LoadLuaView(layer, 'UI/Prefabs/Chest', View, function(v, lb) v.chest = lb end)");
+        Host.Step();
+        Host.Step();
+        lua.DoString("CS.ResourceManager.LoadLuaView(layer, 'UI/Prefabs/Quest', View, function(v, lb) v.quest = lb end)");
+        Assert.True(Host.StepUntil(() => table.Get<LuaBehaviour>("chest") != null, 5f));
+        Assert.Null(table.Get<LuaBehaviour>("quest"));
+        Assert.True(Loaded("resource/atlas") && Loaded("resource/quest"));
+        Assert.True(Host.StepUntil(() => table.Get<LuaBehaviour>("quest") != null, 5f));
+        Assert.False(Loaded("resource/atlas") || Loaded("resource/fx"));
+
         LuaBehaviour again = (LuaBehaviour)lua.DoString("return CS.ResourceManager.LoadLuaView(layer, 'UI/Prefabs/Bag')")[0];
         Assert.NotSame(view.gameObject, again.gameObject);
         Assert.Same(layer, again.transform.parent);
@@ -184,8 +206,9 @@ CS.ResourceManager.LoadLuaView(layer, 'UI/Prefabs/Bag', View, View.Loaded)");
         Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
 
         LoadAssetsBundle.LoadAssetsBundles();
-        Assert.Equal(new[] { "False", "False", "2", "depends materials", "depends textures" }, log);
-        Assert.Null(AssetBundle.LoadFromFile(android + "textures"));
+        LoadAssetsBundle.LoadAssetsBundles();
+        string[] once = { "False", "False", "2", "depends materials", "depends textures" };
+        Assert.Equal(new[] { once, once }.SelectMany(line => line), log);
     }
 
     [Fact]
