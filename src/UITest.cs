@@ -16,7 +16,7 @@ public class UITest : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, 
     public void OnPointerClick(PointerEventData eventData)
     {
         PassEvent(eventData, ExecuteEvents.pointerClickHandler);
-        // A click is also delivered as a submit to the elements underneath.
+        // A click is also delivered as a submit to the elements underneath that take no click.
         PassEvent(eventData, ExecuteEvents.submitHandler);
 
     }
@@ -41,9 +41,12 @@ public class UITest : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, 
         for (int i = 0; i < results.Count; i++)
         {
             // The current raycast target is skipped because the event system has already delivered
-            // this event to it.
-            if (current != results[i].gameObject)
+            // this event to it, and so is this object, which the event may have reached by bubbling.
+            if (current != results[i].gameObject && gameObject != results[i].gameObject)
             {
+                // An element that took the click gets no submit as well, so a button fires once.
+                if (typeof(T) == typeof(ISubmitHandler) && ExecuteEvents.CanHandleEvent<IPointerClickHandler>(results[i].gameObject))
+                    continue;
                 ExecuteEvents.Execute(results[i].gameObject, data, function);
             }
         }

@@ -23,6 +23,13 @@ public class UIHelperTests : IDisposable
         public void OnSubmit(BaseEventData eventData) { Got.Add("submit"); }
     }
 
+    // Turns off the UITest beside it after a few downs, so a pass that comes back to its own object ends in a count.
+    public class Fuse : MonoBehaviour, IPointerDownHandler
+    {
+        public int Downs;
+        public void OnPointerDown(PointerEventData eventData) { if (++Downs > 3) GetComponent<UITest>().enabled = false; }
+    }
+
     public UIHelperTests()
     {
         Host.Reset();
@@ -132,6 +139,8 @@ public class UIHelperTests : IDisposable
         new GameObject("EventSystem").AddComponent<EventSystem>();
         Canvas canvas = NewCanvas(0);
         Recorder bottom = NewImage("Bottom", canvas).AddComponent<Recorder>();
+        int pressed = 0;
+        NewImage("Button", canvas).AddComponent<Button>().onClick.AddListener(() => pressed++);
         Recorder middle = NewImage("Middle", canvas).AddComponent<Recorder>();
         GameObject top = NewImage("Top", canvas);
         top.AddComponent<UITest>();
@@ -139,8 +148,26 @@ public class UIHelperTests : IDisposable
 
         Click();
         Assert.Equal(new[] { "down", "up", "click" }, topGot.Got);
-        Assert.Equal(new[] { "down", "up", "click", "submit" }, middle.Got);
-        Assert.Equal(new[] { "down", "up", "click", "submit" }, bottom.Got);
+        // What takes the click gets no submit besides: the button underneath fires once.
+        Assert.Equal(new[] { "down", "up", "click" }, middle.Got);
+        Assert.Equal(new[] { "down", "up", "click" }, bottom.Got);
+        Assert.Equal(1, pressed);
+    }
+
+    [Fact]
+    public void UITest_reached_through_its_child_on_top_passes_on_without_calling_itself()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        Canvas canvas = NewCanvas(0);
+        Recorder bottom = NewImage("Bottom", canvas).AddComponent<Recorder>();
+        GameObject panel = NewImage("Panel", canvas);
+        Fuse fuse = panel.AddComponent<Fuse>();
+        panel.AddComponent<UITest>();
+        NewImage("Label", panel.transform);
+
+        Click();
+        Assert.Equal(1, fuse.Downs);
+        Assert.Equal(new[] { "down", "up", "click" }, bottom.Got);
     }
 
     [Fact]
