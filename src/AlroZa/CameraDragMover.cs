@@ -846,6 +846,10 @@ namespace AlroZa
         /// </summary>
         private void CameraBorderFix()
         {
+            // 横向半宽按当前缩放重新计算，缩放后视野仍不越过左右边界
+            deltaScreenSize.x = Vector3.Distance(
+               attachedCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2, 0f, 0f)),
+               attachedCamera.ScreenToWorldPoint(Vector3.zero));
             Vector3 worldPosition = attachedCamera.transform.position;
             bool validx = true;
             if (borders[0] != null && borders[1] != null)

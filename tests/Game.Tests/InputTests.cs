@@ -193,6 +193,17 @@ public class InputTests : IDisposable
     }
 
     [Fact]
+    public void Pinching_out_at_a_side_border_keeps_the_wider_view_inside_it()
+    {
+        CameraDragMover mover = Mover();
+        mover.transform.position = new Vector3(-20f + HalfWidth, 10f, 0f);
+        Frame(At(0, 540, 360, TouchPhase.Began), At(1, 740, 360, TouchPhase.Began));
+        Frame(At(0, 590, 360), At(1, 690, 360));
+        Assert.Equal(10f, mover.OrthographicSize, 3);
+        Assert.Equal(-20f + 2f * HalfWidth, mover.transform.position.x, 3);
+    }
+
+    [Fact]
     public void The_border_centres_the_view_when_it_is_wider_than_the_map()
     {
         CameraDragMover mover = Mover();
@@ -235,6 +246,8 @@ public class InputTests : IDisposable
     {
         CameraDragMover mover = Mover();
         Transform cam = mover.transform;
+        // A map wider than the view at the largest size, so the border leaves the view free to move.
+        mover.SetCameraBorder(new Vector3(-40f, -100f, 0f), new Vector3(40f, 100f, 0f));
 
         mover.ScaleToOrthographicSize(2.5f);
         for (int i = 0; i < 10; i++) Host.Step();
