@@ -86,6 +86,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
 
     float updateTimer = 0f;
     float updateInterval = 0.01f;
+    bool updatePending = false;
     public virtual void InitRendererList(LuaTable env, DynamicInfinityItem.OnSelect onSelect, DynamicInfinityItem.OnUpdataData onUpdataData)
     {
         // It is assigned before the guard, so a repeat call swaps the Lua table but keeps the
@@ -224,6 +225,9 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
 
         var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
 
+        // 上一次的滑动还在进行时先停掉，免得两段滑动争位置
+        if (m_Coroutine != null)
+            StopCoroutine(m_Coroutine);
         m_Coroutine = StartCoroutine(TweenMoveToPos(pos, v2Pos, delay));
     }
 
@@ -380,16 +384,27 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
     {
         if (!mHadInited)
             return;
-        // A scroll event that comes before the interval has passed only adds time and does not
-        // redraw.
+        // A scroll event that comes before the interval has passed only adds time; its position
+        // is drawn at the end of the frame.
         if (updateTimer < updateInterval)
         {
             updateTimer += Time.deltaTime;
+            updatePending = true;
             return;
         }
         UpdateRender();
+        updatePending = false;
 
         updateTimer = 0f;
+    }
+
+    void LateUpdate()
+    {
+        if (updatePending)
+        {
+            updatePending = false;
+            UpdateRender();
+        }
     }
 
     void Start()

@@ -183,6 +183,9 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         Vector2 pos = mRectTransformContainer.anchoredPosition;
         // Positive content y scrolls down; the target keeps the current x.
         Vector2 v2Pos = new Vector2(pos.x, row * GetBlockSizeY());
+        // 上一次的移动还在进行时先停掉，免得它结束时停掉这一次
+        if (m_Coroutine != null)
+            StopCoroutine(m_Coroutine);
         m_Coroutine = StartCoroutine(TweenMoveToPos(pos, v2Pos , delay));
     }
 

@@ -119,6 +119,12 @@ end
         Assert.Equal(-300f, content.anchoredPosition.x);
         Assert.Equal("5,6", Asked());
         Assert.Equal("2,3,4,5,6", Shown(list, Stack));
+        // A drag of one frame: its position is drawn too.
+        list.OnBeginDrag(drag);
+        list.OnDrag(drag);
+        Host.Step();
+        list.OnEndDrag(drag);
+        Assert.Equal("7", Asked());
 
         lua.DoString("list:Reset()");
         Assert.Equal(0f, content.anchoredPosition.x);
@@ -150,6 +156,13 @@ end
         // The item selected is the one showing 19, not the one at the clamped index.
         Host.Step();
         Assert.Equal("shop:cell19", lua.Global.Get<string>("selected"));
+
+        // A second timed locate takes over from a glide still running.
+        list.LocateRenderItemAtIndexInTime(10, 0.5f);
+        for (int i = 0; i < 10; i++) Host.Step();
+        list.LocateRenderItemAtIndexInTime(2, 0.5f);
+        for (int i = 0; i < 60; i++) Host.Step();
+        Assert.Equal(-240f, ((RectTransform)list.transform).anchoredPosition.x);
     }
 
     [Fact]
@@ -189,6 +202,12 @@ end
         Assert.Equal("15,16,17,18,19", Shown(grid, Grid));
         Host.Step();
         Assert.Equal("shop:cell19", lua.Global.Get<string>("selected"));
+        // A second timed locate takes over from a glide still running.
+        grid.LocateRenderItemAtIndexInTime(0, 0.5f);
+        for (int i = 0; i < 10; i++) Host.Step();
+        grid.LocateRenderItemAtIndexInTime(19, 0.5f);
+        for (int i = 0; i < 60; i++) Host.Step();
+        Assert.Equal(600f, content.anchoredPosition.y);
 
         grid.Reset();
         Assert.Equal(0f, content.anchoredPosition.y);
