@@ -64,7 +64,7 @@ public class TileGenerator : MonoBehaviour
         tilePrefab = ResourceManager.LoadResource<GameObject>("Tile_Editor", Constant.TILE_PREFABS, false);
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetMouseButtonDown(1))
         {
@@ -207,9 +207,9 @@ public class TileGenerator : MonoBehaviour
 
     private TileEditorState GetTile(int tileX, int tileY)
     {
-        // Integer halves: with both counts 45, tile (0,0) gives 46 * 22 + 22 = 1034. An index
+        // CreatTile's order: with the default bounds, tile (0,0) gives 46 * 15 + 15 = 705. An index
         // outside m_grid returns null.
-        int index = (RowCount + 1) * (tileX + ColumnCount / 2) + (tileY + RowCount / 2);
+        int index = (RowCount + 1) * (tileX - startX) + (tileY - startY);
         Debug.Log(tileX + "####" + tileY);
         Debug.Log(index+"--------"+m_grid.Count);
         if (index < 0 || index >= m_grid.Count)
@@ -233,8 +233,8 @@ public class TileGenerator : MonoBehaviour
         float halfTileWidth = TileWidth / 2;
 
         //转换为x、y行列
-        int tileX = (int) ((mouseX * halfTileHeight - mouseY * halfTileWidth) / 2 * halfTileHeight * halfTileWidth);
-        int tileY = (int) ((mouseX * halfTileHeight + mouseY * halfTileWidth) / 2 * halfTileHeight * halfTileWidth);
+        int tileX = (int) ((mouseY * halfTileWidth - mouseX * halfTileHeight) / (2 * halfTileHeight * halfTileWidth));
+        int tileY = (int) ((mouseX * halfTileHeight + mouseY * halfTileWidth) / (2 * halfTileHeight * halfTileWidth));
         //在集合中获取到相关的行列数据
         return GetTile(tileX, tileY);
     }
@@ -274,8 +274,8 @@ public class TileGenerator : MonoBehaviour
         float halfTileHeight = TileHeight / 2;
 
         //坐标系转换 转换为 行列数据
-        float x = 0f * (pos.y / halfTileHeight - pos.x / halfTileWidth);
-        float y = 0f * (pos.x / halfTileWidth + pos.y / halfTileHeight);
+        float x = 0.5f * (pos.y / halfTileHeight - pos.x / halfTileWidth);
+        float y = 0.5f * (pos.x / halfTileWidth + pos.y / halfTileHeight);
         return new Vector2(x, y);
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -84,6 +86,21 @@ public class LevelTests : IDisposable
         Assert.True(Host.StepUntil(() => background.sprite != null, 2f));
         Assert.Equal(new Rect(0f, 0f, 4f, 2f), background.sprite.rect);
         Assert.Equal(new Vector2(2f, 1f), background.sprite.pivot);
+    }
+
+    [Fact]
+    public void The_tile_under_the_selected_cell_is_found_in_the_default_grid()
+    {
+        TileGenerator generator = Generator();
+        generator.CreatTile();
+        EventSystem events = new GameObject("EventSystem").AddComponent<EventSystem>();
+        MethodInfo underMouse = typeof(TileGenerator).GetMethod("GetTileUnderMouse", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (Point at in new[] { new Point(0, 0), new Point(3, -2) })
+        {
+            TileEditorState tile = generator.m_grid.Single(t => t.X == at.X && t.Y == at.Y);
+            events.SetSelectedGameObject(tile.gameObject);
+            Assert.Same(tile, underMouse.Invoke(generator, null));
+        }
     }
 
     [Fact]
