@@ -62,14 +62,16 @@ public class DelayManager : SingletonMonoBehaviour<DelayManager>
 
         while (listTimer != null)
         {
-			// True only for a timer that has just fired with autoRelease set. Other timers stay
-			// listed after firing until Destroy is called.
+            // A callback may Destroy its own timer, and a removed node no longer links to the next.
+            LinkedListNode<Timer> nextTimer = listTimer.Next;
+			// True only for a timer that has just fired, or was run early by Destory, with
+			// autoRelease set. Other timers stay listed after firing until Destroy is called.
 			if (listTimer.Value.Update())
             {
                 LinkedListNode<Timer> destoryTimer = listTimer;
                 // Step forward before removing, because a removed node no longer links to the next
                 // one.
-                listTimer = listTimer.Next;
+                listTimer = listTimer.List != null ? listTimer.Next : nextTimer;
                 try
                 {
                     // The callback may already have removed this timer through Destroy, and
@@ -86,7 +88,7 @@ public class DelayManager : SingletonMonoBehaviour<DelayManager>
 			}
             else
             {
-                listTimer = listTimer.Next;
+                listTimer = listTimer.List != null ? listTimer.Next : nextTimer;
             }
         }
     }

@@ -62,9 +62,11 @@ public class LandTools
         // With no resolver, external DTDs and entities are not fetched.
         doc.XmlResolver = null;
         FileInfo finfo = new FileInfo(fileName);
-        StreamReader reader = new StreamReader(finfo.OpenRead(), Encoding.UTF8);
         //加载数据
-        doc.Load(reader);
+        using (StreamReader reader = new StreamReader(finfo.OpenRead(), Encoding.UTF8))
+        {
+            doc.Load(reader);
+        }
         // A missing node makes SelectSingleNode return null and this line throws. float.Parse uses
         // the current culture, which is the same culture SaveLevel's string.Format writes with.
         land.MapWidth = float.Parse(doc.SelectSingleNode("/Land/MapWidth").InnerText);
@@ -98,9 +100,6 @@ public class LandTools
             Point tile = new Point(int.Parse(node.Attributes["X"].Value), int.Parse(node.Attributes["Y"].Value));
             land.TileHide.Add(tile);
         }
-
-        reader.Close();
-        reader.Dispose();
     }
 
 

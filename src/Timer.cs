@@ -53,7 +53,7 @@ public class Timer
     {
         // IsDestory is set only when Update fires, so after that this does nothing.
         if (IsDestory) return;
-        // Runs the callback at once. This does not take the timer out of DelayManager's list.
+        // Runs the callback at once. DelayManager drops the timer when its time comes.
         autoRelease = true;
         if (func != null)
         {
@@ -83,9 +83,11 @@ public class Timer
                 //返回autoRelease，由DelayManager据此决定是否从链表中移除该计时器
                 return autoRelease;
             }
+            // Already run (early by Destory, which sets autoRelease, or by an earlier fire).
+            return autoRelease;
         }
 
-        // Not yet due, or already fired.
+        // Not yet due.
         return false;
     }
 }

@@ -223,7 +223,7 @@ namespace AlroZa
         {
             if (fingerId == -1)
             {
-                return touchArray[1];
+                return touchArray[0];
             }
 
             if (fingerId >= TRACE_MULTI_TOUCH_COUNT)
