@@ -319,6 +319,7 @@ public class UnionAdAdapter : IAdAdapter
             Debug.Log("OnFullScreenError: " + message);
             this.adapter.interstitalADisReady = false;
             this.adapter.interstitialAd.loadListener.onError(this.adapter._config.interstitialID, message);
+            DisposFullScreenAD();
         }
 
         /// <summary>

@@ -18,6 +18,9 @@ namespace ByteDance.Union
     public sealed class AdNative
     {
         internal const int ErrorCodeIdEmpty = -1;
+        internal const int ErrorVideoCache = -2;
+
+        private static string cacheError;
 
         internal AdNative()
         {
@@ -44,7 +47,26 @@ namespace ByteDance.Union
                 return;
             }
             var ad = new FullScreenVideoAd();
-            UnityDispatcher.PostSteps(() => listener.OnFullScreenVideoAdLoad(ad), listener.OnFullScreenVideoCached);
+            string error = cacheError;
+            cacheError = null;
+            UnityDispatcher.PostSteps(() => listener.OnFullScreenVideoAdLoad(ad), () =>
+            {
+                if (error == null)
+                {
+                    listener.OnFullScreenVideoCached();
+                }
+                else
+                {
+                    listener.OnError(ErrorVideoCache, error);
+                }
+            });
+        }
+
+        /// <summary>Stand-in only, for a test's own call: the next full-screen load delivers its ad,
+        /// then its video fails to cache with this error.</summary>
+        public static void FailNextVideoCache(string message)
+        {
+            cacheError = message;
         }
     }
 }

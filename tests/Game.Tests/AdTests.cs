@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ByteDance.Union;
 using RenteNor.ad;
 using RenteNor.Config;
 using UnityEngine;
@@ -149,6 +150,11 @@ public class AdTests : IDisposable
         config.rewardID = "r2";
         ads.preloadRewardVideoAd(true, LoadListener());
         StepUntilEvent("loaded r2");
+
+        // An interstitial whose video fails to cache is dropped too: the next preload loads again.
+        AdNative.FailNextVideoCache("cache failed");
+        ads.preloadInterstitialAd(0, 0, true, LoadListener());
+        StepUntilEvent("loadError i1 cache failed");
 
         // After close neither type is ready, and each preload loads a fresh ad.
         ads.preloadInterstitialAd(0, 0, true, LoadListener());
