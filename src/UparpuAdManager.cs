@@ -102,12 +102,10 @@ public class UparpuAdAdapter : IAdAdapter
             interstitialAd = new UpArpuAdWrapper();
         }
 
-        // The banner is requested here and counted as loaded at once, as initialized is above;
-        // the SDK shows it once its load has arrived.
+        // The banner is requested here; its listener sets bannerLoaded once the SDK reports the load.
         if (config.enableBanner)
         {
             loadBannerAd();
-            bannerLoaded = true;
         }
     }
 
@@ -171,6 +169,7 @@ public class UparpuAdAdapter : IAdAdapter
     {
         Dictionary<string, string> extra = new Dictionary<string, string>();
 
+        UpArpuBannerAd.Instance.setListener(new ArpuBannerAdListener(this));
         UpArpuBannerAd.Instance.loadBannerAd(_config.bannerID, extra);
     }
 
@@ -414,12 +413,9 @@ public class UparpuAdAdapter : IAdAdapter
             adapter.interstitialAd.showListener.onDissmissListener(adapter._config.interstitialID );
         }
 
-        /// <summary>
-        /// Load success is not forwarded here.
-        /// </summary>
         public void onInterstitialAdLoad(string unitId)
         {
-
+            adapter.interstitialAd.loadListener.onSuccessListener(adapter._config.interstitialID);
         }
 
         public void onInterstitialAdLoadFail(string unitId, string code, string message)
@@ -435,11 +431,29 @@ public class UparpuAdAdapter : IAdAdapter
 
         public void onInterstitialAdStartPlayingVideo(string unitId)
         {
-            // The load listener's success call fires at playback start.
-            adapter.interstitialAd.loadListener.onSuccessListener(adapter._config.interstitialID);
 
         }
 
+    }
+    #endregion
+
+    #region  ArpuBannerAdListener
+    /// <summary>
+    /// Sets bannerLoaded once the SDK reports the banner loaded, so showBannerAd goes ahead.
+    /// </summary>
+    private sealed class ArpuBannerAdListener : UpArpuBannerAdListener
+    {
+        private UparpuAdAdapter adapter;
+
+        public ArpuBannerAdListener(UparpuAdAdapter adapter)
+        {
+            this.adapter = adapter;
+        }
+
+        public void onAdLoad(string unitId)
+        {
+            adapter.bannerLoaded = true;
+        }
     }
     #endregion
 

@@ -23,14 +23,26 @@ namespace UpArpuAds.Api
         }
     }
 
+    public interface UpArpuBannerAdListener
+    {
+        void onAdLoad(string unitId);
+    }
+
     /// <summary>
-    /// A banner loads on a later frame; shown, it is placed on the screen at the given rect.
+    /// A banner loads on a later frame, reported to the listener set when it arrives; shown, it is
+    /// placed on the screen at the given rect.
     /// </summary>
     public class UpArpuBannerAd
     {
         public static readonly UpArpuBannerAd Instance = new UpArpuBannerAd();
 
         private readonly HashSet<string> loadedUnits = new HashSet<string>();
+        private UpArpuBannerAdListener listener;
+
+        public void setListener(UpArpuBannerAdListener listener)
+        {
+            this.listener = listener;
+        }
 
         public void loadBannerAd(string unitId, Dictionary<string, string> extra)
         {
@@ -40,7 +52,11 @@ namespace UpArpuAds.Api
                 UpArpuCallbacks.Post(() => UpArpuCallbacks.Log("banner load failed: unitId is empty"));
                 return;
             }
-            UpArpuCallbacks.Post(() => loadedUnits.Add(unitId));
+            UpArpuCallbacks.Post(() =>
+            {
+                loadedUnits.Add(unitId);
+                listener.onAdLoad(unitId);
+            });
         }
 
         public void showBannerAd(string unitId, UpArpuRect rect)

@@ -213,7 +213,20 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void Uparpu_banner_is_320x50_centred_at_the_bottom()
+    public void Uparpu_interstitial_load_is_reported_when_it_arrives()
+    {
+        string interstitial = Unit("i");
+        var ads = new UparpuAdAdapter();
+        ads.init("app", "key", Config("uparpu", interstitialID: interstitial));
+        ads.preloadFullScreenAd(0, 0, true, LoadListener());
+        StepUntilEvent("loaded " + interstitial);
+        ads.showFullScreenAd(ShowListener(), "x");
+        StepUntilEvent("close " + interstitial);
+        Assert.Equal(new[] { "loaded " + interstitial, "show " + interstitial, "complete " + interstitial, "close " + interstitial }, events);
+    }
+
+    [Fact]
+    public void Uparpu_banner_shows_once_loaded_320x50_centred_at_the_bottom()
     {
         Screen.width = 1080;
         Screen.height = 1920;
@@ -221,7 +234,7 @@ public class AdTests : IDisposable
         var ads = new CompositeAdAdapter();
         ads.init(new List<AdConfig> { Config("uparpu", bannerID: banner) });
         ads.showBannerAd(600, 100, true, ShowListener());
-        Assert.Contains("[UpArpu] banner " + banner + " not loaded", logs);
+        Assert.DoesNotContain(logs, l => l.StartsWith("[UpArpu] banner " + banner));
         Host.Step();
         Host.Step();
         ads.showBannerAd(600, 100, true, ShowListener());
