@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ByteDance.Union;
 using RenteNor.ad;
 using RenteNor.Config;
 using UnityEngine;
@@ -150,6 +151,11 @@ public class AdTests : IDisposable
         ads.preloadRewardVideoAd(true, LoadListener());
         StepUntilEvent("loaded r2");
 
+        // An interstitial whose video fails to cache is dropped too: the next preload loads again.
+        AdNative.FailNextVideoCache("cache failed");
+        ads.preloadInterstitialAd(0, 0, true, LoadListener());
+        StepUntilEvent("loadError i1 cache failed");
+
         // After close neither type is ready, and each preload loads a fresh ad.
         ads.preloadInterstitialAd(0, 0, true, LoadListener());
         StepUntilEvent("loaded i1");
@@ -207,7 +213,20 @@ public class AdTests : IDisposable
     }
 
     [Fact]
-    public void Uparpu_banner_is_320x50_centred_at_the_bottom()
+    public void Uparpu_interstitial_load_is_reported_when_it_arrives()
+    {
+        string interstitial = Unit("i");
+        var ads = new UparpuAdAdapter();
+        ads.init("app", "key", Config("uparpu", interstitialID: interstitial));
+        ads.preloadFullScreenAd(0, 0, true, LoadListener());
+        StepUntilEvent("loaded " + interstitial);
+        ads.showFullScreenAd(ShowListener(), "x");
+        StepUntilEvent("close " + interstitial);
+        Assert.Equal(new[] { "loaded " + interstitial, "show " + interstitial, "complete " + interstitial, "close " + interstitial }, events);
+    }
+
+    [Fact]
+    public void Uparpu_banner_shows_once_loaded_320x50_centred_at_the_bottom()
     {
         Screen.width = 1080;
         Screen.height = 1920;
@@ -215,7 +234,7 @@ public class AdTests : IDisposable
         var ads = new CompositeAdAdapter();
         ads.init(new List<AdConfig> { Config("uparpu", bannerID: banner) });
         ads.showBannerAd(600, 100, true, ShowListener());
-        Assert.Contains("[UpArpu] banner " + banner + " not loaded", logs);
+        Assert.DoesNotContain(logs, l => l.StartsWith("[UpArpu] banner " + banner));
         Host.Step();
         Host.Step();
         ads.showBannerAd(600, 100, true, ShowListener());
