@@ -629,9 +629,10 @@ namespace AlroZa
             if (AsyncBundles.Count == 0) {
                 return;
             }
-            for (int i = 0; i < AsyncBundles.Count; i++)
+            // Each open bundle once, though several loads may share it.
+            foreach (AssetBundleCreateRequest request in AsyncBundlePaths.Values)
             {
-                AsyncBundles[i].assetBundle.Unload(false);
+                request.assetBundle.Unload(false);
             }
             AsyncBundles.Clear();
             AsyncBundlePaths.Clear();
