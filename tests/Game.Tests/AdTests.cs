@@ -7,7 +7,7 @@ using UnityEngine;
 using XLua;
 using Xunit;
 
-// Job 17: ads through CompositeAdAdapter over UnionAdAdapter and UparpuAdAdapter.
+// Ads through CompositeAdAdapter over UnionAdAdapter and UparpuAdAdapter.
 public class AdTests : IDisposable
 {
     private readonly List<string> events = new List<string>();

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using XLua;
 using Xunit;
 
-// Job 20: Performance keys, PlayOnShow, UnityFactory through its wrap; job 5's tween helpers.
+// Performance keys, PlayOnShow, UnityFactory through its wrap; LuaDefinition's tween helpers.
 public class AnimationTests : IDisposable
 {
     private readonly string dataPath = Application.dataPath;
@@ -112,7 +112,7 @@ public class AnimationTests : IDisposable
         }
     }
 
-    // Job 5's tween helpers as Lua calls them: NumberChange shows each floor, DOColor/DOFade reach their targets.
+    // LuaDefinition's tween helpers as Lua calls them: NumberChange shows each floor, DOColor/DOFade reach their targets.
     [Fact]
     public void LuaDefinition_tweens_reach_their_end_values()
     {

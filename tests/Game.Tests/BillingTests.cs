@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using XLua;
 using Xunit;
 
-// Jobs 15 and 16: store purchases (Purchaser, SubscriptionCtrl) and Alipay/WeChat pay (PayManager), driven from Lua.
+// Store purchases (Purchaser, SubscriptionCtrl) and Alipay/WeChat pay (PayManager), driven from Lua.
 public class BillingTests : IDisposable
 {
     private readonly List<string> logs = new List<string>();

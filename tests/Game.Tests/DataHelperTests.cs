@@ -14,8 +14,8 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Job 22: the data helpers as Lua and the managers call them (JsonDataManager, CommonUtils, DeviceInfo,
-// MultiKeyDictionary, GameLog); job 23: CommonUtils.UploadFile to an FTP server on loopback.
+// The data helpers as Lua and the managers call them (JsonDataManager, CommonUtils, DeviceInfo,
+// MultiKeyDictionary, GameLog); CommonUtils.UploadFile to an FTP server on loopback.
 public class DataHelperTests : IDisposable
 {
     readonly string temp = Path.Combine(Path.GetTempPath(), "data-helper-tests-" + Guid.NewGuid().ToString("N"));

@@ -3,7 +3,7 @@ using AlroZa;
 using UnityEngine;
 using Xunit;
 
-// Job 19: SDKManager (debug Reporter, tracking), SDKManagerHelper recording through ReplayCam, ShowFps.
+// SDKManager (debug Reporter, tracking), SDKManagerHelper recording through ReplayCam, ShowFps.
 public class DebugToolsTests : IDisposable
 {
     private readonly bool wasDebug = Constant.GameIsDebug;

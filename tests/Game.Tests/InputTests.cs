@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 10 and 11: TouchManager/TouchTracer fed by the host's touches, CameraDragMover on a tilted orthographic camera.
+// TouchManager/TouchTracer fed by the host's touches, CameraDragMover on a tilted orthographic camera.
 public class InputTests : IDisposable
 {
     readonly List<string> events = new List<string>();

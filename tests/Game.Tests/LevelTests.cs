@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 14: levels saved and read back by LandTools, loaded into tiles by TileGenerator (its Tile_Editor prefab
+// Levels saved and read back by LandTools, loaded into tiles by TileGenerator (its Tile_Editor prefab
 // from the bundles), and cells edited under the mouse by TileEditorState.
 public class LevelTests : IDisposable
 {

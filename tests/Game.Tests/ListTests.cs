@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using XLua;
 using Xunit;
 
-// Job 13: DynamicInfinityList (horizontal) and DynamicInfinityListCross (vertical grid) set up by Lua, which
+// DynamicInfinityList (horizontal) and DynamicInfinityListCross (vertical grid) set up by Lua, which
 // fills each cell that comes into view.
 public class ListTests : IDisposable
 {

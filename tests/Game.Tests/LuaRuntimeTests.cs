@@ -7,8 +7,8 @@ using UnityEngine.UI;
 using XLua;
 using Xunit;
 
-// Job 5: LuaManager, LuaBehaviour and LuaDefinition, run by scripts the test writes and encrypts with
-// the project's own LuaEncryption (job 6), so every load goes through its decryption.
+// LuaManager, LuaBehaviour and LuaDefinition, run by scripts the test writes and encrypts with
+// the project's own LuaEncryption, so every load goes through its decryption.
 public class LuaRuntimeTests : IDisposable
 {
     readonly string persistentScripts, streamingScripts;

@@ -11,7 +11,7 @@ using UnityEngine;
 using XLua;
 using Xunit;
 
-// Jobs 7 and 8: NetworkManager's frames and ErrorReport's reports against the game-server stand-in
+// NetworkManager's frames and ErrorReport's reports against the game-server stand-in
 // (stubs/GameServer) run in-process on a free loopback port.
 public class NetworkTests : IDisposable
 {

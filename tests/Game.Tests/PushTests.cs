@@ -4,7 +4,7 @@ using UnityEngine;
 using XLua;
 using Xunit;
 
-// Job 18: push and local notifications, XGManager reaching the device through the current activity.
+// Push and local notifications, XGManager reaching the device through the current activity.
 public class PushTests : IDisposable
 {
     private const string Activity = "com.unity3d.player.UnityPlayer.currentActivity";

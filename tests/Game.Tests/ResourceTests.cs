@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using XLua;
 using Xunit;
 
-// Job 9: ResourceManager and AssetBundleManager over unpacked bundles (the stand-in's plain-text bundles) in the
+// ResourceManager and AssetBundleManager over unpacked bundles (the stand-in's plain-text bundles) in the
 // persistent folder, the shipped ones under StreamingAssets/Android, and LoadAssetsBundle.
 public class ResourceTests : IDisposable
 {

@@ -7,7 +7,7 @@ using XLua;
 using Xunit;
 using static StartScene;
 
-// Jobs 1, 2, 3, 4 and 6: the start component -> AppConfigManager -> LuaUpdateManager -> main.lua ->
+// The start component -> AppConfigManager -> LuaUpdateManager -> main.lua ->
 // AssetBundleManager, on StreamingAssets packed from Assets/ and a config server and CDN in a file:// folder.
 public class StartTests
 {

@@ -12,7 +12,7 @@ using UnityEngine;
 using XLua;
 using Xunit;
 
-// Job 12: DelayManager/Timer/DelayExcute, UpdateManager's dispatch, IEnumeratorManager.LoadFile.
+// DelayManager/Timer/DelayExcute, UpdateManager's dispatch, IEnumeratorManager.LoadFile.
 public class TimerTests : IDisposable
 {
     // Frames of 1/8 s: times add up exactly.

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using XLua;
 using Xunit;
 
-// Job 21: UICustomTextGradient, ClickPass, UITest and ArrangerItemContent.
+// UICustomTextGradient, ClickPass, UITest and ArrangerItemContent.
 public class UIHelperTests : IDisposable
 {
     static readonly Color32 Red = new Color32(255, 0, 0, 255), Blue = new Color32(0, 0, 255, 255);
