@@ -256,20 +256,20 @@ namespace AlroZa
         /// </summary>
         void UpdateTouch()
         {
-            List<TouchTracer> tam = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
-            int tamCount = tam.Count;
-            if (tamCount > 2) {
-                tamCount = 2;
+            List<TouchTracer> touches = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
+            int activeTouchCount = touches.Count;
+            if (activeTouchCount > 2) {
+                activeTouchCount = 2;
             }
 
             TouchTracer first = null;
             TouchTracer second = null;
-            if (tamCount > 0) {
-                first = tam[0];
+            if (activeTouchCount > 0) {
+                first = touches[0];
             }
 
-            if (tamCount == 2) {
-                second = tam[1];
+            if (activeTouchCount == 2) {
+                second = touches[1];
             }
 
             if (first != null && first != touchTracerArray[0]) {
@@ -288,16 +288,16 @@ namespace AlroZa
 
             // Lifting the only finger starts the glide; lifting from two fingers does not, so a
             // pinch never throws the camera.
-            if (tamCount == 0 && touchCount == 1) {
+            if (activeTouchCount == 0 && touchCount == 1) {
                 DragFinishInertiaStart();
             }
 
             // Any new press after an idle frame stops the current glide.
-            if (tamCount > 0 && touchCount == 0) {
+            if (activeTouchCount > 0 && touchCount == 0) {
                 DragFinishInertiaStop();
             }
 
-            touchCount = tamCount;
+            touchCount = activeTouchCount;
         }
 
       
@@ -438,10 +438,10 @@ namespace AlroZa
         public void LookAtPosition(Vector3 position)
         {
             DragFinishInertiaStop();
-            Vector3 touchPos = CalculateCurrentLookPosition(position);
+            Vector3 currentLookPos = CalculateCurrentLookPosition(position);
             // Shifting by the difference between the target and the current look point puts the
             // target under the camera without changing its height.
-            attachedCamera.transform.position += position - touchPos;
+            attachedCamera.transform.position += position - currentLookPos;
         }
 
         public void LookAtPosition(Vector3 position, Transform offsetTransform, Transform layerTransform,float orthoSize)
@@ -642,20 +642,19 @@ namespace AlroZa
                     currentDeltaPos.z /= rotSin;
                     currentDragFinishTransDirect = deltaPos;
                     currentDragFinishTransDistance = currentDeltaPos;
-                    float deltaTime = Time.deltaTime;
-                    dragFinishDeltaTime = deltaTime;
+                    dragFinishDeltaTime = Time.deltaTime;
                     break;
                 case 2:
-                    Vector2 newOldTouchVector = touchTracerArray[0].Touch.position - touchTracerArray[1].Touch.position;
-                    float newTouchDelta = newOldTouchVector.magnitude;
+                    Vector2 newTouchVector = touchTracerArray[0].Touch.position - touchTracerArray[1].Touch.position;
+                    float newTouchDistance = newTouchVector.magnitude;
                     // Size scales inversely with finger spread; e.g. spread growing from 100 to
                     // 200 px halves the size and zooms in.
-                    attachedCamera.orthographicSize = attachedCamera.orthographicSize * oldTouchDistance / newTouchDelta;
+                    attachedCamera.orthographicSize = attachedCamera.orthographicSize * oldTouchDistance / newTouchDistance;
                     attachedCamera.orthographicSize = Mathf.Clamp(attachedCamera.orthographicSize, MinCameraSize, MaxCameraSize);
 
                     // 记录当前触点间向量长度，以便下次计算
-                    oldTouchVector = newOldTouchVector;
-                    oldTouchDistance = newTouchDelta;
+                    oldTouchVector = newTouchVector;
+                    oldTouchDistance = newTouchDistance;
                     break;
                 case 0:
                     HandleDragFinishInertia();
@@ -723,22 +722,22 @@ namespace AlroZa
                 return;
             }
 
-            List<TouchTracer> tam = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
+            List<TouchTracer> touches = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
 
 
-            if (tam.Count == 0)
+            if (touches.Count == 0)
             {
                 moveX.Reset();
                 moveY.Reset();
             }
-            else if (tam.Count > 0)
+            else if (touches.Count > 0)
             {
 
-                Vector2 cpos = tam[0].Touch.position;
-                float movex = checkBorderSpeedLevel(cpos.x,Screen.width);
-                float movey = checkBorderSpeedLevel(cpos.y, Screen.height);
-                CurrentBorderMoveSpeedX = moveX.Update(movex, BorderMoveStartSpeed, BorderMoveAcceleration);
-                CurrentBorderMoveSpeedY = moveY.Update(movey, BorderMoveStartSpeed, BorderMoveAcceleration);
+                Vector2 touchPosition = touches[0].Touch.position;
+                float maxSpeedX = checkBorderSpeedLevel(touchPosition.x,Screen.width);
+                float maxSpeedY = checkBorderSpeedLevel(touchPosition.y, Screen.height);
+                CurrentBorderMoveSpeedX = moveX.Update(maxSpeedX, BorderMoveStartSpeed, BorderMoveAcceleration);
+                CurrentBorderMoveSpeedY = moveY.Update(maxSpeedY, BorderMoveStartSpeed, BorderMoveAcceleration);
 
                 Vector3 localTranslate = new Vector3(CurrentBorderMoveSpeedX * Time.deltaTime,CurrentBorderMoveSpeedY*Time.deltaTime);
 
@@ -773,20 +772,20 @@ namespace AlroZa
         void ZoomOrthoCamera(Vector3 zoomTowards, float amount)
         {
             Camera camera = attachedCamera;
-            float temp = camera.orthographicSize;
+            float oldOrthoSize = camera.orthographicSize;
 
             // Make sure the requested change is within the minimum & maximum bounds
             camera.orthographicSize -= amount;
             camera.orthographicSize = Mathf.Clamp(camera.orthographicSize, MinCameraSize, MaxCameraSize);
             // Amount is recomputed after clamping so the camera moves only as far as the zoom
             // actually changed.
-            amount = temp - camera.orthographicSize;
+            amount = oldOrthoSize - camera.orthographicSize;
             // Move the camera towards the desired position
             Vector3 cameraPosition = camera.transform.position;
             float cameraY = cameraPosition.y;
             // Moves toward the zoom point in proportion to the size change, e.g. size 10 to 8
             // moves 20 percent of the way; height is kept.
-            float change = (1.0f / temp * amount);
+            float change = (1.0f / oldOrthoSize * amount);
             cameraPosition += (zoomTowards - cameraPosition) * change;
             cameraPosition.y = cameraY;
             
