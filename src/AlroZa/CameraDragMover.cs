@@ -133,7 +133,7 @@ namespace AlroZa
         bool isFocusing;
 
         public float FULL_LENGTH = 500f;
-        private Action OnFocusPostionFinishAction;
+        private Action OnFocusPositionFinishAction;
 
         public float FocusMaxMoveTime = 0.5f;
         //摄像机聚焦最小移动速率
@@ -322,26 +322,26 @@ namespace AlroZa
         public float CalculateOrthographicSize(float? size)
         {
             float result = attachedCamera.orthographicSize;
-            float MaxCameraSize = MAX_CAM_SIZE;
-            float MinCameraSize = MIN_CAM_SIZE;
+            float maxSize = MAX_CAM_SIZE;
+            float minSize = MIN_CAM_SIZE;
 
             if(FocusUseCustomOrthoSize)
             {
-                MaxCameraSize = this.MaxCameraSize;
-                MinCameraSize = this.MinCameraSize;
+                maxSize = MaxCameraSize;
+                minSize = MinCameraSize;
             }
             if(size != null)
             {
                 result = (float)size;
             }
 
-            if (result > MaxCameraSize)
+            if (result > maxSize)
             {
-                result = MaxCameraSize;
+                result = maxSize;
             }
-            else if(result < MinCameraSize)
+            else if(result < minSize)
             {
-                result = MinCameraSize;
+                result = minSize;
             }
             return result;
         }
@@ -349,8 +349,7 @@ namespace AlroZa
         public Vector2 UIPositionToScreenOffSet(Vector3 focusPosition)
         {
             Vector3 unitScreen = Camera.main.WorldToScreenPoint(focusPosition);
-            Vector2 offset = (Vector2)unitScreen;
-            return offset;
+            return unitScreen;
         }
 
         public Vector2 UIPositionToScreenOffSet(Transform trans,Transform rootTrans)
@@ -394,8 +393,7 @@ namespace AlroZa
             worldOffSet *= orthoScale;
             // Screen-vertical world distance is divided by the 30-degree sine to give ground
             // depth, so 1 unit on screen becomes 2 along z.
-            Vector3 offSetVector = new Vector3(worldOffSet.x, 0, worldOffSet.y / rotSin);
-            return offSetVector;
+            return new Vector3(worldOffSet.x, 0, worldOffSet.y / rotSin);
         }
 
 
@@ -431,8 +429,7 @@ namespace AlroZa
         public Vector3 CalculateCurrentLookPosition(Vector3 pos)
         {
             Vector3 oldpos = attachedCamera.transform.position;
-            Vector3 result = new Vector3(oldpos.x, pos.y, oldpos.z + (oldpos.y - pos.y) * rotCot);
-            return result;
+            return new Vector3(oldpos.x, pos.y, oldpos.z + (oldpos.y - pos.y) * rotCot);
         }
 
         public void LookAtPosition(Vector3 position)
@@ -493,7 +490,7 @@ namespace AlroZa
 
         public void ClearFocusPositionFinishAction()
         {
-            OnFocusPostionFinishAction = null;
+            OnFocusPositionFinishAction = null;
         }
 
         // 聚焦到位置：相机在 FocusMaxMoveTime 内（至少以 FocusMinSpeed）滑到使 position 位于视线上，结束时回调
@@ -504,7 +501,7 @@ namespace AlroZa
             FocusTargetPosition = focusStartPosition + position - CalculateCurrentLookPosition(position);
             _focusMoveTime = 0;
             _focusMoveTotalTime = Mathf.Max(0.01f, Mathf.Min(FocusMaxMoveTime, Vector3.Distance(focusStartPosition, FocusTargetPosition) / FocusMinSpeed));
-            OnFocusPostionFinishAction = onFinish;
+            OnFocusPositionFinishAction = onFinish;
             focusType = FocusType.POSITION;
         }
 
@@ -527,11 +524,11 @@ namespace AlroZa
                 attachedCamera.transform.position = Vector3.Lerp(focusStartPosition, FocusTargetPosition, percent);
                 if (_focusMoveTime >= _focusMoveTotalTime)
                 {
-                    if (OnFocusPostionFinishAction != null)
+                    if (OnFocusPositionFinishAction != null)
                     {
                         // The callback is cleared after it runs, so it fires once; callbacks set
                         // inside it are cleared too.
-                        OnFocusPostionFinishAction();
+                        OnFocusPositionFinishAction();
                         ClearFocusPositionFinishAction();
                     }
                     focusType = FocusType.NONE;
@@ -829,14 +826,14 @@ namespace AlroZa
             borderTopRight.y = borderTopRight.y - deltaScreenSize.y *(2.5f);
             
             
-            Vector3 xBottom = new Vector3(borderBottomLeft.x, 0, 0);
-            Vector3 xTop = new Vector3(borderTopRight.x, 0, 0);
-            Vector3 yLeft = new Vector3(0, borderBottomLeft.y, 0);
-            Vector3 yRight = new Vector3(0, borderTopRight.y, 0);
-            borders[0] = xBottom;
-            borders[1] = xTop;
-            borders[2] = yLeft;
-            borders[3] = yRight;
+            Vector3 xLeft = new Vector3(borderBottomLeft.x, 0, 0);
+            Vector3 xRight = new Vector3(borderTopRight.x, 0, 0);
+            Vector3 yBottom = new Vector3(0, borderBottomLeft.y, 0);
+            Vector3 yTop = new Vector3(0, borderTopRight.y, 0);
+            borders[0] = xLeft;
+            borders[1] = xRight;
+            borders[2] = yBottom;
+            borders[3] = yTop;
         }
 
         /// <summary>
