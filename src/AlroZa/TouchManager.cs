@@ -114,24 +114,24 @@ namespace AlroZa
         {
             for (int i = 0; i < TRACE_MULTI_TOUCH_COUNT; i++)
             {
-                TouchTracer touch = touchArray[i];
-                if (touch != null && touch.IsTouchFinish)
+                TouchTracer tracer = touchArray[i];
+                if (tracer != null && tracer.IsTouchFinish)
                 {
                     // A finished touch raises either a drag end or a click, never both. OnTouchUp
                     // follows in either case.
-                    if (touch.IsDrag)
+                    if (tracer.IsDrag)
                     {
-                        OnTouchDragEnd.Invoke(touch);
+                        OnTouchDragEnd.Invoke(tracer);
                     }
                     else
                     {
-                        OnTouchClick.Invoke(touch);
+                        OnTouchClick.Invoke(tracer);
                     }
-                    OnTouchUp.Invoke(touch);
+                    OnTouchUp.Invoke(tracer);
 
                     if (TouchTracer.TouchDebug)
                     {
-                        Debug.Log("---TOUCHEND: Idx:" + touch.TouchIdx + ":" + touch.Touch.phase + "---");
+                        Debug.Log("---TOUCHEND: Idx:" + tracer.TouchIdx + ":" + tracer.Touch.phase + "---");
                     }
 
                     touchArray[i] = null;

@@ -12,7 +12,7 @@ namespace AlroZa
     public class TouchTracer : IComparable<TouchTracer>
     {
         public  static bool TouchDebug = false;
-        static int IDX_COUNT_INT = 0;
+        static int nextTouchIdx = 0;
         public int TouchIdx = -1;
         public Touch Touch;
         public Vector3 StartPosition;
@@ -32,7 +32,7 @@ namespace AlroZa
             StartPosition = touch.position;
             LastPostion = touch.position;
             // A global running index sets the order of tracers, oldest first, through CompareTo.
-            TouchIdx = IDX_COUNT_INT;
+            TouchIdx = nextTouchIdx;
             if (TouchDebug) {
                 Debug.Log("---TOUCH: Idx:" + TouchIdx + ":" + touch.phase + " FingerId:" + touch.fingerId + "---");
             }
@@ -75,7 +75,7 @@ namespace AlroZa
                 IsStartOnUI = PointIsOverUI(touch.position.x, touch.position.y);
             }
 
-            IDX_COUNT_INT++;
+            nextTouchIdx++;
 
 
             if (TouchDebug) {
@@ -93,8 +93,7 @@ namespace AlroZa
         {
             get {
 
-                float dis = Vector3.Distance(StartPosition, Touch.position);
-                return dis;
+                return Vector3.Distance(StartPosition, Touch.position);
             }
         }
        
@@ -135,7 +134,7 @@ namespace AlroZa
 
             EventSystem.current.RaycastAll(pointerEventData, tempRaycastResults);
 
-            return tempRaycastResults.Count > 0 ? true : false;
+            return tempRaycastResults.Count > 0;
 
         }
 
