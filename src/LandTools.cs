@@ -212,7 +212,7 @@ public class LandTools
             yield return www;
         }
         Texture2D texture = www.texture;
-        Sprite sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-        render.sprite = sp;
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+        render.sprite = sprite;
     }
 }

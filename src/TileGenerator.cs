@@ -243,9 +243,9 @@ public class TileGenerator : MonoBehaviour
     private Vector3 GetWorldPosition()
     {
         // Uses the position of the object the EventSystem has selected, not the pointer position.
-        var s = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
-        Debug.Log(s.transform.position);
-        return s.transform.position;
+        var selectedObject = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+        Debug.Log(selectedObject.transform.position);
+        return selectedObject.transform.position;
     }
 
     //坐标系转换(X为水平方向上的列，Y为垂直方向上的行)
