@@ -133,7 +133,7 @@ namespace AlroZa
         bool isFocusing;
 
         public float FULL_LENGTH = 500f;
-        private Action OnFocusPostionFinishAction;
+        private Action OnFocusPositionFinishAction;
 
         public float FocusMaxMoveTime = 0.5f;
         //摄像机聚焦最小移动速率
@@ -256,20 +256,20 @@ namespace AlroZa
         /// </summary>
         void UpdateTouch()
         {
-            List<TouchTracer> tam = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
-            int tamCount = tam.Count;
-            if (tamCount > 2) {
-                tamCount = 2;
+            List<TouchTracer> touches = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
+            int activeTouchCount = touches.Count;
+            if (activeTouchCount > 2) {
+                activeTouchCount = 2;
             }
 
             TouchTracer first = null;
             TouchTracer second = null;
-            if (tamCount > 0) {
-                first = tam[0];
+            if (activeTouchCount > 0) {
+                first = touches[0];
             }
 
-            if (tamCount == 2) {
-                second = tam[1];
+            if (activeTouchCount == 2) {
+                second = touches[1];
             }
 
             if (first != null && first != touchTracerArray[0]) {
@@ -288,16 +288,16 @@ namespace AlroZa
 
             // Lifting the only finger starts the glide; lifting from two fingers does not, so a
             // pinch never throws the camera.
-            if (tamCount == 0 && touchCount == 1) {
+            if (activeTouchCount == 0 && touchCount == 1) {
                 DragFinishInertiaStart();
             }
 
             // Any new press after an idle frame stops the current glide.
-            if (tamCount > 0 && touchCount == 0) {
+            if (activeTouchCount > 0 && touchCount == 0) {
                 DragFinishInertiaStop();
             }
 
-            touchCount = tamCount;
+            touchCount = activeTouchCount;
         }
 
       
@@ -322,26 +322,26 @@ namespace AlroZa
         public float CalculateOrthographicSize(float? size)
         {
             float result = attachedCamera.orthographicSize;
-            float MaxCameraSize = MAX_CAM_SIZE;
-            float MinCameraSize = MIN_CAM_SIZE;
+            float maxSize = MAX_CAM_SIZE;
+            float minSize = MIN_CAM_SIZE;
 
             if(FocusUseCustomOrthoSize)
             {
-                MaxCameraSize = this.MaxCameraSize;
-                MinCameraSize = this.MinCameraSize;
+                maxSize = MaxCameraSize;
+                minSize = MinCameraSize;
             }
             if(size != null)
             {
                 result = (float)size;
             }
 
-            if (result > MaxCameraSize)
+            if (result > maxSize)
             {
-                result = MaxCameraSize;
+                result = maxSize;
             }
-            else if(result < MinCameraSize)
+            else if(result < minSize)
             {
-                result = MinCameraSize;
+                result = minSize;
             }
             return result;
         }
@@ -349,8 +349,7 @@ namespace AlroZa
         public Vector2 UIPositionToScreenOffSet(Vector3 focusPosition)
         {
             Vector3 unitScreen = Camera.main.WorldToScreenPoint(focusPosition);
-            Vector2 offset = (Vector2)unitScreen;
-            return offset;
+            return unitScreen;
         }
 
         public Vector2 UIPositionToScreenOffSet(Transform trans,Transform rootTrans)
@@ -394,8 +393,7 @@ namespace AlroZa
             worldOffSet *= orthoScale;
             // Screen-vertical world distance is divided by the 30-degree sine to give ground
             // depth, so 1 unit on screen becomes 2 along z.
-            Vector3 offSetVector = new Vector3(worldOffSet.x, 0, worldOffSet.y / rotSin);
-            return offSetVector;
+            return new Vector3(worldOffSet.x, 0, worldOffSet.y / rotSin);
         }
 
 
@@ -431,17 +429,16 @@ namespace AlroZa
         public Vector3 CalculateCurrentLookPosition(Vector3 pos)
         {
             Vector3 oldpos = attachedCamera.transform.position;
-            Vector3 result = new Vector3(oldpos.x, pos.y, oldpos.z + (oldpos.y - pos.y) * rotCot);
-            return result;
+            return new Vector3(oldpos.x, pos.y, oldpos.z + (oldpos.y - pos.y) * rotCot);
         }
 
         public void LookAtPosition(Vector3 position)
         {
             DragFinishInertiaStop();
-            Vector3 touchPos = CalculateCurrentLookPosition(position);
+            Vector3 currentLookPos = CalculateCurrentLookPosition(position);
             // Shifting by the difference between the target and the current look point puts the
             // target under the camera without changing its height.
-            attachedCamera.transform.position += position - touchPos;
+            attachedCamera.transform.position += position - currentLookPos;
         }
 
         public void LookAtPosition(Vector3 position, Transform offsetTransform, Transform layerTransform,float orthoSize)
@@ -493,7 +490,7 @@ namespace AlroZa
 
         public void ClearFocusPositionFinishAction()
         {
-            OnFocusPostionFinishAction = null;
+            OnFocusPositionFinishAction = null;
         }
 
         // 聚焦到位置：相机在 FocusMaxMoveTime 内（至少以 FocusMinSpeed）滑到使 position 位于视线上，结束时回调
@@ -504,7 +501,7 @@ namespace AlroZa
             FocusTargetPosition = focusStartPosition + position - CalculateCurrentLookPosition(position);
             _focusMoveTime = 0;
             _focusMoveTotalTime = Mathf.Max(0.01f, Mathf.Min(FocusMaxMoveTime, Vector3.Distance(focusStartPosition, FocusTargetPosition) / FocusMinSpeed));
-            OnFocusPostionFinishAction = onFinish;
+            OnFocusPositionFinishAction = onFinish;
             focusType = FocusType.POSITION;
         }
 
@@ -527,11 +524,11 @@ namespace AlroZa
                 attachedCamera.transform.position = Vector3.Lerp(focusStartPosition, FocusTargetPosition, percent);
                 if (_focusMoveTime >= _focusMoveTotalTime)
                 {
-                    if (OnFocusPostionFinishAction != null)
+                    if (OnFocusPositionFinishAction != null)
                     {
                         // The callback is cleared after it runs, so it fires once; callbacks set
                         // inside it are cleared too.
-                        OnFocusPostionFinishAction();
+                        OnFocusPositionFinishAction();
                         ClearFocusPositionFinishAction();
                     }
                     focusType = FocusType.NONE;
@@ -642,20 +639,19 @@ namespace AlroZa
                     currentDeltaPos.z /= rotSin;
                     currentDragFinishTransDirect = deltaPos;
                     currentDragFinishTransDistance = currentDeltaPos;
-                    float deltaTime = Time.deltaTime;
-                    dragFinishDeltaTime = deltaTime;
+                    dragFinishDeltaTime = Time.deltaTime;
                     break;
                 case 2:
-                    Vector2 newOldTouchVector = touchTracerArray[0].Touch.position - touchTracerArray[1].Touch.position;
-                    float newTouchDelta = newOldTouchVector.magnitude;
+                    Vector2 newTouchVector = touchTracerArray[0].Touch.position - touchTracerArray[1].Touch.position;
+                    float newTouchDistance = newTouchVector.magnitude;
                     // Size scales inversely with finger spread; e.g. spread growing from 100 to
                     // 200 px halves the size and zooms in.
-                    attachedCamera.orthographicSize = attachedCamera.orthographicSize * oldTouchDistance / newTouchDelta;
+                    attachedCamera.orthographicSize = attachedCamera.orthographicSize * oldTouchDistance / newTouchDistance;
                     attachedCamera.orthographicSize = Mathf.Clamp(attachedCamera.orthographicSize, MinCameraSize, MaxCameraSize);
 
                     // 记录当前触点间向量长度，以便下次计算
-                    oldTouchVector = newOldTouchVector;
-                    oldTouchDistance = newTouchDelta;
+                    oldTouchVector = newTouchVector;
+                    oldTouchDistance = newTouchDistance;
                     break;
                 case 0:
                     HandleDragFinishInertia();
@@ -723,22 +719,22 @@ namespace AlroZa
                 return;
             }
 
-            List<TouchTracer> tam = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
+            List<TouchTracer> touches = SingletonMonoBehaviour<TouchManager>.Instance.GetTouches(true);
 
 
-            if (tam.Count == 0)
+            if (touches.Count == 0)
             {
                 moveX.Reset();
                 moveY.Reset();
             }
-            else if (tam.Count > 0)
+            else if (touches.Count > 0)
             {
 
-                Vector2 cpos = tam[0].Touch.position;
-                float movex = checkBorderSpeedLevel(cpos.x,Screen.width);
-                float movey = checkBorderSpeedLevel(cpos.y, Screen.height);
-                CurrentBorderMoveSpeedX = moveX.Update(movex, BorderMoveStartSpeed, BorderMoveAcceleration);
-                CurrentBorderMoveSpeedY = moveY.Update(movey, BorderMoveStartSpeed, BorderMoveAcceleration);
+                Vector2 touchPosition = touches[0].Touch.position;
+                float maxSpeedX = checkBorderSpeedLevel(touchPosition.x,Screen.width);
+                float maxSpeedY = checkBorderSpeedLevel(touchPosition.y, Screen.height);
+                CurrentBorderMoveSpeedX = moveX.Update(maxSpeedX, BorderMoveStartSpeed, BorderMoveAcceleration);
+                CurrentBorderMoveSpeedY = moveY.Update(maxSpeedY, BorderMoveStartSpeed, BorderMoveAcceleration);
 
                 Vector3 localTranslate = new Vector3(CurrentBorderMoveSpeedX * Time.deltaTime,CurrentBorderMoveSpeedY*Time.deltaTime);
 
@@ -773,20 +769,20 @@ namespace AlroZa
         void ZoomOrthoCamera(Vector3 zoomTowards, float amount)
         {
             Camera camera = attachedCamera;
-            float temp = camera.orthographicSize;
+            float oldOrthoSize = camera.orthographicSize;
 
             // Make sure the requested change is within the minimum & maximum bounds
             camera.orthographicSize -= amount;
             camera.orthographicSize = Mathf.Clamp(camera.orthographicSize, MinCameraSize, MaxCameraSize);
             // Amount is recomputed after clamping so the camera moves only as far as the zoom
             // actually changed.
-            amount = temp - camera.orthographicSize;
+            amount = oldOrthoSize - camera.orthographicSize;
             // Move the camera towards the desired position
             Vector3 cameraPosition = camera.transform.position;
             float cameraY = cameraPosition.y;
             // Moves toward the zoom point in proportion to the size change, e.g. size 10 to 8
             // moves 20 percent of the way; height is kept.
-            float change = (1.0f / temp * amount);
+            float change = (1.0f / oldOrthoSize * amount);
             cameraPosition += (zoomTowards - cameraPosition) * change;
             cameraPosition.y = cameraY;
             
@@ -830,14 +826,14 @@ namespace AlroZa
             borderTopRight.y = borderTopRight.y - deltaScreenSize.y *(2.5f);
             
             
-            Vector3 xBottom = new Vector3(borderBottomLeft.x, 0, 0);
-            Vector3 xTop = new Vector3(borderTopRight.x, 0, 0);
-            Vector3 yLeft = new Vector3(0, borderBottomLeft.y, 0);
-            Vector3 yRight = new Vector3(0, borderTopRight.y, 0);
-            borders[0] = xBottom;
-            borders[1] = xTop;
-            borders[2] = yLeft;
-            borders[3] = yRight;
+            Vector3 xLeft = new Vector3(borderBottomLeft.x, 0, 0);
+            Vector3 xRight = new Vector3(borderTopRight.x, 0, 0);
+            Vector3 yBottom = new Vector3(0, borderBottomLeft.y, 0);
+            Vector3 yTop = new Vector3(0, borderTopRight.y, 0);
+            borders[0] = xLeft;
+            borders[1] = xRight;
+            borders[2] = yBottom;
+            borders[3] = yTop;
         }
 
         /// <summary>
