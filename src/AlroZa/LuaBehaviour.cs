@@ -16,7 +16,7 @@ namespace AlroZa
         public delegate UnityEngine.Object GetControlDelegate(object arg0, string arg1, string arg2);
         private System.Action<object> luaStart;
         private System.Action<object> luaUpdate;
-        private System.Action<object> fixedUpdate;
+        private System.Action<object> luaFixedUpdate;
         private System.Action<object> luaLateUpdate;
         private System.Action<object> luaOnDestroy;
         private System.Action<object> luaOnMouseDown;
@@ -75,7 +75,7 @@ namespace AlroZa
             // checks for null.
             luaObj.Get<string, System.Action<object>>("Start", out luaStart);
             luaObj.Get<string, System.Action<object>>("Update", out luaUpdate);
-            luaObj.Get<string, System.Action<object>>("FixedUpdate", out fixedUpdate);
+            luaObj.Get<string, System.Action<object>>("FixedUpdate", out luaFixedUpdate);
             luaObj.Get<string, System.Action<object>>("LateUpdate", out luaLateUpdate);
             luaObj.Get<string, System.Action<object>>("OnDestroy", out luaOnDestroy);
         }
@@ -139,9 +139,9 @@ namespace AlroZa
 
         void FixedUpdate()
         {
-            if (fixedUpdate != null)
+            if (luaFixedUpdate != null)
             {
-                fixedUpdate(luaObj);
+                luaFixedUpdate(luaObj);
             }
 
         }
@@ -165,7 +165,7 @@ namespace AlroZa
             luaOnDestroy = null;
             luaUpdate = null;
             luaStart = null;
-            fixedUpdate = null;
+            luaFixedUpdate = null;
             luaLateUpdate = null;
             if (luaObj != null) luaObj.Dispose();
         }

@@ -97,16 +97,16 @@ namespace AlroZa
         {
             // Reads fall through to globals via __index, while assignments to globals stay in this
             // table.
-            LuaTable fackEnv = _luaEnv.NewTable();
+            LuaTable scriptEnv = _luaEnv.NewTable();
 
             LuaTable meta = _luaEnv.NewTable();
             meta.Set("__index", _luaEnv.Global);
-            fackEnv.SetMetaTable(meta);
-            // Only the C# reference is released; fackEnv still holds the metatable.
+            scriptEnv.SetMetaTable(meta);
+            // Only the C# reference is released; scriptEnv still holds the metatable.
             meta.Dispose();
 
-            _luaEnv.DoString(UTF8Encoding.UTF8.GetString(scriptCode), file, fackEnv);
-            return fackEnv;
+            _luaEnv.DoString(UTF8Encoding.UTF8.GetString(scriptCode), file, scriptEnv);
+            return scriptEnv;
         }
 
         public object ExecuteScript(byte[] scriptCode, string file="code")

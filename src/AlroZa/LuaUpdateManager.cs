@@ -51,9 +51,9 @@ namespace AlroZa
 
                     GameLog.Log("==LuaZipFile==" + localUrl, "LuaUpdateManager", Constant.User_Landarex);
 
-                    var cinfig = new ZipManager.LoadZipAsyncData(localUrl, Constant.LuaZipPersistentPath, (value) => { AsyncLoad.Instance.ValueChange(value); }, () => { this.Init(); });
+                    var zipAsyncData = new ZipManager.LoadZipAsyncData(localUrl, Constant.LuaZipPersistentPath, (value) => { AsyncLoad.Instance.ValueChange(value); }, () => { this.Init(); });
 
-                    ZipManager.LoadZipAsync(cinfig, LoadingType.Type_LocalDownload);
+                    ZipManager.LoadZipAsync(zipAsyncData, LoadingType.Type_LocalDownload);
                 }
                 else
                 {
