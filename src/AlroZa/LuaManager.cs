@@ -66,7 +66,6 @@ namespace AlroZa
             if (luaPath.EndsWith(".lua")) luaPath = luaPath.Remove(luaPath.Length - 4);
             luaPath = luaPath.Replace('.', '/');
             luaPath = luaPath.Substring(luaPath.LastIndexOf('/') + 1);
-            byte[] ret;
             string path;
             if (StreamPath)
             {
@@ -76,8 +75,7 @@ namespace AlroZa
             {
                 path = CommonUtils.GetStreamingAssetsPath() + "LuaScripts/" + luaPath + ".lua";
             }
-            ret = Singleton<LuaEncryption>.Instance.Decrypt(path);
-            return ret;
+            return Singleton<LuaEncryption>.Instance.Decrypt(path);
         }
 
         public object ExecuteScriptAtPath(string luaPath, bool newEnv = false)
