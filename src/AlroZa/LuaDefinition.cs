@@ -54,23 +54,19 @@ namespace AlroZa
         {
             // The closure keeps self and luaFunction alive as long as the delegate is referenced.
             // It passes self first, so a Lua method defined with a colon receives it as self.
-            UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData> callback = (UnityEngine.EventSystems.BaseEventData msg) =>
+            return (UnityEngine.EventSystems.BaseEventData msg) =>
             {
                 luaFunction.Call(self, msg);
             };
-
-            return callback;
         }
 
         //Lua Action中实现真正Delegate C#代理
         public static UnityEngine.Events.UnityAction<System.Collections.IEnumerator> GetUnityAnsyAction(LuaTable self, LuaFunction luaFunction)
         {
-            UnityEngine.Events.UnityAction<System.Collections.IEnumerator> callback = (System.Collections.IEnumerator msg) =>
+            return (System.Collections.IEnumerator msg) =>
             {
                 luaFunction.Call(self, msg);
             };
-
-            return callback;
         }
 
         /// <summary>
@@ -81,24 +77,20 @@ namespace AlroZa
         /// <returns></returns>
         public static UnityEngine.Events.UnityAction<float> GetUnityActionFloat(LuaTable self, LuaFunction luaFunction)
         {
-            UnityEngine.Events.UnityAction<float> callback = (float msg) =>
+            return (float msg) =>
             {
                 luaFunction.Call(self, msg);
             };
-
-            return callback;
         }
 
 
         //Lua Action中实现真正Delegate C#代理
         public static UnityEngine.Events.UnityAction<int> GetUnityActionInt(LuaTable self, LuaFunction luaFunction)
         {
-            UnityEngine.Events.UnityAction<int> callback = (int msg) =>
+            return (int msg) =>
             {
                 luaFunction.Call(self, msg);
             };
-
-            return callback;
         }
         /// <summary>
         /// Lua Action中实现真正Delegate C#代理
@@ -108,23 +100,19 @@ namespace AlroZa
         /// <returns></returns>
         public static UnityEngine.Events.UnityAction<bool> GetUnityActionBoolean(LuaTable self, LuaFunction luaFunction)
         {
-            UnityEngine.Events.UnityAction<bool> callback = (bool msg) =>
+            return (bool msg) =>
             {
                 luaFunction.Call(self, msg);
             };
-
-            return callback;
         }
         public static UnityEngine.Events.UnityAction<string> GetUnityActionString(LuaTable self, LuaFunction luaFunction, params object[] param)
         {
-            UnityEngine.Events.UnityAction<string> callback = (string msg) =>
+            return (string msg) =>
             {
                 // param reaches Lua as one extra argument holding the whole array, not as separate
                 // arguments, because it follows self and msg in the call.
                 luaFunction.Call(self, msg, param);
             };
-
-            return callback;
         }
         //数字滚动 
         public static Tweener NumberChange(Text text, float numberForm, float change, float duration)
@@ -132,18 +120,17 @@ namespace AlroZa
 
             // Tweens from numberForm to numberForm + change and shows the floor of each step. From
             // 10 with change 5, the text runs from 10 to 15; 12.7 shows 12, and -0.5 shows -1.
-            var TargetNumber = numberForm + change;
+            var targetNumber = numberForm + change;
                 
-            var tw =  DOTween.To
+            return DOTween.To
                 (
                  (value) =>
                  {
-                     double a = System.Math.Floor((double)value);
-                     text.text = a + "";
+                     double floored = System.Math.Floor(value);
+                     text.text = floored + "";
                  }
-                , numberForm, TargetNumber, duration
+                , numberForm, targetNumber, duration
                 );
-            return tw;
         }
         /// <summary>
         /// 获取Protobuf 类型对应的类（string格式）
@@ -165,9 +152,7 @@ namespace AlroZa
                 path = Constant.StreamingAssetPath + "LuaScripts/" + protoPath;
             }
 
-            string data = System.Text.Encoding.UTF8.GetString(Singleton<LuaEncryption>.Instance.Decrypt(path));
-
-            return data;
+            return System.Text.Encoding.UTF8.GetString(Singleton<LuaEncryption>.Instance.Decrypt(path));
         }
 
 
@@ -238,14 +223,14 @@ namespace AlroZa
 
         public static Vector2 ScreenPointToLocalPointInRectangle(Transform transform, Vector2 position, Camera pressEventCamera)
         {
-            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, position, pressEventCamera, out Vector2 vector2);
-            return vector2;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, position, pressEventCamera, out Vector2 localPoint);
+            return localPoint;
         }
 
 
         public static bool JudgeScreenPointToLocalPointInRectangle(Transform transform, Vector2 position, Camera pressEventCamera)
         {
-            return RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, position, pressEventCamera, out Vector2 vector2);
+            return RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, position, pressEventCamera, out Vector2 localPoint);
         }
 
         public static Tweener ShortcutExtensionsDOColor(Material target, Color endValue, float duration)
