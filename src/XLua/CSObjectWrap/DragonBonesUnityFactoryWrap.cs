@@ -651,16 +651,15 @@ namespace XLua.CSObjectWrap
                 
                 int gen_param_count = LuaAPI.lua_gettop(L);
             
-                // The slot parameter is named _unityArmature here but is typed and checked as a
-                // Slot. The index is read with xlua_tointeger, so a fractional Lua number is
+                // The index is read with xlua_tointeger, so a fractional Lua number is
                 // converted to an integer rather than rejected.
                 if(gen_param_count == 4&& translator.Assignable<DragonBones.Slot>(L, 2)&& translator.Assignable<DragonBones.DisplayData>(L, 3)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 4)) 
                 {
-                    DragonBones.Slot _unityArmature = (DragonBones.Slot)translator.GetObject(L, 2, typeof(DragonBones.Slot));
+                    DragonBones.Slot _slot = (DragonBones.Slot)translator.GetObject(L, 2, typeof(DragonBones.Slot));
                     DragonBones.DisplayData _data = (DragonBones.DisplayData)translator.GetObject(L, 3, typeof(DragonBones.DisplayData));
                     int _index = LuaAPI.xlua_tointeger(L, 4);
                     
-                    gen_to_be_invoked.ReplaceDisplay( _unityArmature, _data, _index );
+                    gen_to_be_invoked.ReplaceDisplay( _slot, _data, _index );
                     
                     
                     
@@ -669,10 +668,10 @@ namespace XLua.CSObjectWrap
                 // Without the index, the C# default for the position is used.
                 if(gen_param_count == 3&& translator.Assignable<DragonBones.Slot>(L, 2)&& translator.Assignable<DragonBones.DisplayData>(L, 3)) 
                 {
-                    DragonBones.Slot _unityArmature = (DragonBones.Slot)translator.GetObject(L, 2, typeof(DragonBones.Slot));
+                    DragonBones.Slot _slot = (DragonBones.Slot)translator.GetObject(L, 2, typeof(DragonBones.Slot));
                     DragonBones.DisplayData _data = (DragonBones.DisplayData)translator.GetObject(L, 3, typeof(DragonBones.DisplayData));
                     
-                    gen_to_be_invoked.ReplaceDisplay( _unityArmature, _data );
+                    gen_to_be_invoked.ReplaceDisplay( _slot, _data );
                     
                     
                     
