@@ -66,7 +66,6 @@ namespace AlroZa
             if (luaPath.EndsWith(".lua")) luaPath = luaPath.Remove(luaPath.Length - 4);
             luaPath = luaPath.Replace('.', '/');
             luaPath = luaPath.Substring(luaPath.LastIndexOf('/') + 1);
-            byte[] ret;
             string path;
             if (StreamPath)
             {
@@ -76,8 +75,7 @@ namespace AlroZa
             {
                 path = CommonUtils.GetStreamingAssetsPath() + "LuaScripts/" + luaPath + ".lua";
             }
-            ret = Singleton<LuaEncryption>.Instance.Decrypt(path);
-            return ret;
+            return Singleton<LuaEncryption>.Instance.Decrypt(path);
         }
 
         public object ExecuteScriptAtPath(string luaPath, bool newEnv = false)
@@ -97,16 +95,16 @@ namespace AlroZa
         {
             // Reads fall through to globals via __index, while assignments to globals stay in this
             // table.
-            LuaTable fackEnv = _luaEnv.NewTable();
+            LuaTable scriptEnv = _luaEnv.NewTable();
 
             LuaTable meta = _luaEnv.NewTable();
             meta.Set("__index", _luaEnv.Global);
-            fackEnv.SetMetaTable(meta);
-            // Only the C# reference is released; fackEnv still holds the metatable.
+            scriptEnv.SetMetaTable(meta);
+            // Only the C# reference is released; scriptEnv still holds the metatable.
             meta.Dispose();
 
-            _luaEnv.DoString(UTF8Encoding.UTF8.GetString(scriptCode), file, fackEnv);
-            return fackEnv;
+            _luaEnv.DoString(UTF8Encoding.UTF8.GetString(scriptCode), file, scriptEnv);
+            return scriptEnv;
         }
 
         public object ExecuteScript(byte[] scriptCode, string file="code")
