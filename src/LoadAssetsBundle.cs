@@ -16,45 +16,45 @@ public class LoadAssetsBundle : MonoBehaviour {
 
         
 
-        AssetBundle ab1 = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/Android/Android");
+        AssetBundle manifestBundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/Android/Android");
 
-        Debug.Log(ab1 == null);
+        Debug.Log(manifestBundle == null);
 
-        if (ab1 != null) {
+        if (manifestBundle != null) {
 
-            AssetBundleManifest manifest2 = (AssetBundleManifest)ab1.LoadAsset("AssetBundleManifest");
+            AssetBundleManifest manifest = (AssetBundleManifest)manifestBundle.LoadAsset("AssetBundleManifest");
 
-            Debug.Log(manifest2 == null);
+            Debug.Log(manifest == null);
 
             //--先加载依赖项           
             //根据对象获取其他有依赖关系的文件名称
-            string[] strs = manifest2.GetAllDependencies("cube.data");
-            Debug.Log(strs.Length);
+            string[] dependencies = manifest.GetAllDependencies("cube.data");
+            Debug.Log(dependencies.Length);
 
-            foreach (string item in strs)
+            foreach (string item in dependencies)
             {
                 Debug.Log("depends " + item);
             }
 
             //--先加载被依赖项
-            AssetBundle[] abs = new AssetBundle[strs.Length];
-            for (int i = 0; i < strs.Length; i++)
+            AssetBundle[] dependencyBundles = new AssetBundle[dependencies.Length];
+            for (int i = 0; i < dependencies.Length; i++)
             {
-                abs[i] = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/Android/" + strs[i]);
+                dependencyBundles[i] = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/Android/" + dependencies[i]);
             }
 
             DateTime timeEnd = DateTime.Now;
 
 
-            var resab = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/Android/cube.data");
+            var mainBundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/Android/cube.data");
 
             //--用完卸载，下次调用可以再次加载
-            resab.Unload(false);
-            for (int i = 0; i < abs.Length; i++)
+            mainBundle.Unload(false);
+            for (int i = 0; i < dependencyBundles.Length; i++)
             {
-                abs[i].Unload(false);
+                dependencyBundles[i].Unload(false);
             }
-            ab1.Unload(false);
+            manifestBundle.Unload(false);
         }
 
     }
