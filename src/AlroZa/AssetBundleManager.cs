@@ -104,7 +104,7 @@ namespace AlroZa
         private void AsyncInit()
         {
             //在持久化目录下解压压缩包  
-            ZipManager.UnzipAsyncCallbackHandler m_UnzipAsyncCallbackHandler = new ZipManager.UnzipAsyncCallbackHandler(() =>
+            ZipManager.UnzipAsyncCallbackHandler unzipHandler = new ZipManager.UnzipAsyncCallbackHandler(() =>
               {
                   // Runs once the shipped archive is fully unpacked into the persistent platform
                   // folder.
@@ -125,10 +125,10 @@ namespace AlroZa
               {
                   AsyncLoad.Instance.ValueChange();
               }, null, null);
-            ZipManager.UnZipAsyncData sender = new ZipManager.UnZipAsyncData(Constant.AssetBundlePersistentPath, Constant.PersistentDataPathPlatformPath, null, m_UnzipAsyncCallbackHandler);
+            ZipManager.UnZipAsyncData unzipData = new ZipManager.UnZipAsyncData(Constant.AssetBundlePersistentPath, Constant.PersistentDataPathPlatformPath, null, unzipHandler);
             // The expected entry count for the local version drives the progress reporting while
             // unpacking.
-            ZipManager.UnzipFileAsync(sender, CommonUtils.GetCurAssetBundlesCount(Constant.AssetBundleVersion));
+            ZipManager.UnzipFileAsync(unzipData, CommonUtils.GetCurAssetBundlesCount(Constant.AssetBundleVersion));
         }
 
 
@@ -140,7 +140,7 @@ namespace AlroZa
         private void InitHandler()
         {
             // 不存在游戏第一次运行  || 版本号被改变
-            GameLog.Log("AssetBundle  Init", "AssetBundleManager", "landarex");
+            GameLog.Log("AssetBundle  Init", "AssetBundleManager", Constant.User_Landarex);
             // Taken on first run or when the stored real version is empty; either the archive is
             // copied out of StreamingAssets, or an already copied archive is unpacked.
             if (!CommonUtils.CheckDirectory(Constant.AssetBundleZipFilePath[0]) || Constant.realLocalAssetBundleVersion == string.Empty)
@@ -289,16 +289,16 @@ namespace AlroZa
         {
             // The remote archive is named from the current local version plus the target's name,
             // for example local "1" with name "b" gives "AssetBundle.1_b.zip".
-            string Version = AssetBundleLocalVersion + "_" + name;
-            string AssetZipFile = Constant.AssetBundleZipUrl + "AssetBundle." + Version + ".zip";
-            GameLog.Log("Update Version =" + AssetZipFile, "AssetBundleManager", Constant.User_Landarex);
+            string patchVersion = AssetBundleLocalVersion + "_" + name;
+            string assetZipUrl = Constant.AssetBundleZipUrl + "AssetBundle." + patchVersion + ".zip";
+            GameLog.Log("Update Version =" + assetZipUrl, "AssetBundleManager", Constant.User_Landarex);
 
             string assetZipPath = Constant.PersistentDataPathPlatformPath + "AssetBundle." + version + ".zip";
             //下载包
-            ZipManager.LoadZipAsyncData webData = new ZipManager.LoadZipAsyncData(AssetZipFile, assetZipPath, (value) => { AsyncLoad.Instance.ValueChange(value); },
+            ZipManager.LoadZipAsyncData webData = new ZipManager.LoadZipAsyncData(assetZipUrl, assetZipPath, (value) => { AsyncLoad.Instance.ValueChange(value); },
                 () =>
                 {
-                    ZipManager.UnzipAsyncCallbackHandler m_UnzipAsyncCallbackHandler = new ZipManager.UnzipAsyncCallbackHandler(() =>
+                    ZipManager.UnzipAsyncCallbackHandler unzipHandler = new ZipManager.UnzipAsyncCallbackHandler(() =>
                     {
                         // The version is bumped only after the unzip succeeds, so a failed
                         // download or unzip leaves the old version and the same step is retried.
@@ -308,8 +308,8 @@ namespace AlroZa
                         //下一版本更新判断  
                         CheckUpdate();
                     }, null, null, null);
-                    ZipManager.UnZipAsyncData sender = new ZipManager.UnZipAsyncData(assetZipPath, Constant.PersistentDataPathPlatformPath, null, m_UnzipAsyncCallbackHandler);
-                    ZipManager.UnzipFileAsync(sender, CommonUtils.GetCurAssetBundlesCount(Version));
+                    ZipManager.UnZipAsyncData unzipData = new ZipManager.UnZipAsyncData(assetZipPath, Constant.PersistentDataPathPlatformPath, null, unzipHandler);
+                    ZipManager.UnzipFileAsync(unzipData, CommonUtils.GetCurAssetBundlesCount(patchVersion));
                 });
 
             ZipManager.LoadZipAsync(webData,LoadingType.Type_WebDownload);
