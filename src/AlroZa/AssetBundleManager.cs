@@ -399,9 +399,9 @@ namespace AlroZa
             AssetBundle tempBundle = null;
 
 
-            string BundleName = GetAssetBundlePath("resource/" + bundleName);
+            string bundlePath = GetAssetBundlePath("resource/" + bundleName);
 
-            T Request;
+            T asset;
 
 
             //首先判断该AB包是否是公共包，是的话的话直接获取公共包资源
@@ -410,18 +410,18 @@ namespace AlroZa
                 tempBundle = CommonAssetbundle[bundleName];
                 // Common bundles stay loaded; only non-common bundles are unloaded right after the
                 // asset is fetched.
-                Request = (T)tempBundle.LoadAssetAsync<T>(name).asset;
+                asset = (T)tempBundle.LoadAssetAsync<T>(name).asset;
             }
             else   //不是共用包的直接获取 对象
             {
-                tempBundle = AssetBundle.LoadFromFile(BundleName);
+                tempBundle = AssetBundle.LoadFromFile(bundlePath);
                 // Reading .asset on the request blocks until the asset loads, so this call is
                 // synchronous despite LoadAssetAsync.
-                Request = (T)tempBundle.LoadAssetAsync<T>(name).asset;
+                asset = (T)tempBundle.LoadAssetAsync<T>(name).asset;
                 tempBundle.Unload(false);
             }
 
-            return Request;
+            return asset;
         }
 
 
@@ -448,29 +448,29 @@ namespace AlroZa
                 manifest = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
             }
             List<AssetBundle> tempBundles = new List<AssetBundle>();
-            string BundleName = GetAssetBundlePath("resource/" + bundleName);
+            string bundlePath = GetAssetBundlePath("resource/" + bundleName);
             if (manifestBundle != null)
             {
-                string[] dependers = manifest.GetAllDependencies("resource/" + bundleName); //获取依赖包
-                foreach (string temp in dependers)
+                string[] dependencies = manifest.GetAllDependencies("resource/" + bundleName); //获取依赖包
+                foreach (string dependency in dependencies)
                 {
 
                     // Dependency paths are reduced to their file name, so common bundle keys must
                     // be plain names without folders.
-                    string tempBundle = temp.Substring(temp.LastIndexOf("/") + 1);//截取使用的包 
+                    string dependencyName = dependency.Substring(dependency.LastIndexOf("/") + 1);//截取使用的包 
 
                     //判断依赖包时候是公共包 
-                    if (!CommonAssetbundle.ContainsKey(tempBundle))
+                    if (!CommonAssetbundle.ContainsKey(dependencyName))
                     {
-                        if (CommonAssetbundleNames.Contains(tempBundle))
+                        if (CommonAssetbundleNames.Contains(dependencyName))
                         {
                             // A dependency registered as common is cached and kept loaded; every
                             // other dependency is unloaded once the asset is read.
-                            CommonAssetbundle[tempBundle] = AssetBundle.LoadFromFile(GetAssetBundlePath(temp));
+                            CommonAssetbundle[dependencyName] = AssetBundle.LoadFromFile(GetAssetBundlePath(dependency));
                         }
                         else
                         {
-                            tempBundles.Add(AssetBundle.LoadFromFile(GetAssetBundlePath(temp)));
+                            tempBundles.Add(AssetBundle.LoadFromFile(GetAssetBundlePath(dependency)));
                         }
                     }
                 }
@@ -480,11 +480,11 @@ namespace AlroZa
             // asset is read.
             // A main bundle already cached as a common bundle is read from the cache and stays loaded.
             bool isCommon = CommonAssetbundle.ContainsKey(bundleName);
-            AssetBundle AbBundle = isCommon ? CommonAssetbundle[bundleName] : AssetBundle.LoadFromFile(BundleName);
-            T Request = (T)AbBundle.LoadAssetAsync<T>(name).asset;
+            AssetBundle mainBundle = isCommon ? CommonAssetbundle[bundleName] : AssetBundle.LoadFromFile(bundlePath);
+            T asset = (T)mainBundle.LoadAssetAsync<T>(name).asset;
             if (!isCommon)
             {
-                AbBundle.Unload(false);
+                mainBundle.Unload(false);
             }
 
             for (int i = 0; i < tempBundles.Count; i++)
@@ -493,7 +493,7 @@ namespace AlroZa
             }
             tempBundles.Clear();
 
-            return Request;
+            return asset;
         }
 
 
@@ -509,9 +509,8 @@ namespace AlroZa
                 return null;
             }
 
-            string BundleName = GetAssetBundlePath("resource/" + bundleName);
-            AssetBundleCreateRequest model = AssetBundle.LoadFromFileAsync(BundleName);
-            return model;
+            string bundlePath = GetAssetBundlePath("resource/" + bundleName);
+            return AssetBundle.LoadFromFileAsync(bundlePath);
         }
 
         /// <summary>
@@ -538,15 +537,15 @@ namespace AlroZa
             {
                 // The returned names have their folder part removed, the same form used as common
                 // bundle keys.
-                string[] dependers = manifest.GetAllDependencies("resource/" + name); //获取依赖包合集
-                if (dependers == null)
+                string[] dependencies = manifest.GetAllDependencies("resource/" + name); //获取依赖包合集
+                if (dependencies == null)
                 {
                     return null;
                 }
-                dependsName = new string[dependers.Length];
-                for (int i=0;i< dependers.Length;i++) {
-                    string tempBundle = dependers[i];
-                    dependsName[i] = tempBundle.Substring(tempBundle.LastIndexOf('/') + 1);//截取使用的包
+                dependsName = new string[dependencies.Length];
+                for (int i=0;i< dependencies.Length;i++) {
+                    string dependency = dependencies[i];
+                    dependsName[i] = dependency.Substring(dependency.LastIndexOf('/') + 1);//截取使用的包
                 }
             }
             return dependsName;
@@ -570,24 +569,24 @@ namespace AlroZa
                 manifest = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
             }
 
-            string BundleName = GetAssetBundlePath("resource/" + bundleName);
+            string bundlePath = GetAssetBundlePath("resource/" + bundleName);
             // The paths of this load's bundles: it lets go of only these when it ends, so overlapping
             // loads keep theirs.
             List<string> ownBundles = new List<string>();
 
             if (manifestBundle != null)
             {
-                foreach (string temp in manifest.GetAllDependencies("resource/" + bundleName)) //获取依赖包
+                foreach (string dependency in manifest.GetAllDependencies("resource/" + bundleName)) //获取依赖包
                 {
 
-                    string tempBundle = temp.Substring(temp.LastIndexOf("/") + 1);//截取使用的包
+                    string dependencyName = dependency.Substring(dependency.LastIndexOf("/") + 1);//截取使用的包
 
                     // Common bundles that are already cached are skipped; every other dependency
                     // lands in AsyncBundles and is unloaded at the end.
-                    if (!CommonAssetbundle.ContainsKey(tempBundle))
+                    if (!CommonAssetbundle.ContainsKey(dependencyName))
                     {
-                        AssetBundleCreateRequest tempBundleCreateRequest = OpenAsyncBundle(GetAssetBundlePath(temp), ownBundles);
-                        yield return tempBundleCreateRequest;
+                        AssetBundleCreateRequest dependencyRequest = OpenAsyncBundle(GetAssetBundlePath(dependency), ownBundles);
+                        yield return dependencyRequest;
                     }
                 }
             }
@@ -596,14 +595,14 @@ namespace AlroZa
             AssetBundle mainBundle;
             if (!CommonAssetbundle.TryGetValue(bundleName, out mainBundle))
             {
-                AssetBundleCreateRequest Bundle = OpenAsyncBundle(BundleName, ownBundles);
-                yield return Bundle;
-                mainBundle = Bundle.assetBundle;
+                AssetBundleCreateRequest mainBundleRequest = OpenAsyncBundle(bundlePath, ownBundles);
+                yield return mainBundleRequest;
+                mainBundle = mainBundleRequest.assetBundle;
             }
             // Always loads a GameObject whatever T is.
-            AssetBundleRequest tempBundleRequest = mainBundle.LoadAssetAsync<GameObject>(name);
-            yield return tempBundleRequest;
-            GameObject resource = (GameObject)tempBundleRequest.asset;
+            AssetBundleRequest assetRequest = mainBundle.LoadAssetAsync<GameObject>(name);
+            yield return assetRequest;
+            GameObject resource = (GameObject)assetRequest.asset;
             for (int i = 0; i < ownBundles.Count; i++)
             {
                 // A bundle is unloaded when the last load that uses it ends.
