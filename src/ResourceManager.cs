@@ -305,8 +305,7 @@ public class ResourceManager{
     /// <returns></returns>
     public static AnimationClip LoadAnimationClip(string name, string ResPath)
     {
-        AnimationClip clip = LoadResource<AnimationClip>(name, ResPath,false);
-        return clip;
+        return LoadResource<AnimationClip>(name, ResPath,false);
     }
 
     /// <summary>
@@ -316,8 +315,7 @@ public class ResourceManager{
     /// <param name="ResPath"></param>
     /// <returns></returns>
     public static AudioClip LoadAudioClip(string name, string ResPath) {
-        AudioClip clip = LoadResource<AudioClip>(name, ResPath, false);
-        return clip;
+        return LoadResource<AudioClip>(name, ResPath, false);
     }
 
     /// <summary>
@@ -327,22 +325,22 @@ public class ResourceManager{
     /// <param name="ResPath"></param>
     /// <returns></returns>
     public static Texture2D LoadTexture2D(string textureName, string resPath,bool UnLoad = false) {
-        Texture2D sprite = (IsExist(textureName) as Texture2D);
-        if (sprite == null)
+        Texture2D texture = (IsExist(textureName) as Texture2D);
+        if (texture == null)
         {
             if (LuaDefinition.UNITY_EDITOR())
             {
-                sprite = GetAssetSource<Texture2D>(resPath);
+                texture = GetAssetSource<Texture2D>(resPath);
             }
             else
             {
-                sprite = AssetBundleManager.Instance.LoadAssetBundle<Texture2D>(textureName, textureName);
+                texture = AssetBundleManager.Instance.LoadAssetBundle<Texture2D>(textureName, textureName);
             }
         }
         if (!UnLoad) {
-            AddResource(textureName, sprite);
+            AddResource(textureName, texture);
         }
-        return sprite;
+        return texture;
     }
 
     /// <summary>
@@ -387,12 +385,12 @@ public class ResourceManager{
     /// <param name="ResPath"></param>
     /// <returns></returns>
     public static GameObject LoadGameObjectResource(string name, string ResPath, bool isClone = true) {
-        GameObject d = LoadResource<GameObject>(name, ResPath,isClone);
-        if (d == null && CheckError)
+        GameObject go = LoadResource<GameObject>(name, ResPath,isClone);
+        if (go == null && CheckError)
         {
             Debug.LogError(String.Format("Load Resource [{0}]{1} Failed", typeof(GameObject).ToString(), ResPath + name));
         }
-        return d;
+        return go;
     }
     //加载View
 
@@ -428,8 +426,7 @@ public class ResourceManager{
             }
             go= GameObject.Instantiate(go);
         }
-        LuaBehaviour lb = go.AddComponent<LuaBehaviour>();
-        return lb;
+        return go.AddComponent<LuaBehaviour>();
     }
     /// <summary>
     ///  加载Llua视图
@@ -506,30 +503,30 @@ public class ResourceManager{
     /// <returns></returns>
     public static T LoadResource<T>(string name,string ResPath,bool isClone = true) where T : UnityEngine.Object
     {
-        T d = IsExist(name) as T;
-        if (d == null)
+        T asset = IsExist(name) as T;
+        if (asset == null)
         {
             if (LuaDefinition.UNITY_EDITOR())
             {
-                d = GetAssetSource<T>(ResPath + name);
+                asset = GetAssetSource<T>(ResPath + name);
             }
             else
             {
-                d = AssetBundleManager.Instance.LoadAssetBundlePlanB<T>(name, name);
+                asset = AssetBundleManager.Instance.LoadAssetBundlePlanB<T>(name, name);
             }
 
-            if (d == null && CheckError)
+            if (asset == null && CheckError)
             {
                 Debug.LogError(String.Format("Load Resource [{0}]{1} Failed", typeof(T).ToString(), ResPath + name));
             }
         }
-        AddResource(name, d);
-        if (isClone && d != null)
+        AddResource(name, asset);
+        if (isClone && asset != null)
         {
-            return UnityEngine.Object.Instantiate(d);
+            return UnityEngine.Object.Instantiate(asset);
         }
         else {
-            return d;
+            return asset;
         }
     }
     /// <summary>
@@ -539,9 +536,7 @@ public class ResourceManager{
     /// <param name="sourcePath"></param>
     /// <returns></returns>
     public static T GetAssetSource<T>(string sourcePath) where T : UnityEngine.Object {
-        T data = null;
-
-        return data;
+        return null;
     }
     /// <summary>
     /// 加载多精灵包
