@@ -120,8 +120,8 @@ namespace AlroZa
 
         public static string GetAssetBundleName(string bundleVersion, string platform, bool isRelease = false)
         {
-            string relasePublishBranch = isRelease ? "/Release/" : "/Debug/";
-            return Path.Combine(Application.dataPath.Replace("/Assets", string.Empty) + "/TempAssetBundle/" + platform + relasePublishBranch + bundleVersion, "AssetBundle");
+            string publishBranch = isRelease ? "/Release/" : "/Debug/";
+            return Path.Combine(Application.dataPath.Replace("/Assets", string.Empty) + "/TempAssetBundle/" + platform + publishBranch + bundleVersion, "AssetBundle");
         }
 
         public static void LoadFile(string url, string outPath, IEnumeratorManager.AsyncHandler call = null)
@@ -154,21 +154,21 @@ namespace AlroZa
             {
                 DirectoryInfo dir = new DirectoryInfo(srcPath);
                 // Only the top level is listed; subfolders are handled by recursion.
-                FileSystemInfo[] fileinfo = dir.GetFileSystemInfos();  //获取目录下（不包含子目录）的文件和子目录
+                FileSystemInfo[] entries = dir.GetFileSystemInfos();  //获取目录下（不包含子目录）的文件和子目录
 
-                foreach (FileSystemInfo i in fileinfo)
+                foreach (FileSystemInfo entry in entries)
                 {
-                    if (i is DirectoryInfo)     //判断是否文件夹
+                    if (entry is DirectoryInfo)     //判断是否文件夹
                     {
-                        if (!Directory.Exists(targetPath + "/" + i.Name))
+                        if (!Directory.Exists(targetPath + "/" + entry.Name))
                         {
-                            Directory.CreateDirectory(targetPath + "/" + i.Name);   //目标目录下不存在此文件夹即创建子文件夹
+                            Directory.CreateDirectory(targetPath + "/" + entry.Name);   //目标目录下不存在此文件夹即创建子文件夹
                         }
-                        CopyDirectory(i.FullName, targetPath + "/" + i.Name);    //递归调用复制子文件夹
+                        CopyDirectory(entry.FullName, targetPath + "/" + entry.Name);    //递归调用复制子文件夹
                     }
                     else
                     {
-                        File.Copy(i.FullName, targetPath + "/" + i.Name, true);      //不是文件夹即复制文件，true表示可以覆盖同名文件
+                        File.Copy(entry.FullName, targetPath + "/" + entry.Name, true);      //不是文件夹即复制文件，true表示可以覆盖同名文件
                     }
                 }
             }
@@ -203,20 +203,20 @@ namespace AlroZa
         {
             if (Directory.Exists(path))
             {
-                DirectoryInfo direction = new DirectoryInfo(path);
-                FileInfo[] files = direction.GetFiles("*", SearchOption.AllDirectories);
-                List<FileInfo> _Addfiles = new List<FileInfo>();
+                DirectoryInfo directory = new DirectoryInfo(path);
+                FileInfo[] files = directory.GetFiles("*", SearchOption.AllDirectories);
+                List<FileInfo> nonMetaFiles = new List<FileInfo>();
                 for (int i = 0; i < files.Length; i++)
                 {
                     // Unity .meta files are left out of the count. Returns -1 when the folder does
                     // not exist, so callers can tell it apart from an empty folder.
                     if(!files[i].Name.EndsWith(".meta"))
                     {
-                        _Addfiles.Add(files[i]);
+                        nonMetaFiles.Add(files[i]);
                     }
                 }
-                Debug.Log("FilesCount =" + _Addfiles.Count);
-                return _Addfiles.Count;
+                Debug.Log("FilesCount =" + nonMetaFiles.Count);
+                return nonMetaFiles.Count;
             }
             return -1;
         }
@@ -262,20 +262,19 @@ namespace AlroZa
                 // treats local content as missing and downloads it again.
                 SetPlayerPrefsString(PlayerPrefsType.AssetBundleVersion, string.Empty);
                 SetPlayerPrefsInt(PlayerPrefsType.LuaVersion, 0);
-                DirectoryInfo direction = new DirectoryInfo(Constant.PersistentDataPath);
-                DispDirs(direction);
+                DirectoryInfo directory = new DirectoryInfo(Constant.PersistentDataPath);
+                DispDirs(directory);
                 Singleton<AppConfigManager>.Instance.InitConfig();
             });
         }
 
         public static string GetDeviceInfo()
         {
-            Dictionary<string, string> mintDictionary = DeviceInfo.Instance.GetBaseParameters();
-            mintDictionary.Remove("F");
-            mintDictionary.Remove("PlayerToken");
-            mintDictionary.Remove("timestamp");
-            string info = CommonUtils.DictionaryListToJsonString(mintDictionary);
-            return info;
+            Dictionary<string, string> parameters = DeviceInfo.Instance.GetBaseParameters();
+            parameters.Remove("F");
+            parameters.Remove("PlayerToken");
+            parameters.Remove("timestamp");
+            return CommonUtils.DictionaryListToJsonString(parameters);
         }
         //将字典转为json
         public static string DictionaryListToJsonString(Dictionary<string, string> listInfo)
