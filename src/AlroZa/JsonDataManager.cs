@@ -76,21 +76,18 @@ namespace AlroZa
         public GlobalConfigJson GetGlobalConfig()
         {
             // Gives back fresh default settings; nothing is read from disk here.
-            GlobalConfigJson dataJson = new GlobalConfigJson();
-            return dataJson;
+            return new GlobalConfigJson();
         }
 
 
         public string GetGlobalConfigJson(GlobalConfigJson data)
         {   
-            string  dataJson = Get<GlobalConfigJson>(data);
-            return dataJson;
+            return Get<GlobalConfigJson>(data);
         }
 
         public GlobalConfigJson GetGlobalConfigJson(string data)
         {   
-            GlobalConfigJson dataJson = Get<GlobalConfigJson>(data);
-            return dataJson;
+            return Get<GlobalConfigJson>(data);
         }
 
         /// <summary>
@@ -113,8 +110,7 @@ namespace AlroZa
         public T Get<T>(string json)
         {
             // Invalid JSON throws inside JsonUtility; an empty string gives default or null.
-            T t = JsonUtility.FromJson<T>(json);
-            return t;
+            return JsonUtility.FromJson<T>(json);
         }
 
 
