@@ -351,31 +351,31 @@ public class ResourceManager{
     /// <returns></returns>
     public static Sprite LoadSprite(string bundleName,string resPath,bool UnLoad = false) {
         string spriteName = resPath.Substring(resPath.LastIndexOf("/") + 1);
-        UnityEngine.Object sprite = IsExist(spriteName);
-         Sprite temSprite = null;
-        if (sprite != null)
+        UnityEngine.Object cached = IsExist(spriteName);
+         Sprite sprite = null;
+        if (cached != null)
         {
-            temSprite = sprite as Sprite;
-            if (temSprite == null) {
-                Texture2D temTexture = (Texture2D)sprite;
-                temSprite = Sprite.Create(temTexture, new Rect(0, 0, temTexture.width, temTexture.height), new Vector2(0, 0));
+            sprite = cached as Sprite;
+            if (sprite == null) {
+                Texture2D texture = (Texture2D)cached;
+                sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
             }
         }
-        if (temSprite == null)
+        if (sprite == null)
         {
             if (LuaDefinition.UNITY_EDITOR())
             {
-                temSprite = GetSprite(resPath);
+                sprite = GetSprite(resPath);
             }
             else
             {
-                temSprite = AssetBundleManager.Instance.LoadAssetBundle<Sprite>(bundleName, spriteName);
+                sprite = AssetBundleManager.Instance.LoadAssetBundle<Sprite>(bundleName, spriteName);
             }
         }
         if (!UnLoad) {
-            AddResource(spriteName, temSprite);
+            AddResource(spriteName, sprite);
         }
-        return temSprite;
+        return sprite;
     }
 
     /// <summary>
