@@ -35,19 +35,19 @@ public class ResourceManager{
         if (AsyncAssetsNames.Contains(name)) {
             return;
         }
-        AssetBundleData Bundle = new AssetBundleData();
-        Bundle.Name = name.ToLower();
+        AssetBundleData bundleData = new AssetBundleData();
+        bundleData.Name = name.ToLower();
         if (bundleName == null)
         {
-            Bundle.BundleName = Bundle.Name;
+            bundleData.BundleName = bundleData.Name;
         }
         else {
-            Bundle.BundleName = bundleName;
+            bundleData.BundleName = bundleName;
         }
-        Bundle.type = type;
-        if (!dicResource.ContainsKey(Bundle.Name) && !dicSprite.ContainsKey(Bundle.Name)) {
+        bundleData.type = type;
+        if (!dicResource.ContainsKey(bundleData.Name) && !dicSprite.ContainsKey(bundleData.Name)) {
             AsyncAssetsNames.Add(name);
-            AsyncAssetBundleNames.Add(Bundle);
+            AsyncAssetBundleNames.Add(bundleData);
         }
     }
 
@@ -89,10 +89,10 @@ public class ResourceManager{
                     var depend = depends[d];
                     if (!AsyncAssetsNames.Contains(depend))
                     {
-                        AssetBundleData Bundle = new AssetBundleData();
-                        Bundle.Name = depend;
+                        AssetBundleData bundleData = new AssetBundleData();
+                        bundleData.Name = depend;
                         AsyncAssetsNames.Add(depend);
-                        AsyncAssetDependsBundleNames.Add(Bundle);
+                        AsyncAssetDependsBundleNames.Add(bundleData);
                     }
                 }
             }
