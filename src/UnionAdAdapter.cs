@@ -27,7 +27,7 @@ public class UnionAdAdapter : IAdAdapter
     /// do nothing while they are false.
     /// </summary>
     private bool rewardADisReady;
-    private bool interstitalADisReady;
+    private bool interstitialADisReady;
 
 
 
@@ -61,7 +61,7 @@ public class UnionAdAdapter : IAdAdapter
 
     public bool canShowInterstitialAd()
     {
-        return interstitalADisReady;
+        return interstitialADisReady;
     }
 
     public bool canShowRewardAd()
@@ -108,9 +108,9 @@ public class UnionAdAdapter : IAdAdapter
         // The load callbacks report through the wrapper, so its listener must be set before the
         // load starts. Readiness stays false until the video is cached.
         this.interstitialAd.loadListener = listener;
-        this.interstitalADisReady = false;
-        FullScreenVideoAdListener listener1 = new FullScreenVideoAdListener(this);
-        this.adNative.LoadFullScreenVideoAd(adSlot, listener1);
+        this.interstitialADisReady = false;
+        FullScreenVideoAdListener fullScreenVideoAdListener = new FullScreenVideoAdListener(this);
+        this.adNative.LoadFullScreenVideoAd(adSlot, fullScreenVideoAdListener);
     }
 
     public void preloadRewardVideoAd(bool vertical, AdLoadListener listener)
@@ -139,8 +139,8 @@ public class UnionAdAdapter : IAdAdapter
         // Set before loading because RewardVideoAdListener reports load results through this
         // listener.
         this.rewardAd.loadListener = listener;
-        RewardVideoAdListener listener1 = new RewardVideoAdListener(this);
-        this.adNative.LoadRewardVideoAd(adSlot, listener1);
+        RewardVideoAdListener rewardVideoAdListener = new RewardVideoAdListener(this);
+        this.adNative.LoadRewardVideoAd(adSlot, rewardVideoAdListener);
     }
 
     public void showBannerAd(int width, int height, bool showAtTop, AdShowListener listener)
@@ -154,7 +154,7 @@ public class UnionAdAdapter : IAdAdapter
     /// </summary>
     public void showInterstitialAd(AdShowListener listener,string position)
     {
-        if (!this.interstitalADisReady)
+        if (!this.interstitialADisReady)
         {
             return;
         }
@@ -188,9 +188,9 @@ public class UnionAdAdapter : IAdAdapter
     private sealed class RewardVideoAdListener : IRewardVideoAdListener
     {
         private UnionAdAdapter adapter;
-        public RewardVideoAdListener(UnionAdAdapter adapetr)
+        public RewardVideoAdListener(UnionAdAdapter adapter)
         {
-            this.adapter = adapetr;
+            this.adapter = adapter;
         }
 
         public void OnError(int code, string message)
@@ -317,7 +317,7 @@ public class UnionAdAdapter : IAdAdapter
         public void OnError(int code, string message)
         {
             Debug.Log("OnFullScreenError: " + message);
-            this.adapter.interstitalADisReady = false;
+            this.adapter.interstitialADisReady = false;
             this.adapter.interstitialAd.loadListener.onError(this.adapter._config.interstitialID, message);
             DisposFullScreenAD();
         }
@@ -332,14 +332,14 @@ public class UnionAdAdapter : IAdAdapter
             ad.SetFullScreenVideoAdInteractionListener(new FullScreenAdInteractionListener(adapter));
             ad.SetDownloadListener(new AppDownloadListener(adapter));
             this.adapter.unionFullScreenVideoAd = ad;
-            this.adapter.interstitalADisReady = false;
+            this.adapter.interstitialADisReady = false;
             
         }
 
         public void OnFullScreenVideoCached()
         {
             Debug.Log("OnFullScreenVideoCached");
-            this.adapter.interstitalADisReady = true;
+            this.adapter.interstitialADisReady = true;
             this.adapter.interstitialAd.loadListener.onSuccess(this.adapter._config.interstitialID);
         }
 
@@ -348,7 +348,7 @@ public class UnionAdAdapter : IAdAdapter
             if (this.adapter.unionFullScreenVideoAd != null)
             {
                 this.adapter.unionFullScreenVideoAd = null;
-                this.adapter.interstitalADisReady = false;
+                this.adapter.interstitialADisReady = false;
             }
         }
     }
@@ -406,7 +406,7 @@ public class UnionAdAdapter : IAdAdapter
         {
             if(this.adapter.unionFullScreenVideoAd != null)
             {
-                this.adapter.interstitalADisReady = false;
+                this.adapter.interstitialADisReady = false;
                 this.adapter.unionFullScreenVideoAd = null;
             }
         }
@@ -419,9 +419,9 @@ public class UnionAdAdapter : IAdAdapter
     {
         private UnionAdAdapter adapter;
 
-        public AppDownloadListener(UnionAdAdapter adapetr)
+        public AppDownloadListener(UnionAdAdapter adapter)
         {
-            this.adapter = adapetr;
+            this.adapter = adapter;
         }
 
         public void OnIdle()
