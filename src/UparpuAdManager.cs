@@ -12,17 +12,17 @@ using RenteNor.ad;
 /// </summary>
 public class InitListener : UpArpuSDKInitListener
 {
-    private UparpuAdAdapter _adManager;
+    private UparpuAdAdapter _adapter;
 
-    public InitListener(UparpuAdAdapter adManager)
+    public InitListener(UparpuAdAdapter adapter)
     {
-        _adManager = adManager;
+        _adapter = adapter;
     }
 
     public void initSuccess()
     {
         Debug.Log("Uparpu Init Success!");
-        _adManager.initialized = true;
+        _adapter.initialized = true;
     }
 
     public void initFail(string message)
