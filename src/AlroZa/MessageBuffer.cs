@@ -44,28 +44,28 @@ namespace AlroZa
         /// </summary>
         public short RecognizeMsgLen(byte[] bytes)
         {
-            if (bytes.Length < 4)
+            if (bytes.Length < Message.MinMsgLen)
             {
                 return -1;
             }
             else
             {
-                byte high = bytes[0];
-                byte low = bytes[1];
+                byte high = bytes[MSG_LEN_HIGH];
+                byte low = bytes[MSG_LEN_LOW];
                 return (short)((high << 8) | low);
             }
         }
 
         public short RecognizeMsgType(byte[] bytes)
         {
-            if (bytes.Length < 4)
+            if (bytes.Length < Message.MinMsgLen)
             {
                 return -1;
             }
             else
             {
-                byte high = bytes[2];
-                byte low = bytes[3];
+                byte high = bytes[MSG_TYPE_HIGH];
+                byte low = bytes[MSG_TYPE_LOW];
                 return (short)((high << 8) | low);
             }
         }
@@ -90,38 +90,38 @@ namespace AlroZa
 			while (msgBuf.Remaining() >= Message.MinMsgLen)
 			{
 				long markPos = msgBuf.Position();
-				byte[] len = new byte[2];
-				msgBuf.Get(len);
+				byte[] lengthBytes = new byte[Message.MsgSizeLen];
+				msgBuf.Get(lengthBytes);
 				// Converts the big-endian wire order into the byte order BitConverter expects on
 				// little-endian hardware.
-				Array.Reverse(len);
-				Int16 mLength = BitConverter.ToInt16(len, 0);
-				if (mLength <= 0)
+				Array.Reverse(lengthBytes);
+				Int16 frameLength = BitConverter.ToInt16(lengthBytes, 0);
+				if (frameLength <= 0)
 				{
 					continue;
 				}
-				// Rewinds so that the copied frame includes its header, because mLength counts the
+				// Rewinds so that the copied frame includes its header, because frameLength counts the
 				// header too.
 				msgBuf.SetPosition(markPos);
 				// A frame longer than the remaining bytes stops decoding. The leftover bytes are
 				// kept for the next call.
-				if (mLength > msgBuf.Remaining())
+				if (frameLength > msgBuf.Remaining())
 				{
 					break;
 				}
-				byte[] tmp = new byte[mLength];
-				msgBuf.Get(tmp);
+				byte[] frame = new byte[frameLength];
+				msgBuf.Get(frame);
 				try
 				{
-					short mType = RecognizeMsgType(tmp);
-					byte[] mPayload = new byte[mLength - Message.MinMsgLen];
-					Array.Copy(tmp, Message.MinMsgLen, mPayload, 0, mPayload.Length);
-					Message m = new Message(mType, mLength, mPayload);
+					short msgType = RecognizeMsgType(frame);
+					byte[] payload = new byte[frameLength - Message.MinMsgLen];
+					Array.Copy(frame, Message.MinMsgLen, payload, 0, payload.Length);
+					Message message = new Message(msgType, frameLength, payload);
 					if (msgQueue != null)
 					{
 						lock (msgQueue.SyncRoot)
 						{
-							msgQueue.Enqueue(m);
+							msgQueue.Enqueue(message);
 						}
 					}
 				}
