@@ -16,7 +16,7 @@ namespace AlroZa
 	{
 		static string serverURL = "";
 		static string sessionID = "";
-		static MessageBuffer messsageBuffer = null;
+		static MessageBuffer messageBuffer = null;
 		static LuaFunction errorHandler;
 		static LuaFunction fault_ToleranceErrorCallBack;
 		public static int MaxFault_Tolerance = 2;
@@ -25,13 +25,13 @@ namespace AlroZa
 		static Thread thread;
 
 		/// <summary>
-		/// Must run before any send or reply handling, because messsageBuffer stays null until
+		/// Must run before any send or reply handling, because messageBuffer stays null until
 		/// then. It also sets the process-wide certificate validation callback.
 		/// </summary>
 		public static void Init(string serverURL)
 		{
 			MaxFault_Tolerance = Constant.MaxFault_Tolerance;
-			messsageBuffer = new MessageBuffer();
+			messageBuffer = new MessageBuffer();
 			//使与https服务器通讯时带上证书
 			System.Net.ServicePointManager.ServerCertificateValidationCallback = RemoteCertificateValidationCallback;
 			NetworkManager.serverURL = serverURL;
@@ -72,9 +72,9 @@ namespace AlroZa
 			return result;
 		}
 
-		public static void InitErrorHandler(LuaFunction erroHandler)
+		public static void InitErrorHandler(LuaFunction handler)
 		{
-			errorHandler = erroHandler;
+			errorHandler = handler;
 		}
 
 		public static void Fault_ToleranceErrorHandler(LuaFunction fault_ToleranceErrorCallBack)
@@ -93,7 +93,7 @@ namespace AlroZa
 			// The callback runs on the main thread via the dispatcher, and Lua sees the response
 			// before its body is decoded. With a null callback the response is neither reported
 			// nor decoded.
-			HTTPRequest request = new HTTPRequest(url, method, 5000, response =>
+			return new HTTPRequest(url, method, 5000, response =>
 			{
 				if (callback != null)
 				{
@@ -102,11 +102,10 @@ namespace AlroZa
 						callback.Call(response);
 
 						byte[] receiveBytes = response.GetResponseBytes();
-						messsageBuffer.DecodeMsg(receiveBytes);
+						messageBuffer.DecodeMsg(receiveBytes);
 					});
 				}
 			});
-			return request;
 		}
 
 		public static void SendMessage(int type, byte[] payload, int timeout = 5000)
@@ -144,7 +143,7 @@ namespace AlroZa
 				UnityMainThreadDispatcher.Instance().Enqueue(() =>
 				{
 					byte[] receiveBytes = response.GetResponseBytes();
-					messsageBuffer.DecodeMsg(receiveBytes);
+					messageBuffer.DecodeMsg(receiveBytes);
 				});
 			});
 			// The header is sent only after SetSessionID has been given a non-empty value.
@@ -160,11 +159,11 @@ namespace AlroZa
 		}
 
 		public static bool HasBufferedMessage() {
-			return messsageBuffer.HasBufferedMessage();
+			return messageBuffer.HasBufferedMessage();
 	    }
 
 	   public static Message GetBufferedMessage() {
-			return messsageBuffer.GetBufferedMessage();
+			return messageBuffer.GetBufferedMessage();
 	   }
 
 		/// <summary>
