@@ -5,7 +5,7 @@ using AlroZa;
 using UnityEngine;
 
 public class ErrorReport {
-    private static MessageBuffer messsageBuffer;
+    private static MessageBuffer messageBuffer;
     private int timeOut;
     private System.DateTime lastPostTime;
     private string lastErr;
@@ -32,25 +32,25 @@ public class ErrorReport {
         }
     }
 
-    //severUrl 服务器地址
+    //serverUrl 服务器地址
     //_timeout res超时时间
     //_messageSendMinInterval 单个错误的最小发送速度
     //_maxSameMsgCount 相同的错误发送指定次数后不再发送
-    public void Init (string _severUrl, int _timeout = 5000, int _messageSendMinInterval = 5, int _maxSameMsgCount = 3) {
-        messsageBuffer = new MessageBuffer ();
-        severUrl = _severUrl;
+    public void Init (string _serverUrl, int _timeout = 5000, int _messageSendMinInterval = 5, int _maxSameMsgCount = 3) {
+        messageBuffer = new MessageBuffer ();
+        serverUrl = _serverUrl;
         timeOut = _timeout;
         lastErr = string.Empty;
         messageSendMinInterval = _messageSendMinInterval;
         maxSameMsgCount = _maxSameMsgCount;
     }
 
-    string severUrl = string.Empty;
+    string serverUrl = string.Empty;
     int messageSendMinInterval = 5;
 
     //添加汇报错误
     public void AddError (string condition, string stackTrace) {
-        if (severUrl == string.Empty || isSelfError) {
+        if (serverUrl == string.Empty || isSelfError) {
             return;
         }
 
@@ -82,25 +82,25 @@ public class ErrorReport {
             byte[] bytesMsg = Encoding.Default.GetBytes (buildInfo);
             int dataLen = bytesMsg.Length + 4;
 
-            ByteBuffer bb = null;
-            if (dataLen > 32767) {
+            ByteBuffer writeBuffer = null;
+            if (dataLen > short.MaxValue) {
                 dataLen += 4;
-                bb = new ByteBuffer (dataLen);
-                bb.PutShort (0);
+                writeBuffer = new ByteBuffer (dataLen);
+                writeBuffer.PutShort (0);
                 byte[] lenBytes = System.BitConverter.GetBytes (dataLen);
                 System.Array.Reverse (lenBytes);
-                bb.Put (lenBytes);
+                writeBuffer.Put (lenBytes);
             } else {
-                bb = new ByteBuffer (dataLen);
-                bb.PutShort ((short) dataLen);
+                writeBuffer = new ByteBuffer (dataLen);
+                writeBuffer.PutShort ((short) dataLen);
             }
 
-            bb.Put (bytesMsg);
-            bb.SetPosition (0);
+            writeBuffer.Put (bytesMsg);
+            writeBuffer.SetPosition (0);
             byte[] data = new byte[dataLen];
-            bb.Get (data);
+            writeBuffer.Get (data);
 
-            HTTPRequest req = new HTTPRequest (severUrl, "POST", timeOut, x=>{});
+            HTTPRequest req = new HTTPRequest (serverUrl, "POST", timeOut, x=>{});
             req.SetPostBytes (data);
             Debug.Log ("错误日志汇报:");
             Thread thread = new Thread (req.Start);
