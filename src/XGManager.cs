@@ -4,15 +4,15 @@ using XLua;
 [LuaCallCSharp]
 public class XGManager : SingletonMonoBehaviour<XGManager> {
     AndroidJavaClass javaClass;
-    AndroidJavaObject javaActive;
+    AndroidJavaObject javaActivity;
 
     string javaClassStr = "com.unity3d.player.UnityPlayer";
-    string javaActiveStr = "currentActivity";
+    string javaActivityStr = "currentActivity";
 
     protected void Start () {
 
         javaClass = new AndroidJavaClass (javaClassStr);
-        javaActive = javaClass.GetStatic<AndroidJavaObject> (javaActiveStr);
+        javaActivity = javaClass.GetStatic<AndroidJavaObject> (javaActivityStr);
         SetEnableOtherPush (true);
         SetHuaWeiPushDebug (true);
         /*
@@ -21,7 +21,7 @@ public class XGManager : SingletonMonoBehaviour<XGManager> {
         * APP KEY （必填） 可在信鸽后台创建应用后获得；
         * 开发环境（false：代表应用在线上应用市场发布时使用 true：代表应用在调试包下使用，必填）， 调试代表这个设备接收的推送不计入你每日配额的统计中
         */
-        javaActive.Call ("XGInit", 0, "YOUR_XG_APP_KEY", Constant.GameIsDebug);
+        javaActivity.Call ("XGInit", 0, "YOUR_XG_APP_KEY", Constant.GameIsDebug);
 
         isInit = true;
     }
@@ -30,25 +30,25 @@ public class XGManager : SingletonMonoBehaviour<XGManager> {
 
     //注册小米的推送消息，需要知道appid和appkey
     public void SetMiPush (string appid, string appkey) {
-        javaActive.Call ("SetMiPush", appid, appkey);
+        javaActivity.Call ("SetMiPush", appid, appkey);
     }
 
     public void SetHuaWeiPushDebug (bool state) {
-        javaActive.Call ("SetHuaWeiPushDebug", state);
+        javaActivity.Call ("SetHuaWeiPushDebug", state);
     }
 
     public void SetEnableOtherPush (bool state) {
-        javaActive.Call ("SetEnableOtherPush", state);
+        javaActivity.Call ("SetEnableOtherPush", state);
 
     }
 
     public void setMzPush (string appid, string appkey) {
-        javaActive.Call ("setMzPush", appid, appkey);
+        javaActivity.Call ("setMzPush", appid, appkey);
     }
 
     public bool isXGInit () {
         if (isInit) {
-            return javaActive.Call<bool> ("XGGetInitState");
+            return javaActivity.Call<bool> ("XGGetInitState");
         } else {
             return false;
         }
@@ -58,7 +58,7 @@ public class XGManager : SingletonMonoBehaviour<XGManager> {
             Debug.Log ("信鸽还未初始化!");
             return;
         }
-        javaActive.Call ("ClearLocalNotifications");
+        javaActivity.Call ("ClearLocalNotifications");
     }
 
     public void RegisterLocalNotification (string year, string month, string day, string hour, string minute, string title, string message) {
@@ -74,12 +74,12 @@ public class XGManager : SingletonMonoBehaviour<XGManager> {
         if (int.Parse (minute) < 10) {
             minute = "0" + minute;
         }
-        string s = year + month + day;
-        javaActive.Call ("XGPushLocalNotification", s, hour, minute, title, message, -1);
+        string date = year + month + day;
+        javaActivity.Call ("XGPushLocalNotification", date, hour, minute, title, message, -1);
     }
 
     public void CancelLocalNotification (int id) {
-        javaActive.Call ("CancelLocalNotification", id);
+        javaActivity.Call ("CancelLocalNotification", id);
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ public class XGManager : SingletonMonoBehaviour<XGManager> {
     /// </summary>
     /// <returns></returns>
     public bool IsUserNotificationEnable () {
-        return javaActive.Call<bool> ("isNotificationOpened");
+        return javaActivity.Call<bool> ("isNotificationOpened");
     }
 
     /// <summary>
@@ -95,7 +95,7 @@ public class XGManager : SingletonMonoBehaviour<XGManager> {
     /// </summary>
     /// <param name="tag"></param>
     public void SetTag (string tag) {
-        javaActive.Call ("XGSetTag", tag);
+        javaActivity.Call ("XGSetTag", tag);
     }
 
     /// <summary>
@@ -103,21 +103,21 @@ public class XGManager : SingletonMonoBehaviour<XGManager> {
     /// </summary>
     /// <param name="tag"></param>
     public void ClearTag (string tag) {
-        javaActive.Call ("XGClearTag", tag);
+        javaActivity.Call ("XGClearTag", tag);
     }
 
     /// <summary>
     /// 打开应用设置
     /// </summary>
     public void ToSetting () {
-        javaActive.Call ("toSetting");
+        javaActivity.Call ("toSetting");
     }
     /// <summary>
     /// 获取设备的Token
     /// </summary>
     /// <returns></returns>
     public string GetToken () {
-        return javaActive.Call<string> ("XGGetToken");
+        return javaActivity.Call<string> ("XGGetToken");
     }
 
 }
