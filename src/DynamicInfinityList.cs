@@ -143,12 +143,12 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
 
     void _UpdateChildTransformPos(GameObject child, int index)
     {
-        var md = index / ColumnCount;
-        var mm = index % ColumnCount;
+        var stack = index / ColumnCount;
+        var slot = index % ColumnCount;
         Vector2 pos;
         pos = new Vector2();
-        pos.x = md * GetBlockSizeX();
-        pos.y = mm * GetBlockSizeY();
+        pos.x = stack * GetBlockSizeX();
+        pos.y = slot * GetBlockSizeY();
 
         (child.transform as RectTransform).anchoredPosition3D = Vector3.zero;
         (child.transform as RectTransform).anchoredPosition = pos;
@@ -169,9 +169,9 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         mDict_dRect = new Dictionary<int, DynamicRect>();
         for (int i = 0; i < count; i++)
         {
-            var md = i / ColumnCount;
-            var mm = i % ColumnCount;
-            DynamicRect dr = new DynamicRect(md * GetBlockSizeX(), mm * GetBlockSizeY(), CellSize.x, CellSize.y, i);
+            var stack = i / ColumnCount;
+            var slot = i % ColumnCount;
+            DynamicRect dr = new DynamicRect(stack * GetBlockSizeX(), slot * GetBlockSizeY(), CellSize.x, CellSize.y, i);
             mDict_dRect[i] = dr;
         }
     }
@@ -194,7 +194,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
             int count = mList_item.Count;
             for (int i = 0; i < count; i++)
             {
-                var item = mList_item[i] as DynamicInfinityItem;
+                var item = mList_item[i];
                 item.DRect = null;
             }
         }
@@ -218,20 +218,20 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
 
         // The target stack is capped near the end so the view stays within the content: 20 stacks
         // with a pool of 6 stacks cap at 16, and a negative cap becomes 0.
-        int mdRow = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
-        mdRow = Math.Max(0, mdRow);
+        int stack = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
+        stack = Math.Max(0, stack);
 
         var pos = mRectTransformContainer.anchoredPosition;
 
-        var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
+        var targetPos = new Vector2(-stack * GetBlockSizeX(), pos.y);
 
         // 上一次的滑动还在进行时先停掉，免得两段滑动争位置
         if (m_Coroutine != null)
             StopCoroutine(m_Coroutine);
-        m_Coroutine = StartCoroutine(TweenMoveToPos(pos, v2Pos, delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(pos, targetPos, delay));
     }
 
-    IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
+    IEnumerator TweenMoveToPos(Vector2 pos, Vector2 targetPos, float delay)
     {
         bool running = true;
         float passedTime = 0;
@@ -244,14 +244,14 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
             Vector2 vCur;
             if (passedTime >= delay)
             {
-                vCur = v2Pos;
+                vCur = targetPos;
                 running = false;
                 StopCoroutine(m_Coroutine);
                 m_Coroutine = null;
             }
             else
             {
-                vCur = Vector2.Lerp(pos, v2Pos, passedTime / delay);
+                vCur = Vector2.Lerp(pos, targetPos, passedTime / delay);
             }
 
             mRectTransformContainer.anchoredPosition = vCur;
@@ -263,13 +263,13 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         {
             throw new Exception("Locate Index Error " + index);
         }
-        int mdRow = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
-        mdRow = Math.Max(0, mdRow);
+        int stack = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
+        stack = Math.Max(0, stack);
 
         var pos = mRectTransformContainer.anchoredPosition;
 
-        var v2Pos = new Vector2(-mdRow * GetBlockSizeX(), pos.y);
-        mRectTransformContainer.anchoredPosition = v2Pos;
+        var targetPos = new Vector2(-stack * GetBlockSizeX(), pos.y);
+        mRectTransformContainer.anchoredPosition = targetPos;
 
         UpdateRender();
         var item = GetDynmicItem(mDict_dRect[index]);
@@ -303,32 +303,32 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         // The mask moves opposite to the container, so a container x of -600 puts the mask at x
         // 600.
         mRectMask.x = -mRectTransformContainer.anchoredPosition.x;
-        Dictionary<int, DynamicRect> mViewRects = new Dictionary<int, DynamicRect>();
+        Dictionary<int, DynamicRect> viewRects = new Dictionary<int, DynamicRect>();
         foreach (var dr in mDict_dRect.Values)
         {
             // Rect.Overlaps is strict, so a cell that only touches the mask edge counts as hidden.
             if (dr.Overlaps(mRectMask))
-                mViewRects.Add(dr.Index, dr);
+                viewRects.Add(dr.Index, dr);
         }
 
         int childCount = mList_item.Count;
         for (var i = 0; i < childCount; i++)
         {
-            var item = mList_item[i] as DynamicInfinityItem;
-            if (item.DRect != null && !mViewRects.ContainsKey(item.DRect.Index))
+            var item = mList_item[i];
+            if (item.DRect != null && !viewRects.ContainsKey(item.DRect.Index))
             {
                 item.DRect = null;
             }
         }
 
-        foreach (var dr in mViewRects.Values)
+        foreach (var dr in viewRects.Values)
         {
-            var consumed = GetDynmicItem(dr);
-            if (consumed == null)
+            var boundItem = GetDynmicItem(dr);
+            if (boundItem == null)
             {
                 var item = GetNullDynmicItem();
                 item.DRect = dr;
-                _UpdateChildTransformPos((item as DynamicInfinityItem).gameObject, dr.Index);
+                _UpdateChildTransformPos(item.gameObject, dr.Index);
                 // This runs only for cells that had no item, and luaSetDataFunction must be set
                 // before the first render.
                 luaSetDataFunction.Call(self, item, dr.Index);
