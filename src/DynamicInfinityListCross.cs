@@ -57,17 +57,17 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
 		mList_items = new List<DynamicInfinityItem>();
 		for(int i = 0; i < mRendererCount; i++)
 		{
-			GameObject go = GameObject.Instantiate(RenderGo) as GameObject;
+			GameObject go = GameObject.Instantiate(RenderGo);
 			go.transform.SetParent(base.transform);
 			go.transform.localRotation = Quaternion.identity;
 			go.transform.localScale = Vector3.one;
 			go.layer = this.gameObject.layer;
-			DynamicInfinityItem di = go.GetComponent<DynamicInfinityItem>();
-			if (di == null)
+			DynamicInfinityItem item = go.GetComponent<DynamicInfinityItem>();
+			if (item == null)
 			{
 				throw new Exception("Render must extend DynamicInfinityItem");
 			}
-			mList_items.Add(di);
+			mList_items.Add(item);
             // Each view starts bound to rect i; SetDataProvider and RefreshDataProvider clear
             // these bindings before real data is used.
             mList_items[i].DRect = mDict_dRect[i];
@@ -90,7 +90,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
 	private void _SetListRenderSize(int count)
 	{
 		mRectTransformContainer.sizeDelta = 
-			new Vector2(mRectTransformContainer.sizeDelta.x, Mathf.CeilToInt((float)count / (float)ColumnCount) * GetBlockSizeY());
+			new Vector2(mRectTransformContainer.sizeDelta.x, Mathf.CeilToInt((float)count / ColumnCount) * GetBlockSizeY());
 		// Mask rect is in content space with y pointing down from the top, matching the negative y
 		// used by the item rects.
 		mRectMask = new Rect(0, -mMaskSize.y, mMaskSize.x, mMaskSize.y);
@@ -182,14 +182,14 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         row = Math.Max(0, row);
         Vector2 pos = mRectTransformContainer.anchoredPosition;
         // Positive content y scrolls down; the target keeps the current x.
-        Vector2 v2Pos = new Vector2(pos.x, row * GetBlockSizeY());
+        Vector2 targetPos = new Vector2(pos.x, row * GetBlockSizeY());
         // 上一次的移动还在进行时先停掉，免得它结束时停掉这一次
         if (m_Coroutine != null)
             StopCoroutine(m_Coroutine);
-        m_Coroutine = StartCoroutine(TweenMoveToPos(pos, v2Pos , delay));
+        m_Coroutine = StartCoroutine(TweenMoveToPos(pos, targetPos , delay));
     }
 
-    private IEnumerator TweenMoveToPos(Vector2 pos, Vector2 v2Pos, float delay)
+    private IEnumerator TweenMoveToPos(Vector2 pos, Vector2 targetPos, float delay)
     {
         bool running = true;
         float passedTime = 0;
@@ -202,7 +202,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
             Vector2 vCur;
             if (passedTime >=  delay)
             {
-                vCur = v2Pos;
+                vCur = targetPos;
                 running = false;
                 // Stopping and clearing the handle only after the last position is applied keeps
                 // m_Coroutine non-null while the tween runs.
@@ -211,7 +211,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
             }
             else
             {
-                vCur = Vector2.Lerp(pos, v2Pos, passedTime / delay);
+                vCur = Vector2.Lerp(pos, targetPos, passedTime / delay);
             }
             mRectTransformContainer.anchoredPosition = vCur;
         }
@@ -227,8 +227,8 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         int row = Math.Min(index / ColumnCount, Mathf.CeilToInt((float)DataLength / ColumnCount) - mRendererCount / ColumnCount + 2);
         row = Math.Max(0, row);
         Vector2 pos = mRectTransformContainer.anchoredPosition;
-        Vector2 v2Pos = new Vector2(pos.x, row * GetBlockSizeY());
-        mRectTransformContainer.anchoredPosition = v2Pos;
+        Vector2 targetPos = new Vector2(pos.x, row * GetBlockSizeY());
+        mRectTransformContainer.anchoredPosition = targetPos;
         UpdateRender();
         DynamicInfinityItem item = GetDynmicItem(mDict_dRect[index]);
         if (isNeedBeSelect &&  item.OnSelectHandler != null)
@@ -258,12 +258,12 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         // coordinates.
         mRectMask.y = -mMaskSize.y - mRectTransformContainer.anchoredPosition.y;
 
-        Dictionary<int, DynamicRect> targetDict = new Dictionary<int, DynamicRect>();
+        Dictionary<int, DynamicRect> viewRects = new Dictionary<int, DynamicRect>();
         foreach (var rect in mDict_dRect.Values)
         {
             if (rect.Overlaps(mRectMask))
             {
-                targetDict.Add(rect.Index, rect);
+                viewRects.Add(rect.Index, rect);
             }
         }
         // Release views whose index went out of view first, so they are free for the indices that
@@ -272,22 +272,22 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         {
             DynamicInfinityItem item = mList_items[i];
             if (item.DRect != null &&
-           !targetDict.ContainsKey(item.DRect.Index))
+           !viewRects.ContainsKey(item.DRect.Index))
             {
                 item.DRect = null;
             }
         }
 
-        foreach (var rect in targetDict.Values)
+        foreach (var rect in viewRects.Values)
         {
             // Only indices with no bound view are rebound and sent to Lua; views that stay visible
             // are not refilled.
             if (GetDynmicItem(rect) == null)
             {
-                DynamicInfinityItem nullItem = GetNullDynmicItem();
-                nullItem.DRect = rect;
-                _UpdateChildTransformPos(nullItem.gameObject, rect.Index);
-                luaSetDataFunction.Call(self, nullItem, rect.Index);
+                DynamicInfinityItem freeItem = GetNullDynmicItem();
+                freeItem.DRect = rect;
+                _UpdateChildTransformPos(freeItem.gameObject, rect.Index);
+                luaSetDataFunction.Call(self, freeItem, rect.Index);
             }
         }
     }
