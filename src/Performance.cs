@@ -18,7 +18,7 @@ public class Performance : MonoBehaviour
 
 
     private int curIndex =0;
-    private bool filp;
+    private bool flip;
     private string[] names = new string[]{ "idle", "hit" };
     /// <summary>
     /// 当前TimeScale
@@ -34,8 +34,8 @@ public class Performance : MonoBehaviour
         transform.localRotation = Quaternion.Euler(0, 0, 10);
         Sequence seq = DOTween.Sequence();
         seq.Append(transform.DORotate(new Vector3(30, 0, 0), 0.2f).SetEase(DG.Tweening.Ease.OutElastic));
-        Image imge = GetComponent<Image>();
-        CanvasGroup gg = GetComponent<CanvasGroup>();
+        Image image = GetComponent<Image>();
+        CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
 
         BuildArmatureComponent();
 
@@ -60,12 +60,12 @@ public class Performance : MonoBehaviour
         var armature= UnityFactory.factory.BuildArmatureComponent(siknBoneData2.armatureNames[0]);
         var armature2 = UnityFactory.factory.BuildArmatureComponent(siknBoneData.armatureNames[0]);
 
-        List<string> ddz = armature2.animation.animationNames;
-        for (int i = 0; i < ddz.Count; i++)
+        List<string> animationNames = armature2.animation.animationNames;
+        for (int i = 0; i < animationNames.Count; i++)
         {
-            if (ddz[i].Contains("idle"))
+            if (animationNames[i].Contains("idle"))
             {
-                print(ddz[i]);
+                print(animationNames[i]);
             }
         }
 
@@ -80,21 +80,20 @@ public class Performance : MonoBehaviour
 
       
 
-        // h holds the bounding box width and s its height; both size the image below.
-        var h = UnityFactory.factory.GetArmatureData(siknBoneData.armatureNames[0]).aabb.width;
-        var s= UnityFactory.factory.GetArmatureData(siknBoneData.armatureNames[0]).aabb.height;
+        var width = UnityFactory.factory.GetArmatureData(siknBoneData.armatureNames[0]).aabb.width;
+        var height= UnityFactory.factory.GetArmatureData(siknBoneData.armatureNames[0]).aabb.height;
 
-        print("boneData.armatureNames[0]==" + siknBoneData.armatureNames[0] + "===" + h + "++++++++++"+ s);
+        print("boneData.armatureNames[0]==" + siknBoneData.armatureNames[0] + "===" + width + "++++++++++"+ height);
         armature2.transform.localPosition =Vector3.zero;
 
 
         GameObject go = new GameObject("测试");
         Image img= go.AddComponent<Image>();
         img.transform.SetParent(transform);
-        img.rectTransform.sizeDelta = new Vector2(h, s);
-        // With the default centred pivot, raising by s / 2 puts the image's bottom edge at the
+        img.rectTransform.sizeDelta = new Vector2(width, height);
+        // With the default centred pivot, raising by height / 2 puts the image's bottom edge at the
         // parent origin, so a height of 300 gives y = 150.
-        img.transform.localPosition = new Vector3(0, s / 2, 0);
+        img.transform.localPosition = new Vector3(0, height / 2, 0);
         // An all-zero color has alpha 0, so the image keeps its rect but draws nothing.
         img.color = new Color();
 
@@ -133,8 +132,8 @@ public class Performance : MonoBehaviour
             
             for (int i = 0; i < unityArmatures.Count; i++)
             {
-                filp = !filp;
-                unityArmatures[i].armature.flipX = filp;
+                flip = !flip;
+                unityArmatures[i].armature.flipX = flip;
                 
             }
 
@@ -184,16 +183,16 @@ public class Performance : MonoBehaviour
         {
             _skinIndex++;
             _skinIndex %= SKINS.Length;
-            Dictionary<string, SkinData> ddd = new Dictionary<string, SkinData>();
+            Dictionary<string, SkinData> skins = new Dictionary<string, SkinData>();
             // _skinIndex cycles 1, 2, 0, so armatureNames needs at least three entries, each with
             // a "default" skin, or the lookups throw.
-            ddd = UnityFactory.factory.GetArmatureData(siknBoneData.armatureNames[_skinIndex]).skins;
-            SkinData miu = ddd["default"];
+            skins = UnityFactory.factory.GetArmatureData(siknBoneData.armatureNames[_skinIndex]).skins;
+            SkinData defaultSkin = skins["default"];
              
             List<string> exclude = new List<string>();
             for (int i = 0; i < unityArmatures.Count; i++)
             {
-                UnityFactory.factory.ReplaceSkin(unityArmatures[i].armature, miu, false, exclude);
+                UnityFactory.factory.ReplaceSkin(unityArmatures[i].armature, defaultSkin, false, exclude);
             }
 
         }
