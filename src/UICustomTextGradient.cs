@@ -68,26 +68,26 @@ public class UICustomTextGradient : BaseMeshEffect
     /// 0.25 gets the 50% blend, and the ends still meet the pure colours. At exactly 0 or 1 the
     /// whole text is one colour.
     /// </summary>
-    private Color32 CenterColor(Color32 bc,Color32 tc,float time)
+    private Color32 CenterColor(Color32 bottom,Color32 top,float time)
     {
         if(center==0)
         {
-            return bc;
+            return bottom;
         }else if(center==1)
         {
-            return tc;
+            return top;
         }
 
-        // The bc and tc arguments are only used for the 0 and 1 cases; the blend reads the fields
+        // The bottom and top arguments are only used for the 0 and 1 cases; the blend reads the fields
         // directly.
-        Color32 carry = Color32.Lerp(bottomColor, topColor, 0.5f);
-        Color32 result = tc;
+        Color32 middleColor = Color32.Lerp(bottomColor, topColor, 0.5f);
+        Color32 result = top;
         if (time < center)
         {
-            result = Color32.Lerp(bottomColor, carry, (time) / (center));
+            result = Color32.Lerp(bottomColor, middleColor, (time) / (center));
         }else
         {
-            result = Color32.Lerp(carry, topColor, (time - center) / (1 - center));
+            result = Color32.Lerp(middleColor, topColor, (time - center) / (1 - center));
         }
 
         return result;
