@@ -7,8 +7,8 @@ public class ShopAnimPool : MonoBehaviour
     /// <summary>
     /// Only waits the given seconds; nothing is created.
     /// </summary>
-    private IEnumerator DistributeInstantiate(float seonds)
+    private IEnumerator DistributeInstantiate(float seconds)
     {
-        yield return new WaitForSeconds(seonds);
+        yield return new WaitForSeconds(seconds);
     }
 }

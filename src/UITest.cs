@@ -9,9 +9,9 @@ using DG.Tweening;
 /// </summary>
 public class UITest : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
 {
-    AudioSource sxx;
-    Image xx;
-    Sequence xxs;
+    AudioSource audioSource;
+    Image image;
+    Sequence sequence;
 
     public void OnPointerClick(PointerEventData eventData)
     {
