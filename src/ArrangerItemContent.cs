@@ -26,7 +26,7 @@ public class ArrangerItemContent : MonoBehaviour
     {
         if (OnBecameVisibleHandler != null)
         {
-            OnBecameVisibleHandler.Call((object)Self);
+            OnBecameVisibleHandler.Call(Self);
         }
 		Debug.Log("OnBecameVisible");
     }
@@ -36,7 +36,7 @@ public class ArrangerItemContent : MonoBehaviour
 
         if (OnBecameInvisibleHandler != null)
         {
-            OnBecameInvisibleHandler.Call((object)Self);
+            OnBecameInvisibleHandler.Call(Self);
         }
 		Debug.Log("OnBecameInvisible");
 
