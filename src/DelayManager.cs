@@ -58,27 +58,27 @@ public class DelayManager : SingletonMonoBehaviour<DelayManager>
     //那么就删除链表中的元素
     public void Update()
     {
-        var listTimer = timerList.First;
+        var node = timerList.First;
 
-        while (listTimer != null)
+        while (node != null)
         {
             // A callback may Destroy its own timer, and a removed node no longer links to the next.
-            LinkedListNode<Timer> nextTimer = listTimer.Next;
+            LinkedListNode<Timer> nextNode = node.Next;
 			// True only for a timer that has just fired, or was run early by Destory, with
 			// autoRelease set. Other timers stay listed after firing until Destroy is called.
-			if (listTimer.Value.Update())
+			if (node.Value.Update())
             {
-                LinkedListNode<Timer> destoryTimer = listTimer;
+                LinkedListNode<Timer> firedNode = node;
                 // Step forward before removing, because a removed node no longer links to the next
                 // one.
-                listTimer = listTimer.List != null ? listTimer.Next : nextTimer;
+                node = node.List != null ? node.Next : nextNode;
                 try
                 {
                     // The callback may already have removed this timer through Destroy, and
                     // removing a node that is not in the list throws.
-                    if (timerList.Contains(destoryTimer.Value))
+                    if (timerList.Contains(firedNode.Value))
                     {
-                        timerList.Remove(destoryTimer);
+                        timerList.Remove(firedNode);
                     }
                 }
                 catch (System.Exception e)
@@ -88,7 +88,7 @@ public class DelayManager : SingletonMonoBehaviour<DelayManager>
 			}
             else
             {
-                listTimer = listTimer.List != null ? listTimer.Next : nextTimer;
+                node = node.List != null ? node.Next : nextNode;
             }
         }
     }
