@@ -18,10 +18,10 @@ public class Timer
         autoRelease = false;
     }
 
-    public Timer(DelayManager.Callback _func, bool autoR, bool ignoreTimeScale = false)
+    public Timer(DelayManager.Callback _func, bool autoRelease, bool ignoreTimeScale = false)
     {
         func = _func;
-        autoRelease = autoR;
+        this.autoRelease = autoRelease;
         this.ignoreTimeScale = ignoreTimeScale;
     }
 
