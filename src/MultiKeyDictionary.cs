@@ -17,8 +17,8 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
             {
                 this.Add(key, new Dictionary<T2, T3>());
             }
-            TryGetValue(key,out var getValue);
-            return getValue;
+            TryGetValue(key,out var inner);
+            return inner;
         } 
     }
     /// <summary>
@@ -26,11 +26,11 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
     /// </summary>
     public bool ContainsKey(T1 key1,T2 key2)
     {
-        TryGetValue(key1, out var getValue);
-        if (getValue == null)
+        TryGetValue(key1, out var inner);
+        if (inner == null)
         {
             return false;
         }
-        return getValue.ContainsKey(key2);
+        return inner.ContainsKey(key2);
     }
 }
