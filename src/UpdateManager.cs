@@ -14,8 +14,8 @@ public class UpdateManager : SingletonMonoBehaviour<UpdateManager>
 
     public System.Action<bool> onApplicationFocusHandler;
 
-    List<System.Action<bool>> ApplicationFocusHandler = new List<System.Action<bool>>();
-    List<System.Action<bool>> ApplicationPauseHandler = new List<System.Action<bool>>();
+    List<System.Action<bool>> applicationFocusHandlers = new List<System.Action<bool>>();
+    List<System.Action<bool>> applicationPauseHandlers = new List<System.Action<bool>>();
 
     /// <summary>
     /// The list stops a handler from being added twice. Adding directly to the public delegate
@@ -23,18 +23,18 @@ public class UpdateManager : SingletonMonoBehaviour<UpdateManager>
     /// </summary>
     public void SetApplicationPause(System.Action<bool> value)
     {
-        if (!ApplicationPauseHandler.Contains(value))
+        if (!applicationPauseHandlers.Contains(value))
         {
-            ApplicationPauseHandler.Add(value);
+            applicationPauseHandlers.Add(value);
             onApplicationPauseHandler += value;
         }
 
     }
     public void SetApplicationFocus(System.Action<bool> value)
     {
-        if (!ApplicationFocusHandler.Contains(value))
+        if (!applicationFocusHandlers.Contains(value))
         {
-            ApplicationFocusHandler.Add(value);
+            applicationFocusHandlers.Add(value);
             onApplicationFocusHandler += value;
         }
     }
@@ -73,8 +73,8 @@ public class UpdateManager : SingletonMonoBehaviour<UpdateManager>
     /// </summary>
     public void ClearHandler()
     {
-        ApplicationFocusHandler.Clear();
-        ApplicationPauseHandler.Clear();
+        applicationFocusHandlers.Clear();
+        applicationPauseHandlers.Clear();
         onApplicationPauseHandler = null;
         onApplicationFocusHandler = null;
     }
