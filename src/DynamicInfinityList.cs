@@ -103,7 +103,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         // With a mask 500 wide and cell 100 plus spacing 20, ceil(500 / 120) = 5 stacks, plus 1
         // for partly shown edges, times ColumnCount 2 = 12 items.
         mRendererCount = ColumnCount * (Mathf.CeilToInt(mMaskSize.x / GetBlockSizeX()) + 1);
-        _UpdateDynmicRects(mRendererCount);
+        _UpdateDynamicRects(mRendererCount);
 
         mList_item = new List<DynamicInfinityItem>();
         for (int i = 0; i < mRendererCount; i++)
@@ -164,7 +164,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         return CellSize.x + SpacingSize.x;
     }
 
-    void _UpdateDynmicRects(int count)
+    void _UpdateDynamicRects(int count)
     {
         mDict_dRect = new Dictionary<int, DynamicRect>();
         for (int i = 0; i < count; i++)
@@ -182,7 +182,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         // RefreshDataProvider or the next scroll redraws, asking Lua for each visible cell again.
         DataLength = length;
 
-        _UpdateDynmicRects(length);
+        _UpdateDynamicRects(length);
         _SetListRenderSize(length);
         ClearAllListRenderDr();
     }
@@ -203,7 +203,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
     [ContextMenu("RefreshDataProvider")]
     public void RefreshDataProvider()
     {
-        _UpdateDynmicRects(DataLength);
+        _UpdateDynamicRects(DataLength);
         _SetListRenderSize(DataLength);
         ClearAllListRenderDr();
         UpdateRender();
@@ -272,7 +272,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         mRectTransformContainer.anchoredPosition = targetPos;
 
         UpdateRender();
-        var item = GetDynmicItem(mDict_dRect[index]);
+        var item = GetDynamicItem(mDict_dRect[index]);
         if (isNeedBeSelect && item.OnSelectHandler != null)
         {
             StartCoroutine(DoItemSelectHandler(item));
@@ -323,10 +323,10 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
 
         foreach (var dr in viewRects.Values)
         {
-            var boundItem = GetDynmicItem(dr);
+            var boundItem = GetDynamicItem(dr);
             if (boundItem == null)
             {
-                var item = GetNullDynmicItem();
+                var item = GetNullDynamicItem();
                 item.DRect = dr;
                 _UpdateChildTransformPos(item.gameObject, dr.Index);
                 // This runs only for cells that had no item, and luaSetDataFunction must be set
@@ -346,7 +346,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         return index;
     }
 
-    DynamicInfinityItem GetNullDynmicItem()
+    DynamicInfinityItem GetNullDynamicItem()
     {
         int count = mList_item.Count;
         for (int i = 0; i < count; i++)
@@ -362,7 +362,7 @@ public class DynamicInfinityList : DynamicListBase, IDragHandler, IBeginDragHand
         throw new Exception("Error");
     }
 
-    DynamicInfinityItem GetDynmicItem(DynamicRect rect)
+    DynamicInfinityItem GetDynamicItem(DynamicRect rect)
     {
         int count = mList_item.Count;
         for (int i = 0; i < count; i++)

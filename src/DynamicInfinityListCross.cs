@@ -51,7 +51,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
 		mRendererCount = ColumnCount * (Mathf.CeilToInt(mMaskSize.y / GetBlockSizeY()) + 1);
 
 		// Init positions for all render items
-		_UpdateDynmicRects(mRendererCount);
+		_UpdateDynamicRects(mRendererCount);
 
 		// Init item renders
 		mList_items = new List<DynamicInfinityItem>();
@@ -127,13 +127,13 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
 	public void SetDataProvider(int length)
 	{
         DataLength = length;
-        _UpdateDynmicRects(length);
+        _UpdateDynamicRects(length);
         _SetListRenderSize(length);
         ClearAllListRenderDr();
     }
 
 	// Init positions for all render item entities
-	private void _UpdateDynmicRects(int count)
+	private void _UpdateDynamicRects(int count)
 	{
 		// Rebuilt from scratch on every call, so previous rects are not reused or compared.
 		mDict_dRect = new Dictionary<int, DynamicRect>();
@@ -162,7 +162,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
     [ContextMenu("RefreshDataProvider")]
     public void RefreshDataProvider()
     {
-        _UpdateDynmicRects(DataLength);
+        _UpdateDynamicRects(DataLength);
         _SetListRenderSize(DataLength);
         ClearAllListRenderDr();
         UpdateRender();
@@ -230,7 +230,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         Vector2 targetPos = new Vector2(pos.x, row * GetBlockSizeY());
         mRectTransformContainer.anchoredPosition = targetPos;
         UpdateRender();
-        DynamicInfinityItem item = GetDynmicItem(mDict_dRect[index]);
+        DynamicInfinityItem item = GetDynamicItem(mDict_dRect[index]);
         if (isNeedBeSelect &&  item.OnSelectHandler != null)
         {
             
@@ -282,9 +282,9 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         {
             // Only indices with no bound view are rebound and sent to Lua; views that stay visible
             // are not refilled.
-            if (GetDynmicItem(rect) == null)
+            if (GetDynamicItem(rect) == null)
             {
-                DynamicInfinityItem freeItem = GetNullDynmicItem();
+                DynamicInfinityItem freeItem = GetNullDynamicItem();
                 freeItem.DRect = rect;
                 _UpdateChildTransformPos(freeItem.gameObject, rect.Index);
                 luaSetDataFunction.Call(self, freeItem, rect.Index);
@@ -302,7 +302,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         return index;
     }
 
-    private DynamicInfinityItem GetNullDynmicItem()
+    private DynamicInfinityItem GetNullDynamicItem()
     {
         for (int i = 0; i < mList_items.Count; ++i)
         {
@@ -316,7 +316,7 @@ public class DynamicInfinityListCross : DynamicListBase, IDragHandler, IBeginDra
         throw new Exception("Error");
     }
 
-    private DynamicInfinityItem GetDynmicItem(DynamicRect rect)
+    private DynamicInfinityItem GetDynamicItem(DynamicRect rect)
     {
         for (int i = 0; i < mList_items.Count; ++i)
         {
