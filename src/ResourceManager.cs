@@ -105,57 +105,57 @@ public class ResourceManager{
         for (int i = 0; i < AsyncAssetDependsBundleNames.Count; i++)
         {
             string name = AsyncAssetDependsBundleNames[i].Name;
-            AssetBundleAsnyc asnyc = new AssetBundleAsnyc();
+            AssetBundleAsnyc bundleAsync = new AssetBundleAsnyc();
             if (!AssetBundleManager.CommonAssetbundle.ContainsKey(name))
             {
                 if (!AssetBundles.ContainsKey(name))
                 {
-                    asnyc.assetBundleCreate = AssetBundleManager.Instance.LoadAnsyAssetBundle(name);
-                    AssetBundles[name] = asnyc.assetBundleCreate;
+                    bundleAsync.assetBundleCreate = AssetBundleManager.Instance.LoadAnsyAssetBundle(name);
+                    AssetBundles[name] = bundleAsync.assetBundleCreate;
                 }
                 else {
-                    asnyc.assetBundleCreate = AssetBundles[name];
+                    bundleAsync.assetBundleCreate = AssetBundles[name];
                 }
             }
             else
             {
-                asnyc.assetBundle = AssetBundleManager.CommonAssetbundle[name];
+                bundleAsync.assetBundle = AssetBundleManager.CommonAssetbundle[name];
             }
 
-            asnyc.IsDepend = true; // 依赖
-            asnyc.type = AsyncAssetDependsBundleNames[i].type;
-            asnyc.name = AsyncAssetDependsBundleNames[i].Name;
-            asnyc.bundleName = AsyncAssetDependsBundleNames[i].BundleName;
-            AsyncAssetDependBundleRes.Add(asnyc);
+            bundleAsync.IsDepend = true; // 依赖
+            bundleAsync.type = AsyncAssetDependsBundleNames[i].type;
+            bundleAsync.name = AsyncAssetDependsBundleNames[i].Name;
+            bundleAsync.bundleName = AsyncAssetDependsBundleNames[i].BundleName;
+            AsyncAssetDependBundleRes.Add(bundleAsync);
         }
     }
     // 异步加载
     public static void StartAsynLoad() {
         for (int i = 0; i < AsyncAssetBundleNames.Count; i++)
         {
-            AssetBundleAsnyc asnyc = new AssetBundleAsnyc();
+            AssetBundleAsnyc bundleAsync = new AssetBundleAsnyc();
             string name = AsyncAssetBundleNames[i].BundleName;
             if (!AssetBundleManager.CommonAssetbundle.ContainsKey(name))
             {
                 if (!AssetBundles.ContainsKey(name))
                 {
-                    asnyc.assetBundleCreate = AssetBundleManager.Instance.LoadAnsyAssetBundle(name);
-                    AssetBundles[name] = asnyc.assetBundleCreate;
+                    bundleAsync.assetBundleCreate = AssetBundleManager.Instance.LoadAnsyAssetBundle(name);
+                    AssetBundles[name] = bundleAsync.assetBundleCreate;
                 }
                 else
                 {
-                    asnyc.assetBundleCreate = AssetBundles[name];
+                    bundleAsync.assetBundleCreate = AssetBundles[name];
                 }
             }
             else
             {
-                asnyc.assetBundle = AssetBundleManager.CommonAssetbundle[name];
+                bundleAsync.assetBundle = AssetBundleManager.CommonAssetbundle[name];
             }
-            asnyc.type = AsyncAssetBundleNames[i].type;
-            asnyc.name = AsyncAssetBundleNames[i].Name;
-            asnyc.bundleName = name;
+            bundleAsync.type = AsyncAssetBundleNames[i].type;
+            bundleAsync.name = AsyncAssetBundleNames[i].Name;
+            bundleAsync.bundleName = name;
 
-            AsyncAssetBundleRes.Add(asnyc);
+            AsyncAssetBundleRes.Add(bundleAsync);
         }
     }
 
