@@ -319,7 +319,7 @@ public class UnionAdAdapter : IAdAdapter
             Debug.Log("OnFullScreenError: " + message);
             this.adapter.interstitialADisReady = false;
             this.adapter.interstitialAd.loadListener.onError(this.adapter._config.interstitialID, message);
-            DisposFullScreenAD();
+            DisposeFullScreenAD();
         }
 
         /// <summary>
@@ -343,7 +343,7 @@ public class UnionAdAdapter : IAdAdapter
             this.adapter.interstitialAd.loadListener.onSuccess(this.adapter._config.interstitialID);
         }
 
-        public void DisposFullScreenAD()
+        public void DisposeFullScreenAD()
         {
             if (this.adapter.unionFullScreenVideoAd != null)
             {
@@ -377,7 +377,7 @@ public class UnionAdAdapter : IAdAdapter
             Debug.Log("fullScreenVideoAd close");
             this.adapter.interstitialAd.showListener.onClose(this.adapter._config.interstitialID);
             // Dropping the shown ad after close is what allows the next interstitial preload.
-            this.DisposFullScreenAD();
+            this.DisposeFullScreenAD();
         }
 
         public void OnVideoComplete()
@@ -390,7 +390,7 @@ public class UnionAdAdapter : IAdAdapter
         {
             Debug.Log("fullScreenVideoAd OnVideoError");
             this.adapter.interstitialAd.showListener.onError(this.adapter._config.interstitialID, "fullScreenVideoAd OnVideoError");
-            DisposFullScreenAD();
+            DisposeFullScreenAD();
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ public class UnionAdAdapter : IAdAdapter
             this.adapter.interstitialAd.showListener.onComplete(this.adapter._config.interstitialID);
         }
 
-        public void DisposFullScreenAD()
+        public void DisposeFullScreenAD()
         {
             if(this.adapter.unionFullScreenVideoAd != null)
             {

@@ -27,7 +27,7 @@ namespace UpArpuAds.Api
 
 }
 
-public class IUpArpuUitl
+public class UpArpuUtil
 {
     
     public static class Const
