@@ -37,12 +37,12 @@ namespace AlroZa
         /// 类型转化
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="form"></param>
+        /// <param name="source"></param>
         /// <returns></returns>
-        public static T ConvertBase<T>(object form) where T : UnityEngine.Object
+        public static T ConvertBase<T>(object source) where T : UnityEngine.Object
         {
-            Debug.Log(form);
-            T t = form as T;
+            Debug.Log(source);
+            T t = source as T;
             if (null == t)
             {
                 Debug.Log("类型转化失败" + typeof(T));

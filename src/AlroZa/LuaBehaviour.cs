@@ -13,7 +13,7 @@ namespace AlroZa
     /// </summary>
     public class LuaBehaviour : MonoBehaviour
     {
-        public delegate UnityEngine.Object GetControlDelegate(object arg0, string arg1, string arg2);
+        public delegate UnityEngine.Object GetControlDelegate(object self, string typeName, string uri);
         private System.Action<object> luaStart;
         private System.Action<object> luaUpdate;
         private System.Action<object> luaFixedUpdate;
@@ -85,7 +85,7 @@ namespace AlroZa
             return GetControl(typeName, uri, findTrans, true);
         }
 
-        public UnityEngine.Object GetControl0(object arg0,string typeName, string uri)
+        public UnityEngine.Object GetControl0(object self,string typeName, string uri)
         {
             return GetControl(typeName, uri);
         }

@@ -115,12 +115,12 @@ namespace AlroZa
             };
         }
         //数字滚动 
-        public static Tweener NumberChange(Text text, float numberForm, float change, float duration)
+        public static Tweener NumberChange(Text text, float numberFrom, float change, float duration)
         {
 
-            // Tweens from numberForm to numberForm + change and shows the floor of each step. From
+            // Tweens from numberFrom to numberFrom + change and shows the floor of each step. From
             // 10 with change 5, the text runs from 10 to 15; 12.7 shows 12, and -0.5 shows -1.
-            var targetNumber = numberForm + change;
+            var targetNumber = numberFrom + change;
                 
             return DOTween.To
                 (
@@ -129,7 +129,7 @@ namespace AlroZa
                      double floored = System.Math.Floor(value);
                      text.text = floored + "";
                  }
-                , numberForm, targetNumber, duration
+                , numberFrom, targetNumber, duration
                 );
         }
         /// <summary>
@@ -195,14 +195,14 @@ namespace AlroZa
             // component gives false.
             Component com = gameObject.GetComponent(type);
 
-            return com != null ? true : false;
+            return com != null;
         }
 
-        public static bool JudgeComponent(Object Object)
+        public static bool JudgeComponent(Object obj)
         {
             // Unity's overloaded comparison counts a destroyed object as null here, which a Lua
             // nil check does not see.
-            return Object != null ? true : false;
+            return obj != null;
         }
 
         public static float GetParticleStartSize(ParticleSystem particleSystem)
@@ -256,10 +256,10 @@ namespace AlroZa
             return DOTweenModuleUI.DOFade(target, endValue, duration);
         }
 
-        public static bool StringContains(string A,string B)
+        public static bool StringContains(string text,string value)
         {
-            // Ordinal, case-sensitive match; a null A or B throws.
-            return A.Contains(B);
+            // Ordinal, case-sensitive match; a null text or value throws.
+            return text.Contains(value);
         }
     
         public static System.DateTime GetDateTime(int year,int month,int day, int hour, int minute)

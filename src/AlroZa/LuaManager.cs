@@ -158,9 +158,9 @@ namespace AlroZa
             _importCache.Clear();
         }
 
-        public bool ClearCache(string uiLuaPath)
+        public bool ClearCache(string fileName)
         {
-            return _importCache.Remove(uiLuaPath);
+            return _importCache.Remove(fileName);
         }
     }
 }
